@@ -1,0 +1,6 @@
+public enum Channel
+{
+    ShouChuang = 300,
+    DianMing,
+    BaoYi,
+}
