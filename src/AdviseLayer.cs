@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using UnityEngine.UI;
-using Cyrivio.GameClientCmd;
 
 /// <summary>
 /// 意见反馈面板

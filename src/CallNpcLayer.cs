@@ -3,7 +3,6 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using dreamland;
-using DG.Tweening;
 using System;
 using System.Linq;
 
@@ -1890,7 +1889,7 @@ public class CallNpcLayer : UIBase
         {
             CreateMenu("人机对战", "Play with AI").onclick = delegate ()
             {
-                DiceLayer.OnStartDice();
+                DiceLayer.OnStartDice(0, false, 0, 0, 0);
             };
 
             Menu menu3 = CreateMenu("邀请周围玩家", "Invite a player around");

@@ -17,7 +17,8 @@ public class CardKillPlayer
         Discard,
         Finish,
         NotActive,
-        PhaseNone
+        PhaseNone,
+        PhaseFinish = Finish // 结束阶段，回合内各阶段都不大于它
     }
     public enum Place
     {
@@ -95,7 +96,7 @@ public class CardKillPlayer
     {
         if (hero == 0)
         {
-            GlobalBehaviour.GetInstance.PlayTts(name, (Action)null);
+            GlobalBehaviour.GetInstance.PlayTts(name, null, null);
             return;
         }
         string msg = heroBase.name;

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GlobalDefine;
-using GlobalDefine.enums;
-using MapDataClientCmd;
-using Script.AI;
-using Script.Lua;
+using static MapDataClientCmd;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -87,7 +83,7 @@ public class MainLayer : UIBase
 			}
 			else
 			{
-				NetClient.ClientSendCommand(new UserMagicClientCmd.stOKReliveClientCmd() { byType = (int)ReliveType.RELIVE_ON_SECURITY });
+				NetClient.ClientSendCommand(new UserMagicClientCmd.stOKReliveClientCmd() { byType = (int)UserMagicClientCmd.ReliveType.RELIVE_ON_SECURITY });
 			}
 		};
 		respawnSecurity.onhold = () =>
@@ -110,7 +106,7 @@ public class MainLayer : UIBase
 			}
 			else
 			{
-				NetClient.ClientSendCommand(new UserMagicClientCmd.stOKReliveClientCmd() { byType = (int)ReliveType.RELIVE_ON_SKILLPOINT });
+				NetClient.ClientSendCommand(new UserMagicClientCmd.stOKReliveClientCmd() { byType = (int)UserMagicClientCmd.ReliveType.RELIVE_ON_SKILLPOINT });
 			}
 		};
 
@@ -330,7 +326,7 @@ public class MainLayer : UIBase
 					shopIdList.Insert(0, 46);
 				}
 			}
-			shopLayer.SetShopIdArray(shopIdList);
+			shopLayer.SetShopIdArray(shopIdList, 0);
 			shopLayer.ShowRecharge();
 		};
 		shangcheng.helpId = 30135;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using ItemClientCmd;
+using static ItemClientCmd;
 
 public class ShoppingCartLayer:UIBase
 {

@@ -1,4 +1,3 @@
-using GameCmd;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -100,7 +100,7 @@ public class AstrolabeLayer : UIBase
                             }
 
                             NetClient.ClientSendCommand(new AstrolabeClientCmd.stNebularVariable(starIden));
-                        }, parent: null);
+                        });
                 }
 
             };
@@ -265,7 +265,7 @@ public class AstrolabeLayer : UIBase
 
                     NetClient.ClientSendCommand(new AstrolabeClientCmd.stCastHoroscope(idx));
                     ui.DestroySelf();
-                }, parent: null);
+                });
         });
 
         //替换

@@ -2,10 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Sanguosha.Core;
-using Sanguosha.Expansions.Standard;
 using UnityEngine;
-using Sanguosha.Classes;
 
 public class CardKillCard
 {

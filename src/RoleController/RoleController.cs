@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using AOT;
 using System;
 using System.Runtime.InteropServices;
-using UI;
-using MapDataClientCmd;
-using PetClientCmd;
-using CMonster;
+using static MapDataClientCmd;
+using static PetClientCmd;
 
 public partial class RoleController : FightRole
 {
@@ -339,7 +337,7 @@ public partial class RoleController : FightRole
         }
     }
 
-    private void PlayForwardName(bool isKeycode)
+    private void PlayForwardName(bool isKeycode = true)
     {
         string region = null, region_e = null;
         RaycastHit hit1, hit2;

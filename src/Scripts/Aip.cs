@@ -1,8 +1,7 @@
 using System;
 using System.IO;
-using GamePrefs;
+using static GamePrefs;
 using System.Text;
-using UI;
 using System.Security.Cryptography;
 
 public class Aip {

@@ -75,6 +75,52 @@ public class RelationClientCmd
         eJieBai_kick,                  // 踢出八拜之交
         eJieBai_kick_yes,                  // 踢出八拜之交同意
         eJieBai_kick_no,                  // 踢出八拜之交拒绝
+
+        eJieBai_agree = eJieBai_yes,                // 同意结拜
+        eJieBai_Refuse = eJieBai_no,                // 拒绝结拜
+        eJieBai_kick_agree = eJieBai_kick_yes,      // 同意踢出
+        eJieBai_kick_refuse = eJieBai_kick_no,      // 拒绝踢出
+
+        // 关系命令（Gscmd.RELATION_CLIENT_CMD）的二级协议号，即下面各命令类的 gsParam
+        eRestore_Relation_list = RELATION_SEND_RELATIONLIST_CLIENT,     // stSendRelationListClientCmd
+        eRelation_Status = RELATION_STATUS_CLIENT,                      // stRelationStatusClientCmd
+        eJieBai_invite = 4,                                             // 不处理
+        eJieBai_dismiss = 5,                                            // 不处理
+        eRelation_Search_Online = SEARCH_ONLINE_CLIENT,                 // stSearchOnlineClientCmd
+        eJieBai_Yes_No = JIE_BAI_YES_OR_NO,                             // stJieBaiYesOrNoClientCmd
+        eMarry_Refresh_Sound = RICH_MARRY_STATE,                        // stRichMarryStateClientCmd
+        INviteUserListInfoCmd = INVITE_USER_LIST_IINFO,                 // stInviteUserListInfoClientCmd
+        eHomeInfoCmd = HOME_INFO_CMD,                                   // stHomeInfoClinetCmd
+        eHomeBuildCmd = HOME_BUILD_CMD,                                 // stHomeBuildClinetCmd
+        eHomeRecordListCmd = HOME_RECORD_LIST_CMD,                      // stHomeRecordListClientCmd
+        eZhuLiMyInfoCmd = ZHU_LI_MY_INFO_CLIENT_CMD,                    // stZhuLiMyInfoClientCmd
+        eZhuLiUserCodeCmd = ZHU_LI_USE_CODE_CLIENT_CMD,                 // stZhuLiUseCodeClientCmd
+    }
+
+    /// <summary>
+    /// 对关系请求的答复（发给服务器的 RELATION 操作）
+    /// </summary>
+    public enum RELATION_FAULT
+    {
+        RELATION_FAULT_COMMIT = RELATION.RELATION_ANSWER_YES,                       // 同意成为师徒/好友/仙侣
+        RELATION_FAULT_REJECT = RELATION.RELATION_ANSWER_NO,                        // 拒绝
+        RELATION_FAULT_REMOVE_YES = RELATION.RELATION_MASTER_REMOVE_YES,            // 同意解除师徒
+        RELATION_FAULT_REMOVE_NO = RELATION.RELATION_MASTER_REMOVE_NO,              // 拒绝解除师徒
+        RELATION_FAULT_XIANLV_REMOVE_YES = RELATION.RELATION_XIANLV_REMOVE_YES,     // 同意解除仙侣
+        RELATION_FAULT_XIANLV_REMOVE_NO = RELATION.RELATION_XIANLV_REMOVE_NO,       // 拒绝解除仙侣
+        RELATION_FAULT_COMMIT_XHXL = RELATION.RELATION_XIANLV_QUEST_YES,            // 同意豪华仙侣
+        RELATION_FAULT_REJECT_XHXL = RELATION.RELATION_XIANLV_QUEST_NO,             // 拒绝豪华仙侣
+        RELATION_FAULT_TEST_COMMIT = RELATION.RELATION_TEST_QUEST_YES,              // 同意默契答题
+        RELATION_FAULT_TEST_REJECT = RELATION.RELATION_TEST_QUEST_NO,               // 拒绝默契答题
+        RELATION_FAULT_SUPPLY_XHXL_COMMIT = RELATION.RELATION_XIANLV_SUP_QUEST_YES, // 同意补办豪华婚礼
+    }
+
+    /// <summary>
+    /// stJieBaiYesOrNoClientCmd.op：发起人确认结拜
+    /// </summary>
+    public enum eRELATION_YESNO_OP
+    {
+        YESNO_OP_YES = SwornOperate.eJieBai_yes,
     }
 
     public enum eRELATION_TYPE	// 关系类型_不可以倒退或者修改 关系类型是左移的,多个对象 相或即可

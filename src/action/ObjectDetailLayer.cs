@@ -654,7 +654,7 @@ public class ObjectDetailLayer : UIBase
 				uint result = 0u;
 				if (uint.TryParse(text, out result))
 				{
-					CreateMenu("剩余时间：" + CGameTime.Instance.GetSecStamp(result, fromNow: false), "Remain time: " + CGameTime.Instance.GetSecStamp(result, fromNow: false));
+					CreateMenu("剩余时间：" + CGameTime.Instance.GetSecStamp(result, false), "Remain time: " + CGameTime.Instance.GetSecStamp(result, false));
 				}
 			}
 		}
@@ -1025,7 +1025,7 @@ public class ObjectDetailLayer : UIBase
 		for (int i = 0; i < bagua.Length; i++)
 		{
 			byte b = bagua[i];
-			CreateMenu($"{global::BaGuaLayer.baguaNames[i]}位{b}级，{global::BaGuaLayer.directionNames[i]}方位气魄+{b * 10}", $"{global::BaGuaLayer.baguaEnNames[i]} element level: {b}. Boldness from {global::BaGuaLayer.directionEnNames[i]} + {b * 10}");
+			CreateMenu($"{BaGuaLayer.baguaNames[i]}位{b}级，{BaGuaLayer.directionNames[i]}方位气魄+{b * 10}", $"{BaGuaLayer.baguaEnNames[i]} element level: {b}. Boldness from {BaGuaLayer.directionEnNames[i]} + {b * 10}");
 		}
 		FocusCurMenu();
 	}

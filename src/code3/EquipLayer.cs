@@ -42,7 +42,7 @@ public class EquipLayer : UIBase
         this.SetOnFocus(14, "圣器", "Sacred instrument");
         this.CreateMenuButton("分享全身装备", "Share all equipments dressed", null, delegate
         {
-            PlatformAdaptManage.GetInstance.CopyLinkDataToClipboard(GlobalBehaviour.GetInstance.UseEnglish ? "[All Equipments]" : "[全身装备]", ChatClientCmd.eChatLinkType.OBJECT, 0uL, true);
+            PlatformAdaptManage.GetInstance.CopyLinkDataToClipboard(GlobalBehaviour.GetInstance.UseEnglish ? "[All Equipments]" : "[全身装备]", ChatClientCmd.eChatLinkType.OBJECT, 0u, true);
         });
         UIBase.Menu handbookMenu = this.CreateMenu("魂石图鉴", "Soul stone handbook");
         handbookMenu.onclick = delegate

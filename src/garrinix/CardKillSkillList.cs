@@ -119,7 +119,7 @@ public class ViewAsSkill : CardKillSkill
     public virtual bool ViewFilter(System.Collections.Generic.List<CardKillCard> selected, CardKillCard card, bool isEquipment) =>
         selected.Count < cardCountMax;
     public override bool Available()
-        => card.IsAvailable(CardKillRoom.tableInfo);
+        => card.IsAvailable(CardKillRoom.tableInfo, false);
 
     public override void Speak(CardKillTable tableInfo, CardKillPlayer player)
     {

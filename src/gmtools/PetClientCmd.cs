@@ -458,6 +458,13 @@ public class PetClientCmd
 	
 	public class stHorseChangeClientCmd : stPetClientCmd//改变坐骑
 	{
+		/// <summary>
+		/// 坐骑的活动区域（1陆生 2飞行 3水生 4三栖）
+		/// </summary>
+		public enum HorsoAreaType
+		{
+			HAT_LAND = 1,		//陆地
+		}
 		public byte				areaType;				//!区域类型(eArea_map或eArea_stall)
 		public ushort			horseID;				//!改变的坐骑类型,取消对坐骑操作时为0
 		public uint				user;				    //!操作的玩家ID

@@ -40,6 +40,22 @@ public class DefineClientCmd
         COPY_CLIENT_CMD = 51,    //副本指令
         PAIHANG_CLIENT_CMD = 52,    //排行榜命令
         CRC_CLIENT_CMD = 53,    //CRC命令
+        // 未使用的命令号（客户端收到后不处理）
+        NULL_CLIENT2_CMD = 8,
+        NULL_CLIENT3_CMD = 9,
+        NULL_CLIENT4_CMD = 10,
+        NULL_CLIENT5_CMD = 15,
+        NULL_CLIENT6_CMD = 16,
+        NULL_CLIENT7_CMD = 19,
+        NULL_CLIENT8_CMD = 20,
+        PROTO_BUF_CMD = 22,     //protobuf消息
+        NULL_CLIENT10_CMD = 26,
+        NULL_CLIENT11_CMD = 28,
+        NULL_CLIENT12_CMD = 31,
+        NULL_CLIENT13_CMD = 32,
+        NULL_CLIENT14_CMD = 33,
+        NULL_CLIENT15_CMD = 37,
+        NULL_CLIENT16_CMD = 38,
     }
     #region BIG_BUFF_SIZE
     public const int UNION_BOSS_TIMES = 2;               // 城主占领时间
@@ -81,6 +97,54 @@ public class DefineClientCmd
         eMoneyType_genGu = 13,                             // 根骨
         eMoneyType_exp = 14,                             // 修为
         eMoneyType_waterMelon = 15,                             // 西瓜，注意，每次服务器增加特殊货币的话，都要在全局表PriceTable添加一定特殊特殊货币的道具ID
+    }
+
+    /// <summary>
+    /// 登录命令（Gscmd.LOGIN_CLIENT_CMD）的二级协议号，即 LoginClientCmd 各命令类的 gsParam
+    /// </summary>
+    public enum LoginMessageType
+    {
+        SERVER_RETURN_LOGIN_FAILED_LOGON_CLIENT_CMD = 3,        // LoginClientCmd.stServerReturnLoginFailedClientCmd
+        SERVER_RETURN_LOGIN_SUCCESSED_LOGON_CLIENT_CMD = 4,     // LoginClientCmd.stServerReturnLoginSuccessClientCmd
+        COUNTRY_GET_COUNTRY_INFO_LOGON_CLIENT_CMD = 12,         // LoginClientCmd.stCountryInfoClientCmd
+        LOGON_ZONE_SELECT_SERVER_LIST_LOGON_CLIENT_CMD = 17,    // LoginClientCmd.stLoginZoneListClientCmd
+    }
+
+    /// <summary>
+    /// 客户端常量
+    /// </summary>
+    public static class ClientConst
+    {
+        public const ushort REFCAMPN = 1;       // 红方阵营（旗帜ID）
+    }
+
+    /// <summary>
+    /// 物品/技能属性参数
+    /// </summary>
+    public class stItemPropertyParam
+    {
+        public enum enumPropertyType
+        {
+            eType_hangUp = 2,                   // 挂机时使用该技能（技能的 hangType）
+        }
+    }
+
+    /// <summary>
+    /// 篝火答题状态（GlobalData.GouHuoState，与 QuestClientCmd.eTestState 相同：1准备 2播放题目 3答题 4公布答案）
+    /// </summary>
+    public enum QuestGouHuoType
+    {
+        QUESTGSTATE_ACK = 2,                    // 题目已开始
+        QUESTGSTATE_ANSWERING = 3,              // 答题中
+        QUESTGSTATE_GUERDONED = 4,              // 已公布答案
+    }
+
+    /// <summary>
+    /// 任务状态（stTaskData.TaskState）
+    /// </summary>
+    public enum eTask_State
+    {
+        eTask_Acceptable = 0,                   // 可接（尚未接取）
     }
 
 }

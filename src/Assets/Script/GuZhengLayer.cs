@@ -1,6 +1,4 @@
-using Google.Protobuf;
-using ItemClientCmd;
-using NetCmd;
+using static ItemClientCmd;
 using System;
 using System.Collections;
 using UnityEngine;

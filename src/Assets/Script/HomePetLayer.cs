@@ -1,5 +1,5 @@
 using dreamland;
-using PetClientCmd;
+using static PetClientCmd;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

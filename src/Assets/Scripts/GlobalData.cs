@@ -1,11 +1,10 @@
-using ItemClientCmd;
-using MailAuctionClientCmd;
-using PetClientCmd;
+using static ItemClientCmd;
+using static MailAuctionClientCmd;
+using static PetClientCmd;
 using System;
 using System.Collections.Generic;
 using dreamland;
-using TreasureBoxBiyaClientCmd;
-using UnionClientCmd;
+using static UnionClientCmd;
 using UnityEngine;
 
 public partial class GlobalData

@@ -1,4 +1,3 @@
-using Table;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Protocol;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

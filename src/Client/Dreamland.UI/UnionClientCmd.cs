@@ -798,6 +798,7 @@ public class UnionClientCmd
         REFUSE_FOR_APPLY,		//拒绝申请
         AUTO_APPLY,				//自动申请
         DELETE_ALL_APPLY,		//清除所有申请
+        CLEAR_FOR_APPLY = DELETE_ALL_APPLY,	//清空申请列表
     };
     public class stUnionInfoApply
     {
@@ -1899,6 +1900,14 @@ public class UnionClientCmd
     #region 帮会禁言
     public class stUnionForbiddenChatClientCmd : stUnionClientCmd
     {
+        /// <summary>
+        /// op：帮派禁言时长增减
+        /// </summary>
+        public enum enumForbiddenOp
+        {
+            eUnionAdd = 1,      //增加禁言时间
+            eUnionSub = 2,      //减少禁言时间
+        }
         public byte op;
         public ulong forbidden_time;
         public string name;
@@ -2021,5 +2030,42 @@ public class UnionClientCmd
         eUnionLog_petBuyTalent,
         eUnionLog_petFeed,
         eUnionLog_donate,
+    }
+
+    /// <summary>
+    /// 帮派建筑功能（与 eUnionBuild 的值相同）
+    /// </summary>
+    public enum eUFunction
+    {
+        eU_TONGPAI = eUnionBuild.eUnion_base,       //帮派（统牌）
+        eU_YUANFANG = eUnionBuild.eUnion_qinglong,  //青龙
+        eU_YUANSHOU = eUnionBuild.eUnion_baihu,     //白虎
+        eU_FRONT = eUnionBuild.eUnion_zhuque,       //朱雀
+        eU_BACK = eUnionBuild.eUnion_xuanwu,        //玄武
+    }
+
+    /// <summary>
+    /// stNoteUnionClientCmd.type：0公告 1宣言
+    /// </summary>
+    public enum Note_UnionType
+    {
+        Note_Note = 0,          //帮派公告
+        Note_XuanYan = 1,       //帮派宣言
+    }
+
+    /// <summary>
+    /// stAddMemberToUnionClientCmd.byState（与 UNION_ADD_MEMBER 相同）
+    /// </summary>
+    public enum UnionSentType
+    {
+        eUnionSendType_JionInvite = UNION_ADD_MEMBER.QUESTION,     //邀请加入帮派
+    }
+
+    /// <summary>
+    /// stReqUnionActCopyInfoClientCmd.act（与 eActUnionCopy 相同）
+    /// </summary>
+    public enum enumUnionCopyAct
+    {
+        eUnionAct_LogQuery = eActUnionCopy.eActUnionCopy_log,      //查询帮会记录
     }
 }

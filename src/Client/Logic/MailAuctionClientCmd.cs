@@ -8,6 +8,15 @@ public class MailAuctionClientCmd
 	}
 	
 	public const uint mail_postage = 50;
+
+	// 服务器消息的二级协议号（邮件命令 Gscmd.MAIL_CLIENT_CMD、拍卖命令 Gscmd.AUCTION_CLIENT_CMD），即下面各命令类的 gsParam
+	public const byte MAIL_ADD_MAIL_CMD = ADD_LIST_MAIL_CLIENT;					// stAddListMailClientCmd
+	public const byte MAIL_CONTENT_MAIL_CMD = CONTENT_MAIL_CLIENT;				// stContentMailClientCmd
+	public const byte MAIL_REMOVEITEM_MAIL_CMD = REMOVE_ITEM_MAIL_CLIENT;		// stRemoveItemMailClientCmd
+	public const byte MAIL_DEL_MAIL_CMD = DEL_MAIL_CLIENT;						// stDelMailClientCmd
+	public const byte MAIL_NOTICE_MAIL_CMD = NOTIFY_NEW_MAIL_CLIENT;			// stNotifyNewMailClientCmd 新邮件通知
+	public const byte AUCTION_ADD_LIST_AUCTION_CMD = ADD_LIST_AUCTION_CLIENT;	// stAddListAuctionClientCmd
+	public const byte AUCTION_REMOVE_LIST_AUCTION_CMD = REMOVE_LIST_AUCTION_CLIENT;	// stRemoveListAuctionClientCmd
 	
 	public class stMailClientCmd : stNullClientCmd
 	{

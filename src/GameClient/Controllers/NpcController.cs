@@ -1,9 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
 using ProtoTable;
-using GameCmd;
 
 public class NpcController : CharacterBase
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SimpleJson;
 using dreamland;
 using ProtoBuf;
 using System.IO;
@@ -104,6 +103,8 @@ public class ChatClientCmd
         CHAT_TYPE_WORLD = 11,
         CHAT_TYPE_COLORWORLD = 12,  //彩色传闻
         CHAT_TYPE_MAX = 13,      //最大
+        CHAT_TYPE_CAMP = 14,     //阵营（鬼域地图内同阵营聊天，dwSysInfoType 为阵营ID）
+        CHAT_TYPE_INNER_CAMP = CHAT_TYPE_CAMP,  //发往本阵营
     };
     public enum ChatError
     {
@@ -146,9 +147,43 @@ public class ChatClientCmd
         SHENGXIAO = 27,
         BAGPACK = 28,
         GUAXIANG = 29,
+        GUZHENG = 30,           //古筝曲
         HOME_BAG = 31,
         WEISHI = 32,
         MAX = 33,
+        INERTER = 34,           //帮派内部通知（不受帮派语音开关限制）
+        LOCATION = POSITION,    //坐标（linkData = (60 - y) * 12000000 + x * 3000 + z）
+    };
+
+    /// <summary>
+    /// 发送聊天时的链接类型（与 eChatLinkType 的值相同）
+    /// </summary>
+    public enum ChatLink
+    {
+        LINK_NONE = eChatLinkType.Text,         //无链接
+        LINK_VOICE = eChatLinkType.VOICE,       //语音
+        LINK_QUEST = eChatLinkType.QUEST,       //任务
+        LINK_ENVELOPER = eChatLinkType.HONGBAO, //红包
+    };
+
+    /// <summary>
+    /// 点击聊天里的红包链接：stHongBaoGetClientCmd.action
+    /// </summary>
+    public enum eChatLinkHongbao
+    {
+        Get = 1,                //查看红包（服务器回复红包列表）
+    };
+
+    /// <summary>
+    /// 聊天对象（发言人）信息；空的聊天记录以它的默认值构造，转换为发言人名字
+    /// </summary>
+    public struct stChatUserInfo
+    {
+        public string name;
+        public static implicit operator string(stChatUserInfo info)
+        {
+            return info.name;
+        }
     };
 
     private enum eGua
@@ -1252,6 +1287,7 @@ public class ChatClientCmd
         eLeader_req = 2,//放弃队长 请求转移
         eLeader_req_yes = 3,//目标队员同意当队长 同意转移
         eLeader_req_no = 4, //目标队员不同意当队长 不同意转移
+        eLeader_back = eLeader_req_no, //拒绝对方当队长
     }
     public class stRequestChangeTeamLeaderClientCmd : stChatClientCmd
     {

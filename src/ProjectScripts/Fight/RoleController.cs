@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using ProtoTable;
-using GameClient;
 using System.Text;
 
 /// <summary>
@@ -152,7 +151,7 @@ public partial class RoleController : FightRole
     /// </summary>
     /// <param name="isOther">排除自己</param>
     /// <returns></returns>
-    public FightRole GetTarget(bool isOther)
+    public FightRole GetTarget(bool isOther = true)
     {
         if (isOther && thisSkillTarget != null)
         {
@@ -169,7 +168,7 @@ public partial class RoleController : FightRole
     /// </summary>
     /// <param name="cb">角色信息</param>
     /// <param name="type">选中目标类型</param>
-    public void SelectTarget(CharacterBase cb, byte type)
+    public void SelectTarget(CharacterBase cb, byte type = 0)
     {
         type = cb.IsPlayer() ? (byte)0 : (byte)1;
 

@@ -1,5 +1,4 @@
 using dreamland;
-using df;
 using UnityEngine;
 using System.Collections;
 using System;
@@ -7,8 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using UnityEngine.UI;
-using Garage;
-using MarchingCubesProject;
 using UnityEngine.Playables;
 using UnityEngine.AI;
 using static BuildingClientCmd;

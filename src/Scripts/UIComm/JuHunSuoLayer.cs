@@ -1,4 +1,3 @@
-using Google.ProtocolBuffers;
 using System.Text;
 using UnityEngine;
 

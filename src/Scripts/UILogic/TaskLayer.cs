@@ -114,7 +114,7 @@ public class TaskLayer : UIBase
 
             CreateMenuButton("分享", "Share", taskMenu, delegate ()
             {
-                PlatformAdaptManage.GetInstance.CopyLinkDataToClipboard("[" + pair.QuestName + "]", ChatClientCmd.eChatLinkType.QUEST, (uint)pair.TaskID << 16 | pair.TaskState);
+                PlatformAdaptManage.GetInstance.CopyLinkDataToClipboard("[" + pair.QuestName + "]", ChatClientCmd.eChatLinkType.QUEST, (uint)pair.TaskID << 16 | (uint)pair.TaskState);
             });
         }
         if (moveTargetIndex == -1)

@@ -4,10 +4,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Networking;
-using UnionClientCmd;
+using static UnionClientCmd;
 using dreamland;
-using ItemClientCmd;
-using ChatClientCmd;
+using static ItemClientCmd;
+using static ChatClientCmd;
 
 public class MyUnionLayer : UIBase
 {
@@ -331,7 +331,7 @@ public class MyUnionLayer : UIBase
         }
         else
         {
-            if (globalData.GetMyUnionPos == UnionClientCmd.enumPosType.ePosTypeOfficer)
+            if (globalData.GetMyUnionPos == enumPosType.ePosTypeOfficer)
             {
                 CreateMenuJinyan();
             }
@@ -354,7 +354,7 @@ public class MyUnionLayer : UIBase
             };
         }
 
-        if(globalData.GetMyUnionPos == UnionClientCmd.enumPosType.ePosTypeMaster)
+        if(globalData.GetMyUnionPos == enumPosType.ePosTypeMaster)
         {
             Menu sendMsgMenu = CreateMenu(@"帮派邮件", "Gang mail");
             sendMsgMenu.onclick = () => {
@@ -390,7 +390,7 @@ public class MyUnionLayer : UIBase
             GlobalBehaviour.GetInstance.Translate(globalData.unionMessage.voicechat);
         };
 
-        if (globalData.GetMyUnionPos == UnionClientCmd.enumPosType.ePosTypeMaster)
+        if (globalData.GetMyUnionPos == enumPosType.ePosTypeMaster)
         {
             Menu editCDKey = CreateMenu(@"帮派礼包码", "Gang Gift Keys");
             CreateMenu(@"说明：上个月全帮派总充值超过五千可获得礼包码奖励，总充值越多，可获得礼包码数量越多，每月1日发放。丹个礼包码内涵一万灵石，每个角色最多使用三个。", @"Note: Last month the total value of more than 5,000 gangs can get gift bag code rewards, the more the total value, can get gift bag code number, issued on the 1st of each month. Dan a gift bag code contains a magic stone, a maximum of three for each character.", editCDKey);
@@ -420,7 +420,7 @@ public class MyUnionLayer : UIBase
         {
             NetClient.ClientSendCommand(new MapDataClientCmd.stSetTiliDataClientCmd
             {
-                type = (ushort)MapDataClientCmd.enumSetTiliType.UNIONWAREHOUSE_LIST
+                type = (byte)MapDataClientCmd.enumSetTiliType.UNIONWAREHOUSE_LIST
             }, false);
         };
 
@@ -509,7 +509,7 @@ public class MyUnionLayer : UIBase
     IEnumerator petFight(uint idNpcLocal)
     {
         MapDataClientCmd.stSetTiliDataClientCmd cmdSend = new MapDataClientCmd.stSetTiliDataClientCmd();
-        cmdSend.type = (ushort)MapDataClientCmd.enumSetTiliType.UNIONPET_FIGHT;
+        cmdSend.type = (byte)MapDataClientCmd.enumSetTiliType.UNIONPET_FIGHT;
         cmdSend.dwTili = idNpcLocal;
         yield return GlobalBehaviour.RequestServerYieldReturn(cmdSend, cmdSend);
         GlobalBehaviour.GetInstance.PlayTts(@"出战成功", "Successed to fight");
@@ -517,7 +517,7 @@ public class MyUnionLayer : UIBase
     IEnumerator buyUnionPet(uint idNpcLocal)
     {
         MapDataClientCmd.stSetTiliDataClientCmd cmdSend = new MapDataClientCmd.stSetTiliDataClientCmd();
-        cmdSend.type = (ushort)MapDataClientCmd.enumSetTiliType.UNIONPET_BUY;
+        cmdSend.type = (byte)MapDataClientCmd.enumSetTiliType.UNIONPET_BUY;
         cmdSend.dwTili = idNpcLocal;
         yield return GlobalBehaviour.RequestServerYieldReturn(cmdSend, cmdSend);
         GlobalBehaviour.GetInstance.PlayTts(@"召唤成功", "Successed to summon");
@@ -528,7 +528,7 @@ public class MyUnionLayer : UIBase
     IEnumerator getUnionPet()
     {
         MapDataClientCmd.stSetTiliDataClientCmd cmdSend = new MapDataClientCmd.stSetTiliDataClientCmd();
-        cmdSend.type = (ushort)MapDataClientCmd.enumSetTiliType.UNIONPET_LIST;
+        cmdSend.type = (byte)MapDataClientCmd.enumSetTiliType.UNIONPET_LIST;
         UnionClientCmd.stUnionPetClientCmd cmdRecv = new UnionClientCmd.stUnionPetClientCmd();
         yield return GlobalBehaviour.RequestServerYieldReturn(cmdSend, cmdRecv);
         if (cmdRecv.objProtobuf != null)
@@ -654,7 +654,7 @@ public class MyUnionLayer : UIBase
     {
         UnionClientCmd.stReqUnionActCopyInfoClientCmd cmd = new UnionClientCmd.stReqUnionActCopyInfoClientCmd
         {
-            act = (ushort)UnionClientCmd.enumUnionCopyAct.eUnionAct_LogQuery,
+            act = (byte)UnionClientCmd.enumUnionCopyAct.eUnionAct_LogQuery,
             dwUnionID = GlobalData.GetInstance.myUnion.unionID,
         };
         UnionClientCmd.stReqUnionLogCopyInfoClientCmd cmdRecv = new UnionClientCmd.stReqUnionLogCopyInfoClientCmd();
@@ -694,7 +694,7 @@ public class MyUnionLayer : UIBase
             case UnionClientCmd.enumUnionLogType.eUnionLog_powerUp:
                 int fromPos = info.extraInfo >> 8;
                 int toPos = info.extraInfo & 255;
-                return info.name + @"'s job was changed from " + GlobalData.GetInstance.GetGangPosName((UnionClientCmd.enumPosType)fromPos) + @" to " + GlobalData.GetInstance.GetGangPosName((UnionClientCmd.enumPosType)toPos);
+                return info.name + @"'s job was changed from " + GlobalData.GetInstance.GetGangPosName((enumPosType)fromPos) + @" to " + GlobalData.GetInstance.GetGangPosName((enumPosType)toPos);
             case UnionClientCmd.enumUnionLogType.eUnionLog_leaveMem:
                 return info.name + " left the gang";
             case UnionClientCmd.enumUnionLogType.eUnionLog_resetCopy:
@@ -741,7 +741,7 @@ public class MyUnionLayer : UIBase
             case UnionClientCmd.enumUnionLogType.eUnionLog_powerUp:
                 int fromPos = info.extraInfo >> 8;
                 int toPos = info.extraInfo & 255;
-                return info.name + @"的职位由" + GlobalData.GetInstance.GetGangPosName((UnionClientCmd.enumPosType)fromPos) + @"变更为" + GlobalData.GetInstance.GetGangPosName((UnionClientCmd.enumPosType)toPos);
+                return info.name + @"的职位由" + GlobalData.GetInstance.GetGangPosName((enumPosType)fromPos) + @"变更为" + GlobalData.GetInstance.GetGangPosName((enumPosType)toPos);
             case UnionClientCmd.enumUnionLogType.eUnionLog_leaveMem:
                 return info.name + @"离开了帮派";
             case UnionClientCmd.enumUnionLogType.eUnionLog_resetCopy:
@@ -1195,14 +1195,14 @@ public class MyUnionLayer : UIBase
         {
             if (info.isEliteUnion)
                 GlobalBehaviour.GetInstance.PlayTts(@"本帮为精英帮派，点击查看精英帮派说明", "Our gang is an elite gang, click to view the elite gang description");
-            else if (GlobalData.GetInstance.GetMyUnionPos == UnionClientCmd.enumPosType.ePosTypeMaster)
+            else if (GlobalData.GetInstance.GetMyUnionPos == enumPosType.ePosTypeMaster)
                 GlobalBehaviour.GetInstance.PlayTts(@"本帮为普通帮派，点击转换为精英帮派", "Ordinary gang is an ordinary gang, click to convert to an elite gang");
             else
                 GlobalBehaviour.GetInstance.PlayTts(@"本帮为普通帮派，点击查看精英帮派说明", "Our gang is an ordinary gang, click to view the elite gang description");
         };
         eliteMenu.onclick = () =>
         {
-            if (!info.isEliteUnion && GlobalData.GetInstance.GetMyUnionPos == UnionClientCmd.enumPosType.ePosTypeMaster)
+            if (!info.isEliteUnion && GlobalData.GetInstance.GetMyUnionPos == enumPosType.ePosTypeMaster)
                 CreateMakeSure(@"转换为精英帮派需要当前帮派等级为1级，帮派成员数量不超过10人，转换后帮派成员数量上限将固定为10人，帮派维护资金和升级建筑所需资金降为普通帮派的八分之一，击杀元辰可获得1.2倍奖励，击杀野外BOSS可获得双倍通宝奖励，参加帮战可获得双倍参与奖励，可进入精英帮派专属蚁族巢穴，转换后将不能再转换为普通帮派，你确定要转换吗", "To convert to an elite Gang, the current Gang level is required being 1, and the number of gang members is no more than 10. After the conversion, the upper limit of the number of gang members will be fixed to 10. The gang funds needed for the maintenance and upgrading will be reduced to one eighth of that of the ordinary gang. Killing Yuanchen will get 1.2 times of the reward, killing the wild boss will get double Currency, you can get double participation reward when you participate in the Gang warfare, and you can enter the ant hole exclusive to elite gangs. After conversion, you can't convert to an ordinary gang. Are you sure you want to convert", () =>
                 {
                     if (GlobalData.GetInstance.SetCancelSafe())

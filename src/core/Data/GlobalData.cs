@@ -1,10 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BattleSystems;
 using UnityEngine.AI;
 using System.Diagnostics;
-using StoryDLL;
-using System.Runtime.InteropServices.WindowsRuntime;
 using System.Xml.XPath;
 using System.Linq;
 using UnityEngine.UI;

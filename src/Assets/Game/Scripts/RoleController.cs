@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GlobalDefine;
-using Pathfinding;
 using System.Security.Cryptography;
 
 /// <summary>

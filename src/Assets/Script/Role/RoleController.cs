@@ -707,7 +707,7 @@ public partial class RoleController : FightRole
         } else {
             _deathPath = "Voice/Monster/Death/" + CTableManagerSys.GetCardHero(_body).death;
         }
-        AudioManager.GetInstance.PlayAudio(_deathPath, AudioManager.AudioType.twoenvironment, transform, callBack: (isstop) => {
+        AudioManager.GetInstance.PlayAudio(_deathPath, AudioManager.AudioType.twoenvironment, transform, overAction: (isstop) => {
             if (IsDead) {
                 AudioManager.GetInstance.InDead = true;
                 AudioManager.GetInstance.AutoAtkMode = true;
@@ -726,7 +726,7 @@ public partial class RoleController : FightRole
     /// </summary>
     /// <param name="sethp"></param>
     /// <param name="delhp"></param>
-    public override void SetHp(uint sethp, int delhp)
+    public override void SetHp(uint sethp, int delhp = 0)
     {
         if (hp == sethp) { return; }
 

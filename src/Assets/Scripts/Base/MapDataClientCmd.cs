@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using dreamland;
 using ProtoBuf;
 using System.IO;
+using UnityEngine;
 
 public class MapDataClientCmd
 {
@@ -186,6 +187,17 @@ public class MapDataClientCmd
 		OBJECTACTION_UPDATE = 1,
 	};
 
+	/// <summary>
+	/// 服务器回复 stPKModeClientCmd 的PK模式（与 UserMagicClientCmd.PKMODE 的值相同）
+	/// </summary>
+	public enum enumPKMode
+	{
+		PK_MODE_PEACE = 0,		// 和平模式
+		PK_MODE_EVELRY = 1,		// 自由模式
+		PK_MODE_GUILD = 3,		// 帮派模式
+		PK_MODE_CAMP = 8,		// 善恶模式
+	};
+
 	public enum TeamFlag
 	{
 		TEAM_STATE_NONE = 0,
@@ -293,6 +305,8 @@ public class MapDataClientCmd
         PET_TYPE_CARTOON	= 7,
         PET_TYPE_PARTNER    = 8,    //伙伴
         PET_TYPE_SOUL       = 9,    //元神
+        PET_TYPE_HUNTING    = 10,   //狩猎宠物
+        PET_TYPE_TUTENG_OBJECT = PET_TYPE_TOTEM,    //图腾物件
 	};
 
 	public class stMapPetData
@@ -852,6 +866,13 @@ public class MapDataClientCmd
 
 	public class stSetTiliDataClientCmd : stDataUserCmd
 	{
+		/// <summary>
+		/// type 的取值（eSetUserData）
+		/// </summary>
+		public static class SetType
+		{
+			public const byte RECRUIT_HERO = (byte)eSetUserData.eSetUserData_cardKillBuyHero;	// 三国杀招募武将
+		}
 		public uint dwTili;
 		public byte type;
 		public stSetTiliDataClientCmd()
@@ -1098,6 +1119,18 @@ public class MapDataClientCmd
 		ePlatForm_horse = 16,
 		ePlatForm_death = 32,
 		ePlatForm_home = 128,
+	};
+
+	/// <summary>
+	/// stUserPlatformDataClientCmd.platform 的功能位（与 ePlatForm 相同）
+	/// </summary>
+	public enum platformType
+	{
+		PLATFORM_SPECIAL = ePlatForm.ePlatForm_firstLogin,				// 首次登录（新手引导）
+		PLATFORM_HAVE_SAFE_PASSWORD = ePlatForm.ePlatForm_setSafePass,	// 已设置安全密码
+		PLATFORM_HAVECANCELSAFE = ePlatForm.ePlatForm_openSafePass,		// 已解除安全锁
+		PLATFORM_BOX = ePlatForm.ePlatForm_horse,						// 坐骑功能已开启
+		PLATFORM_HOME = ePlatForm.ePlatForm_home,						// 家园已开启
 	};
 
 	public enum eFuncOpen
@@ -3388,7 +3421,7 @@ public class MapDataClientCmd
         }
     };
 
-    class stMengHuaiJianAddArrowTowerClientCmd : stDataUserCmd
+    internal class stMengHuaiJianAddArrowTowerClientCmd : stDataUserCmd
     {
         internal stMengHuaiJianAddArrowTowerClientCmd()
         {
@@ -3396,7 +3429,7 @@ public class MapDataClientCmd
         }
     }
 
-    class stMengHuaiJianArrowTowerInfoClientCmd : stDataUserCmd
+    internal class stMengHuaiJianArrowTowerInfoClientCmd : stDataUserCmd
     {
         internal uint idNpcTemp;
         internal ushort idSkillNormal;
@@ -3420,7 +3453,7 @@ public class MapDataClientCmd
         }
     }
 
-    class stMengHuaiJianArrowTowerLevelUpClientCmd : stDataUserCmd
+    internal class stMengHuaiJianArrowTowerLevelUpClientCmd : stDataUserCmd
     {
         internal uint idNpcTemp;
         internal stMengHuaiJianArrowTowerLevelUpClientCmd()
@@ -3441,7 +3474,7 @@ public class MapDataClientCmd
         }
     }
 
-    class stMengHuaiJianArrowTowerLearnSkillClientCmd : stDataUserCmd
+    internal class stMengHuaiJianArrowTowerLearnSkillClientCmd : stDataUserCmd
     {
         internal uint idNpcTemp;
         internal uint idSkillLearn;
@@ -3465,7 +3498,7 @@ public class MapDataClientCmd
         }
     }
 
-    class stMazeClientCmd : stDataUserCmd
+    internal class stMazeClientCmd : stDataUserCmd
     {
         internal const byte WALL_ARR_SIZE = 9;
         internal const byte WALL_ARR_COUNT = 4;
@@ -3486,7 +3519,7 @@ public class MapDataClientCmd
         }
     }
 
-    class stProtobufClientCmd<T> : stDataUserCmd
+    internal class stProtobufClientCmd<T> : stDataUserCmd
     {
         internal T protobuf;
 
@@ -3503,22 +3536,22 @@ public class MapDataClientCmd
         }
     }
 
-    class stMobaHeroSelectedListClientCmd : stProtobufClientCmd<MobaSelectHero>
+    internal class stMobaHeroSelectedListClientCmd : stProtobufClientCmd<MobaSelectHero>
     {
         internal stMobaHeroSelectedListClientCmd() : base(MapDataClientCmd.MOBA_HERO_SELECTED_LIST) { }
     }
 
-    class stBuildBridgeClientCmd : stProtobufClientCmd<BuildBridge>
+    internal class stBuildBridgeClientCmd : stProtobufClientCmd<BuildBridge>
     {
         internal stBuildBridgeClientCmd() : base(MapDataClientCmd.BUILD_BRIDGE) { }
     }
 
-    class stOthersClientCmd : stProtobufClientCmd<OthersSave>
+    internal class stOthersClientCmd : stProtobufClientCmd<OthersSave>
     {
         internal stOthersClientCmd() : base(MapDataClientCmd.OTHERS) { }
     }
 
-    class stMobaMentalSkillClientCmd : stProtobufClientCmd<MobaMentalSkillsClient>
+    internal class stMobaMentalSkillClientCmd : stProtobufClientCmd<MobaMentalSkillsClient>
     {
         internal stMobaMentalSkillClientCmd() : base(MapDataClientCmd.MOBA_MENTAL_SKILL) { }
     }
@@ -3718,5 +3751,147 @@ public class MapDataClientCmd
         eSkillPosType_change = 1,
         eSkillPosType_profession = 2,
         eSkillPosType_weishou = 3,
+    };
+
+    /// <summary>
+    /// 客户端请求 stSetTiliDataClientCmd 时的 type（服务器以同名 eSetUserData 回复）
+    /// </summary>
+    /// <summary>
+    /// 帮派相关的 stSetTiliDataClientCmd.type（eSetUserData）
+    /// </summary>
+    public enum enumSetTiliType
+    {
+        UNIONWAREHOUSE_LIST = eSetUserData.eSetUserData_unionWarehouseItemList,        // 帮派拍卖行列表
+        UNIONPET_LIST = eSetUserData.eSetUserData_unionPetList,                        // 帮会宠物列表
+        UNIONPET_BUY = eSetUserData.eSetUserData_unionPetBuy,                          // 召唤帮会宠物
+        UNIONPET_FIGHT = eSetUserData.eSetUserData_unionPetFight,                      // 帮会宠物出战
+    };
+
+    /// <summary>
+    /// 家园宠物的 stSetTiliDataClientCmd.type（eSetUserData）
+    /// </summary>
+    public enum SetTiliDataType
+    {
+        eSetTiliDataType_HomePetMoveOutPetIndex = eSetUserData.eSetUserData_movePetFromHome,   // 从家园取出宠物
+    };
+
+    /// <summary>
+    /// 威势的四项（GlobalData.weishi 的下标）
+    /// </summary>
+    public enum eWeiShiType
+    {
+        XD = 0,
+        FD = 1,
+        WD = 2,
+        SD = 3,
+    };
+
+    /// <summary>
+    /// 八卦（GlobalData.bagua 的下标）
+    /// </summary>
+    public enum eBaGuaType
+    {
+        EBAGUATYPE_COUNT = 8,       // 八卦的数量
+    };
+
+    public enum eType
+    {
+        eType_TaixuTime = eSetUserData.eSetUserData_jieDanTime,                         // 太虚幻境剩余修炼时间
+        eType_JuHunSuoState = eSetUserData.eSetUserData_juHunSuoInfo,                   // 拘魂锁信息
+        eType_LantarnRiddle = eSetUserData.eSetUserData_huaDengQuestion,                // 花灯灯谜
+        eType_QianghuaCollecRef = eSetUserData.eSetUserData_statusCaiJi,                // 采集
+        eType_LantarnAnswer = eSetUserData.eSetUserData_huaDengAnswer,                  // 花灯答题
+        eType_DuanLongTanGet = eSetUserData.eSetUserData_duanLongTanOp,                 // 断龙潭
+        eType_UnionPetFightAttribute = eSetUserData.eSetUserData_unionPetFightAttribute,// 帮会宠物属性
+    };
+
+    /// <summary>
+    /// 数据命令（Gscmd.DATA_CLIENT_CMD）的二级协议号，即各命令类的 gsParam
+    /// </summary>
+    public enum enumDataMessage
+    {
+        ADDLISTMAINUSERDATA_DATA_CMD = POWER_CHANGE_CLIENT,                             // stPowerChangeClientCmd
+        SETHPANDMP_DATA_CMD = SETHPANDMP_DATA_CLIENT,                                   // stSetHPAndMPDataClientCmd
+        SETTILI_DATA_CMD = SET_TILI_DATA_CLIENT,                                        // stSetTiliDataClientCmd
+        RENAME_DATA_CMD = ROLE_RENAME_CLIENT,                                           // stRoleRenameClientCmd
+        MAINUSERDATA_MAPSCREEN_CMD = MAIN_USER_MOBILE_DATA_CLIENT,                      // stMainUserMobileDataClientCmd
+        ADDLISTMAINUSERDATAMOBILE_DATA_CMD = POWER_CHANGE_MOBILE_CLIENT,                // stPowerChangeMobileClientCmd
+        SETPKDATA_DATA_CMD = SET_PK_DATA_CLIENT,                                        // stSetPKDataClientCmd
+        BATCHSETTILI_DATA_CMD = BATCH_SET_TILI_DATA_CLIENT,                             // stBatchSetTiliDataClientCmd
+        CONFIRM_WHEATHER_MAPSCREEN_DATA_CMD = 17,                                       // 不处理
+        RESERCH_INFO_DATA_CMD = 18,                                                     // 不处理
+        CFG_UPDATE_DATA_CMD = 19,                                                       // 不处理
+        MOBARESETREQ_DATA_CMD = 20,                                                     // 无消息体
+        SETMAPSCREENSIZE_DATA_CMD = MAPSCREENSIZE_DATA_CLIENT,                          // stMapScreenSizeDataClientCmd
+        LOADMAPOK_DATA_CMD = LOADMAPOK_DATA_CLIENT,                                     // 地图加载完成（无消息体）
+        USERPLATFORM_DATA_CMD = USER_PLATFORM_DATA_CLIENT,                              // stUserPlatformDataClientCmd
+        TIANQI_DATA_CMD = TIAN_QI_CLIENT,                                               // stTianQiClientCmd
+        CHANGEPROFESSION_DATA_CMD = CHANGE_PROFESSION,                                  // stChangeProfessionClientCmd
+        MOBaUSERDATA_DATA_CMD = MOBA_USER_DATA,                                         // stMobaUserDataClientCmd
+        MOBASKILLUP_DATA_CMD = MOBA_SKILL_UP,                                           // stMobaSkillUpClientCmd
+        MOBAABANDONBATTLE_DATA_CMD = MOBA_ABANDON_BATTLE,                               // stMobaAbandonBattle
+        MOBAFACTION_DATA_CMD = MOBA_FACTION_CMD,                                        // stMobaFactionClientCmd
+        MOBAHERODATA_DATA_CMD = MOBA_HERO_LIST_DATA,                                    // stMobaHeroListDataClientCmd
+        MOBAHEROUNLOCK_DATA_CMD = MOBA_HERO_UNLOCK_DATA,                                // stMobaHeroUnlockDataClientCmd
+        MENGHUAJIAN_ARROW_TOWER_INFO_MAPDATA_CMD = MENG_HUAI_JIAN_ARROW_TOWER_INFO,     // stMengHuaiJianArrowTowerInfoClientCmd
+        MENGHUAJIAN_ARROW_TOWER_LEVEL_UP_MAPDATA_CMD = MENG_HUAI_JIAN_ARROW_TOWER_LEVEL_UP, // stMengHuaiJianArrowTowerLevelUpClientCmd
+        MENGHUAJIAN_ARROW_TOWER_LEARN_SKILL_MAPDATA_CMD = MENG_HUAI_JIAN_ARROW_TOWER_LEARN_SKILL, // stMengHuaiJianArrowTowerLearnSkillClientCmd
+        MAZE_DATA_CMD = MAZE_WALL,                                                      // stMazeClientCmd
+        MOBA_HERO_SELECTED_DATA_CMD = MOBA_HERO_SELECTED_LIST,                          // stMobaHeroSelectedListClientCmd
+        BUILD_BRIDGE_CMD = BUILD_BRIDGE,                                                // stBuildBridgeClientCmd
+        OTHERSDATA_DATA_CMD = OTHERS,                                                   // stOthersClientCmd
+        MOBAMENTALSKILL_DATA_CMD = MOBA_MENTAL_SKILL,                                   // stMobaMentalSkillClientCmd
+        MOBADAMGUSER_DATA_CMD = MOBA_DAM_USER_CLIENT,                                   // stMobaDamUserClientCmd
+
+        // 排行榜命令（Gscmd.PAIHANG_CLIENT_CMD）
+        CHAMPIONSHIP_SEASON_INFO = REQ_GAMEBLE_LIST_CLIENT,                             // stReqGambleListClientCmd
+        CHAMPIONSHIP_SEASON_ADD = REQ_BET_MONEY_CLIENT,                                 // stReqBetMoneyClientCmd
+    };
+
+    /// <summary>
+    /// 排行榜命令（Gscmd.PAIHANG_CLIENT_CMD）的二级协议号
+    /// </summary>
+    public enum MAPDATAPROTOCMD
+    {
+        REQ_PAIHANG_CLIENT_INFO = REQ_PAIHANG_CLIENT,                                   // stReqPaiHangClientCmd
+        REQ_TITLE_CLIENT_INFO = REQ_TITLE_CLIENT,                                       // stReqTitleClientCmd
+        REQ_SET_TITLE_CLIENT = REQ_SET_TITLE,                                           // stReqSetTitleClientCmd
+        REQ_SNOW_MAN_CLIENT = REQ_SNOW_MAN_CLEANT,                                      // stReqSnowManClientCmd
+        REQ_SECRET_LIST_INFO = REQ_SECRET_LIST_CLIENT,                                  // stReqSecretListClinetCmd
+    };
+
+    /// <summary>
+    /// 地图命令（Gscmd.MAP_CLIENT_CMD）的二级协议号，即各命令类的 gsParam
+    /// </summary>
+    public enum enumMapScreenType
+    {
+        REMOVEUSER_MAPSCREEN_CMD = REMOVEUSER_MAPSCREEN_CLIENT,                         // stRemoveUserMapScreenClientCmd
+        POS_REMOVE_NPC_MAPSCREEN_CMD = REMOVEMAPNPC_MAPSCREEN_CLIENT,                   // stRemoveMapNpcMapScreenClientCmd
+        MAPDATA_MAPSCREEN_CMD = MAPDATA_MAPSCREEN_MOBILE_CLIENT,                        // stMapDataMapScreenMobileClientCmd
+        RT_SELECTED_HP_MP_MP_MAPSCREEN_CMD = SELECTED_HPMP_PROPERTY_MOBILE_CLIENT,      // stRTSelectedHpMpPropertyMobileClientCmd
+        BATCH_REMOVE_NPC_MAPSCREEN_CMD = BATCHREMOVENPC_MAPSCREEN_CLIENT,               // stBatchRemoveNpcMapScreenClientCmd
+        BATCH_REMOVE_MAPSCREEN_CMD = BATCHREMOVEUSER_MAPSCREEN_CLIENT,                  // stBatchRemoveUserMapScreenClientCmd
+        SET_STATE_MAPSCREEN_CMD = SETSTATE_MAPSCREEN_CLIENT,                            // stSetStateMapScreenClientCmd
+        CLEAR_STATE_MAPSCREEN_CMD = CLEARSTATE_MAPSCREEN_CLIENT,                        // stClearStateMapScreenClientCmd
+        ADD_MAP_NPCPET_MAPSCREEN_CMD = ADDMAPNPCPET_MAPSCREEN_CLIENT,                   // stAddMapNpcPetMapScreenClientCmd
+        ADD_MAP_PET_MAPSCREEN_CMD = ADDMAPPET_MAPSCREEN_CLIENT,                         // stAddMapPetMapScreenClientCmd
+        REFRESH_REDNAME_BLACKNAME_MAPSCREEN_CMD = GOODNESS_MAPSCREEN_CLIENT,            // stGoodnessStateMapScreenClientCmd
+        ADDUSER_AND_POS_MAPSCREEN_CMD = ADDUSER_AND_POS_MAPSCREEN_STATE_MOBILE_CLIENT,  // stAddUserAndPosMapScreenStateMobileClientCmd
+        CHANGE_MAP_USER_POS_MAPSCREEN_CMD = CHANGE_MAP_USER_POS_MAPSCREEN_CLIENT,       // stChangeMapUserPosMapScreenClientCmd
+        MAP_NPC_ADD_POS_MAPSCREEN_CMD = ADDMAPNPC_AND_POS_MAPSCREEN_STATE_CLIENT,       // stAddMapNpcAndPosMapScreenStateClientCmd
+        DUEL_REQ_MAPSCREEN_SET_CMD = USER_PK_REQ_CLIENT,                                // stUserPkReqClientCmd
+        USER_FIGHT_STATE_MAPSCREEN_CMD = USER_FIGHT_STATE_CLIENT,                       // stUserFightStateClientCmd
+        NPC_FIGHT_STATE_MAPSCREEN_CMD = NPC_FIGHT_STATE_CLIENT,                         // stNpcFightStateClientCmd
+        XIAN_LV_GOTO_MAPSCREEN_CMD = XIAN_LV_GOTO_CLIENT,                               // stXianLvGoToClientCmd
+        MAP_WAY_LIST_MAPSCREEN = MAP_WAY_LIST,                                          // stMapWayListClientCmd
+        UPDATE_NPC_NAME_MAPSCREEN_CMD = UPDATE_NPC_NAME,                                // stUpdateNpcNameClientCmd
+        ZHANGSHEN_HP_MAPSCREEN_CMD = ZHAN_SHEN_HP,                                      // stZhanShenHpClientCmd
+        ELEMENT_LIST_MAPSCREEN = ELEMENT_LIST,                                          // stElementListClientCmd
+        DRAGON_POS_LIST_MAPSCREEN = DRAGON_LIST,                                        // stDragonListClientCmd
+        DRAGON_UP_RET_MAPSCREEN = DRAGON_UP,                                            // stDragonUpClientCmd
+        TAOSHADAO_INFO_MAPSCREEN = TAO_SHA_DAO_INFO,                                    // stTaoShaDaoInfoClientCmd
+        LING_DI_INFO_MAPSCREEN = LING_DI_ZHENG_DUO_ZHAN_INFO,                           // stLingDiZhengDuoZhanInfoClientCmd
+        QIAN_XIAN_INFO_MAPSCREEN = QIAN_XIAN_INFO,                                      // stQianXianInfoClientCmd
+        TARGET_CHANGE_MAPSCREEN_CMD = SELECTED_TARGET_CHANGE_CLIENT,                    // stRTSelectedTargetChangeClientCmd
     };
 }

@@ -80,6 +80,13 @@ public class CardKillClientCmd
             OP_DEBUG_CLEAR_HERO_TEMP = 5,
             OP_CLEAR_ROBOT = 6,
         }
+
+        // 结算界面“再来一局”：房主重新创建房间，其他玩家重新加入房主的房间
+        public enum eType : byte
+        {
+            visit = (byte)eOp.OP_JOIN_ROOM,
+            LEGEND_match = (byte)eOp.OP_CREATE_ROOM,
+        }
         public uint uint32_0;
         public uint uint32_1;
         public byte type;
@@ -236,6 +243,17 @@ public class CardKillClientCmd
         S_COMMAND_UPDATE_SKILL,
         S_COMMAND_REFRESH_GENERAL,
         S_COMMAND_LUCK_CARD_WAIT_COMPLETE,
+
+        // 客户端回复服务器请求时所用的命令（服务器以请求命令对应的回复命令接收）
+        CommandResponseCardChosen = S_COMMAND_CHOOSE_CARD,
+        CommandResponseUse = S_COMMAND_RESPONSE_CARD,
+        CommandResponseSkillInvoke = S_COMMAND_INVOKE_SKILL,
+        CommandResponseChoice = S_COMMAND_MULTIPLE_CHOICE,
+        CommandResponseYiji = S_COMMAND_SKILL_YIJI,
+        CommandGiveupLuckCard = S_COMMAND_LUCK_CARD,
+        CommandTrust = S_COMMAND_TRUST,
+        // 房主移除机器人，作为stOp的type发送
+        CommandKickOutRobot = (int)stOp.eOp.OP_CLEAR_ROBOT,
     }
 
     internal enum GameEventType : int

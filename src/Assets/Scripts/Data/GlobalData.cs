@@ -270,7 +270,7 @@ public partial class GlobalData
     }
 
 
-    public void PlayStory(uint id, Action overAction)
+    public void PlayStory(uint id, Action overAction = null)
     {
         if (GlobalBehaviour.GetInstance.IsGuiding) return;
 

@@ -2652,6 +2652,14 @@ public class ItemClientCmd
         eDiaoYu_fin
     }
 
+    /// <summary>
+    /// stDiaoYuStartClientCmd.type（钓鱼开始/结束）
+    /// </summary>
+    public static class eUseFish
+    {
+        public const byte eUseFish_start = (byte)eDiaoYu.eDiaoYu_start;
+    }
+
     public class stDiaoYuStartClientCmd : ItemClientCmd.stPropertyClientCmd
     {
         public byte type;
@@ -3346,7 +3354,7 @@ public class ItemClientCmd
                 BaGuaLayer uILayer = GlobalBehaviour.GetInstance.GetUILayer<BaGuaLayer>();
                 if (uILayer != null)
                 {
-                    uILayer.UpdateData((int)this.type);
+                    uILayer.UpdateData(this.type);
                 }
             }
         }
@@ -4159,7 +4167,10 @@ public class ItemClientCmd
         eActiveCode_already,
         eActiveCode_err_gift,
         eActiveCode_err_save,
-        eActiveCode_fail
+        eActiveCode_fail,
+        eAc_ok = eActiveCode_ok,                    //兑换成功
+        eAc_err = eActiveCode_already_code,         //此礼包码已被兑换
+        eAc_already = eActiveCode_already,          //已兑换过此类礼包
     }
 
     public class stActiveCodeTradeClientCmd : ItemClientCmd.stTradeClientCmd
@@ -4486,7 +4497,7 @@ public class ItemClientCmd
         public uint userMoney;
     }
 
-    public class stAuctionListClientCmd : ItemClientCmd.stBufBasePropertyClientCmd<dreamland.AuctionShopSave>
+    public class stAuctionListClientCmd : ItemClientCmd.stBufBaseTrade<dreamland.AuctionShopSave>
     {
         public stAuctionListClientCmd() : base(ItemClientCmd.AUCTION_LIST_CMD)
         {
@@ -5119,5 +5130,95 @@ public class ItemClientCmd
         USER_SETTING_MINIGAME,
         USER_SETTING_EFFECT,
         USER_SETTING_SHOW_SHUXTIP
+    }
+
+    /// <summary>
+    /// 状态（BuffBase 表ID）
+    /// </summary>
+    public enum eBuffState
+    {
+        EBUFFSTATE_ADDHPSPEED = 10,         //加生命恢复
+        EBUFFSTATE_ADDDEF = 13,             //加防御（10~13 为加属性类状态）
+        EBUFFSTATE_FUMO = 20,               //伏魔符咒
+        EBUFFSTATE_XUANYI = 21,             //玄衣符咒
+        EBUFFSTATE_BLOODGRID_FANXI = 22,    //血池（22~26）
+        EBUFFSTATE_BLOODGRID_WUHUI = 26,
+        EBUFFSTATE_FUTIAN = 30,             //福田（安全时间）
+        EBUFFSTATE_TONGTIANCHA = 31,        //通天茶
+        EBUFFSTATE_EXPOVER = 32,            //经验溢出
+    }
+
+    /// <summary>
+    /// stAddObjectMPropertyClientCmd.byActionType
+    /// </summary>
+    public enum eAddObjectMPropertyAction
+    {
+        ADDOBJECTM_PROPERTY_ADD = 0,        //添加物品
+        ADDOBJECTM_PROPERTY_DRESS = 1,      //穿戴装备
+        ADDOBJECTM_PROPERTY_UPDATE = 2,     //属性更新
+        ADDOBJECTM_PROPERTY_PACK = 3,       //放入家园储物柜
+        ADDOBJECTM_PROPERTY_SPIRIT = 4,     //法宝
+    }
+
+    /// <summary>
+    /// 物品位置 stObjectLocation.dwLocation（与 OBJECTCELLTYPE 相同）
+    /// </summary>
+    public enum eObjectLocation
+    {
+        OBJECTLOCATION_MAIN = OBJECTCELLTYPE.OBJECTCELLTYPE_COMMON,     //背包
+        OBJECTLOCATION_EQUIP = OBJECTCELLTYPE.OBJECTCELLTYPE_EQUIP,     //装备栏
+        OBJECTLOCATION_HOMEPACK = OBJECTCELLTYPE.OBJECTCELLTYPE_HOME,   //家园储物柜
+    }
+
+    /// <summary>
+    /// 特殊活动ID（GlobalData.spActivityDict 的键）
+    /// </summary>
+    public enum eActivetyId
+    {
+        act_discount = 5,                   //商城打折
+        act_love_full_cut = 6,              //满减
+    }
+
+    /// <summary>
+    /// 道具使用方式 ObjectBase.dwUseType 的位
+    /// </summary>
+    public enum eObjectUse
+    {
+        defItemUse_in_package = 1,          //可在背包中使用
+        defItemUse_Batch = 2,               //可批量使用
+        defItemUse_All = 4,                 //任何状态（包括死亡）都可使用
+    }
+
+    /// <summary>
+    /// 普通状态ID
+    /// </summary>
+    public enum eStateN
+    {
+        eStateN_Collect = 1,                //采集中
+    }
+
+    /// <summary>
+    /// 特殊状态ID（RoleController.GetStateB）
+    /// </summary>
+    public enum eStateB
+    {
+        eStateB_CollectThread = 1,          //采集引导
+    }
+
+    /// <summary>
+    /// 物品绑定属性 bind（与 eBindType 相同）
+    /// </summary>
+    public enum enumBindAttr
+    {
+        UNBIND = eBindType.eBindType_no,            //未绑定
+        BINDPICK = eBindType.eBindType_goodNo,      //拾取绑定
+    }
+
+    /// <summary>
+    /// stUseObjectPropertyClientCmd.ret
+    /// </summary>
+    public enum eUseObjectRet
+    {
+        USEOBJECT_RET_SUCCESS = 0,          //使用成功
     }
 }

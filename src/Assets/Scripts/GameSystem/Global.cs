@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
-using Network;
 using UnityEngine;
 using UnityEngine.Networking;
 using Debug = UnityEngine.Debug;
@@ -118,7 +117,7 @@ public partial class GlobalData
         ItemClientCmd.stEquipSkillClientCmd cmd = new ItemClientCmd.stEquipSkillClientCmd();
         cmd.action = (byte)(SkillMode == 0 ? 3 : 2);
         cmd.skillList = selectSkillArray[cmd.action - 2];
-        Network.NetClient.ClientSendCommand(cmd);
+        NetClient.ClientSendCommand(cmd);
         switchSkillTime = Time.time;
     }
 

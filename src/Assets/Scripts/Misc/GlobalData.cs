@@ -1,8 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using MapDataClientCmd;
-using MapDataServerCmd;
+using static MapDataClientCmd;
 using System;
 
 public partial class GlobalData

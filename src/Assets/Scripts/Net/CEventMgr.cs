@@ -2,17 +2,17 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using DefineClientCmd;
-using LoginClientCmd;
-using MapDataClientCmd;
-using ChatClientCmd;
-using ItemClientCmd;
-using UserMagicClientCmd;
-using UnionClientCmd;
-using RelationClientCmd;
-using QuestClientCmd;
-using PetClientCmd;
-using MailAuctionClientCmd;
+using static DefineClientCmd;
+using static LoginClientCmd;
+using static MapDataClientCmd;
+using static ChatClientCmd;
+using static ItemClientCmd;
+using static UserMagicClientCmd;
+using static UnionClientCmd;
+using static RelationClientCmd;
+using static QuestClientCmd;
+using static PetClientCmd;
+using static MailAuctionClientCmd;
 
 public class CEventMgr : MonoBehaviour
 {
@@ -1416,7 +1416,7 @@ public class CEventMgr : MonoBehaviour
                     GlobalBehaviour.GetInstance.PlayMsgTts("金钱不足", "Insufficient money");
                 }
                 return true;
-            case (byte)UserMagicClientCmd.enumUserMenu.USER_METHODE_COUNTER_ATTACK_METHODE:
+            case (byte)enumUserMenu.USER_METHODE_COUNTER_ATTACK_METHODE:
                 {
                     foreach (GlobalData.ActiveSkill activeSkill in GlobalData.GetInstance.keySkill)
                     {
@@ -1686,12 +1686,12 @@ public class CEventMgr : MonoBehaviour
                             if (GlobalBehaviour.GetInstance.UseEnglish)
                             {
                                 data.unionMessage.voicechat = string.Format("{0}, {1} ", cmd.message[i].message, CGameTime.Instance.GetCertainTime(cmd.message[i].msgTime));
-                                data.unionMessage.chatStr = "Gang message from " + GlobalData.GetInstance.GetGangPosName((DefineClientCmd.enumPosType)cmd.message[i].senderPos) + ": " + data.unionMessage.voicechat;
+                                data.unionMessage.chatStr = "Gang message from " + GlobalData.GetInstance.GetGangPosName((enumPosType)cmd.message[i].senderPos) + ": " + data.unionMessage.voicechat;
                             }
                             else
                             {
                                 data.unionMessage.voicechat = string.Format("{0}，{1} ", cmd.message[i].message, CGameTime.Instance.GetCertainTime(cmd.message[i].msgTime));
-                                data.unionMessage.chatStr = GlobalData.GetInstance.GetGangPosName((DefineClientCmd.enumPosType)cmd.message[i].senderPos) + "留言：" + data.unionMessage.voicechat;
+                                data.unionMessage.chatStr = GlobalData.GetInstance.GetGangPosName((enumPosType)cmd.message[i].senderPos) + "留言：" + data.unionMessage.voicechat;
                             }
                         }
                         MyUnionLayer ul = GlobalBehaviour.GetInstance.GetUILayer<MyUnionLayer>();
@@ -1708,12 +1708,12 @@ public class CEventMgr : MonoBehaviour
                             if (GlobalBehaviour.GetInstance.UseEnglish)
                             {
                                 data.unionMessage.voicechat = string.Format("{0}, {1} ", cmd.message[i].message, CGameTime.Instance.GetCertainTime(cmd.message[i].msgTime));
-                                data.unionMessage.chatStr = "Gang message from " + GlobalData.GetInstance.GetGangPosName((DefineClientCmd.enumPosType)cmd.message[i].senderPos) + ": " + data.unionMessage.voicechat;
+                                data.unionMessage.chatStr = "Gang message from " + GlobalData.GetInstance.GetGangPosName((enumPosType)cmd.message[i].senderPos) + ": " + data.unionMessage.voicechat;
                             }
                             else
                             {
                                 data.unionMessage.voicechat = string.Format("{0}，{1} ", cmd.message[i].message, CGameTime.Instance.GetCertainTime(cmd.message[i].msgTime));
-                                data.unionMessage.chatStr = GlobalData.GetInstance.GetGangPosName((DefineClientCmd.enumPosType)cmd.message[i].senderPos) + "留言：" + data.unionMessage.voicechat;
+                                data.unionMessage.chatStr = GlobalData.GetInstance.GetGangPosName((enumPosType)cmd.message[i].senderPos) + "留言：" + data.unionMessage.voicechat;
                             }
                             byte chatindex = (byte)LayerType.UnionMessage;
                             if (data.allChatDic.ContainsKey(chatindex))

@@ -557,7 +557,7 @@ public abstract class PlatformAdaptManage
 			RoleController.GetInstance.ChatLinkStr = null;
 		}
 	}
-	public void CopyLinkDataToClipboard(string linkStr, ChatClientCmd.eChatLinkType linkType, uint linkData, bool speakTips = true)
+	public void CopyLinkDataToClipboard(string linkStr, ChatClientCmd.eChatLinkType linkType, uint linkData = 0, bool speakTips = true)
 	{
 		if (RoleController.GetInstance != null)
 		{

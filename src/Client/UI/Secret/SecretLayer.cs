@@ -1,6 +1,4 @@
 using System;
-using ItemClientCmd = MapDataClientCmd.ItemClientCmd;
-using RelationClientCmd = MapDataClientCmd.RelationClientCmd;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;

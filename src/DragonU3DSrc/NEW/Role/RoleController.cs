@@ -594,8 +594,6 @@ public partial class RoleController : FightRole
         InitializeGVoice();
     }
 
-    string[] dirStrs;
-    string[] dirStrsEn;
 
     void Start()
     {

@@ -737,7 +737,7 @@ public partial class GlobalData
         }
     }
 
-    public NameInfo GetPriInfo(uint id, string name, ChatDataBuff cdb)
+    public NameInfo GetPriInfo(uint id, string name, ChatDataBuff cdb = null)
     {
         var info = privateChatList.Find(x => x.names == name);
         if (info == null)

@@ -5,6 +5,19 @@ using UnityEngine;
 
 public class ObjectBase : table_csharp_interface
 {
+    // 物品类型（dwType）
+    public enum eObj
+    {
+        _eObj_Res = 1,                      // 药品
+        _eObj_Mount = 2,                    // 变换移动状态的道具（maxhp-1为可用的移动状态）
+        _eObj_TogetherGift = 3,             // 赠送好友-鲜花等
+        _eObj_EscrowCannon = 4,             // 带祝福烟花
+        _eObj_PlayerAttribute_Change = 5,   // 玩家属性-变化
+        _eObj_PlayerAttribute_Single = 6,   // 如鹦鹉般学舌-输入文字
+        _eObj_Snapshot_LiLian_Start = 7,    // 历练快照
+        _eObj_Snapshot_HuiGu_Start = 8,     // 回顾快照
+        _eObj_CrossPVP_Item = 9,            // 跨服战场道具
+    }
     public uint dwID;
     public string strName;
     public uint dwMaxNum;
@@ -505,6 +518,10 @@ public class Voice : table_csharp_interface
     public uint dwID;
     public string path;
     public string content;
+    // 剧情字幕板：说的话、说话人类型、说话的英雄（表中没有这两项，0为旁白）
+    public string voice { get { return content; } }
+    public byte type;
+    public uint heroId;
     public uint Load(BinaryReader br)
     {
         this.dwID = br.ReadUInt32();
@@ -525,6 +542,14 @@ public class Voice : table_csharp_interface
 
 public class Story : table_csharp_interface
 {
+    // 剧情类型（type）
+    public enum EventType
+    {
+        任务 = 1,   // 主线任务
+        支线 = 2,
+        境界 = 3,
+    }
+
     public uint dwID;
     public byte type;
     public byte menpai;
@@ -586,6 +611,15 @@ public class Help : table_csharp_interface
 //成就
 public class AchievementTable : table_csharp_interface
 {
+    // 成就分类（type）
+    public enum eAchievement
+    {
+        eGrow = 1,      // 成长
+        eTask = 2,      // 任务
+        eActivity = 3,  // 活动
+        eOther = 4,     // 其他
+    }
+
     public enum eAchFlagMask
     {
         HasTitle = 1,//拥有称号

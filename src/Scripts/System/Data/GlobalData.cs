@@ -1,36 +1,21 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MissionEnum;
 using dreamland;
 using System;
-using ItemClientCmd;
-using MapDataClientCmd;
-using QuestClientCmd;
-using NPCClientCmd;
-using PetClientCmd;
-using MailAuctionClientCmd;
-using RelationClientCmd;
-using UnionClientCmd;
-using GoldTraceClientCmd;
-using ChatClientCmd;
-using CardKillClientCmd;
+using static ItemClientCmd;
+using static MapDataClientCmd;
+using static QuestClientCmd;
+using static PetClientCmd;
+using static MailAuctionClientCmd;
+using static RelationClientCmd;
+using static UnionClientCmd;
+using static ChatClientCmd;
+using static CardKillClientCmd;
 
 public partial class GlobalData  
 {
-    public class CUnionMember                   //公会成员信息
-    {
-        public uint collageid;                 //公会ID
-        public uint charid;                    //角色ID
-        public string name = string.Empty;     //角色名
-        public byte position = 0;              //职位
-        public uint level;                     //角色等级
-        public uint vip;                       //角色vip等级
-        public byte online = 0;                //是否在线
-        public uint zoneid;                    //区域ID
-        public byte job;                       //职业
-    }
 
-    private void QuestMove(uint tarid, uint mapid, ushort questid)           //自动寻路
+    private void QuestMove(uint tarid, uint mapid, ushort questid = 0)           //自动寻路
     {
         Vector3 vPos = Vector3.negativeInfinity;
         Action act = null;
@@ -139,12 +124,6 @@ public partial class GlobalData
         NetClient.ClientSendCommand<stNewRequestQuestClientCmd>(new stNewRequestQuestClientCmd() { id = questid, eventID = eventID,offset= offset,npctempID= tempid });
         if (curTraceTask != questid && 50000 != questid && questid != 50001)                            //非系统任务且与当前追踪任务不同时更新追踪
             curTraceTask = (ushort)questid;
-    }
-    public class ActivityInfo
-    {
-        public uint timer;
-        public uint tip;
-        public uint npc;
     }
     public void UpdateActivityInfo(stActivityInfo[] cmdinfo)
     {
@@ -387,13 +366,13 @@ public partial class GlobalData
         GlobalBehaviour.GetInstance.LoadScene(cmd.pstrMapName, cmd.mainRoleX, cmd.mainRoleZ);
     }
 
-    public uint GetMapID { get { return MAPID & 0xffff; } }
+    public uint GetMapID { get { return (uint)MAPID & 0xffff; } }
     public uint GetCopyID { get { return COPYID & 0xffff; } }
 
     public bool IsInMainCity { get { return GetMapID == 10; } }
     public bool IsInGhost { get { return GetMapID == 72 || GetMapID == 73; } }
 
-    public bool IsCrossServer(bool isTip)
+    public bool IsCrossServer(bool isTip = false)
     {
         if (ZONE == 0) return false;
         if (isTip)
@@ -707,13 +686,6 @@ public partial class GlobalData
 
 
     #region 10.8版本
-    public class DayInfo
-    {
-        public bool bBet;
-        public Dictionary<uint, ushort> usrMoney = new Dictionary<uint, ushort>();
-
-        public MapDataClientCmd.stGambleList[] list;
-    }
 
     public void AddDUM(byte bet, byte day, uint usr, ushort money)
     {

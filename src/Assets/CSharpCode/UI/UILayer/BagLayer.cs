@@ -1,4 +1,3 @@
-using dreamnet;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -906,7 +905,7 @@ public class BagLayer : UIBase
             //等级
             string lvStr = $"战灵等级{obj.upgrade}，当前经验{obj.star_maxhp}";
             string ylvStr = $"Spirit's level is {obj.upgrade}, current exp {obj.star_maxhp},  ";
-            uint needexp = obj.upgrade * (obj.upgrade * (item.dwRareSign * 10 + 50) + 20) + 30;
+            uint needexp = (uint)(obj.upgrade * (obj.upgrade * (item.dwRareSign * 10 + 50) + 20) + 30);
             if (needexp > obj.star_maxhp)
             {
                 lvStr += "，升级还需" + (needexp - obj.star_maxhp) + "经验";
@@ -1018,7 +1017,7 @@ public class BagLayer : UIBase
                     return;
                 }
                 uint exp = obj.star_maxhp;
-                needexp = obj.upgrade * (obj.upgrade * (item.dwRareSign * 10 + 50) + 20) + 30;
+                needexp = (uint)(obj.upgrade * (obj.upgrade * (item.dwRareSign * 10 + 50) + 20) + 30);
                 string needExpCstr = "";
                 string needExpEstr = "";
                 if (exp < needexp)//经验不足

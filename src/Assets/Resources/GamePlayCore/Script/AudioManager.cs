@@ -411,7 +411,7 @@ public class AudioManager : MonoBehaviour {
     }
 
     /// <param name="limit">每个文件同时播放的个数</param>
-    public void PlayAudio(string path, AudioType type, Transform obj = null, uint audioId = 0, System.Action<bool> overAction = null, System.Action<AudioSource> audioAction = null, uint voiceId = 0, byte limit = 0)
+    public void PlayAudio(string path, AudioType type = AudioType.twonormal, Transform obj = null, uint audioId = 0, System.Action<bool> overAction = null, System.Action<AudioSource> audioAction = null, uint voiceId = 0, byte limit = 0)
     {
         if (null == GlobalBehaviour.GetInstance)
             return;
@@ -1282,6 +1282,43 @@ public class AudioManager : MonoBehaviour {
         twoweather,
         threenormal,
         threeenvironment,
-        story
+        story,
+        //音量设置菜单的选项(AudioSetMenuUp/Down)：0音乐 1音效 2天气音效
+        bgm = 0,
+        othermusic = 1,
+        weathermusic = 2,
+        //剧情里的环绕音效和语音，走故事输出
+        AudioForce = story,
+        AudioVoice = story,
+    }
+
+    public void AudioSetMenuUp(AudioType type)
+    {
+        AudioSetMenuUp((byte)type);
+    }
+
+    public void AudioSetMenuDown(AudioType type)
+    {
+        AudioSetMenuDown((byte)type);
+    }
+
+    /// <summary>
+    /// 音频文件的时长(秒)
+    /// </summary>
+    public static float GetAudioLength(string path)
+    {
+        float length = 0;
+        if (GlobalBehaviour.GetInstance != null)
+        {
+            GlobalBehaviour.GetInstance.LoadAsset<AudioClip>("Audios/" + Path.GetDirectoryName(path).Replace('\\', '/'), Path.GetFileName(path), (go) =>
+            {
+                AudioClip clip = go as AudioClip;
+                if (clip != null)
+                {
+                    length = clip.length;
+                }
+            });
+        }
+        return length;
     }
 }

@@ -76,7 +76,7 @@ public partial class RoleController : FightRole
                 curListLargeType = 1;
                 curListType[1] = 1;
                 curMonster = NpcController.showMonsterList[0];
-                NpcController.showMonsterList[0].SpeakInfo();
+                NpcController.showMonsterList[0].SpeakInfo(0);
             }
             else if (PlayerController.enemyPlayerAndPetList.Count > 0)
             {
@@ -91,14 +91,14 @@ public partial class RoleController : FightRole
                 curListType[1] = 3;
                 curNpc = NpcController.showNpcList[0];
                 curNpcId = curNpc.id;
-                NpcController.showNpcList[0].SpeakInfo();
+                NpcController.showNpcList[0].SpeakInfo(0);
             }
             else
             {
                 curListLargeType = 1;
                 curListType[1] = 4;
                 curPlayer = PlayerController.showPlayerAndPetList[0];
-                PlayerController.showPlayerAndPetList[0].SpeakInfo();
+                PlayerController.showPlayerAndPetList[0].SpeakInfo(0);
             }
             index = 0;
         }

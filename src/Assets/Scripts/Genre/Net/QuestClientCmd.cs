@@ -82,6 +82,15 @@ public class QuestClientCmd
 		eUnionRet_copy = 2,
 	};
 
+	/// <summary>
+	/// 任务状态（stTaskData.TaskState）
+	/// </summary>
+	public enum eQuestState
+	{
+		eQuestState_Accept = 1,		//已接受
+		eQuestState_Finish = 2,		//已完成
+	};
+
 	public enum eAwardType
 	{
 		eAwardType_monthDay = 1,

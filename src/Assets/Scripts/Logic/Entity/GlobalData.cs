@@ -2,31 +2,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using Module.Log;
 using System.Security.Cryptography;
-using GamePlayClientCmd;
-using MapDataClientCmd;
-using StateClientCmd;
-using ChatClientCmd;
-using FileStoreCmd;
-using HundredDaysRankingClientCmd;
-using ReturnActivityClientCmd;
-using RankClientCmd;
-using SignInClientCmd;
-using DropItemClientCmd;
-using RelationClientCmd;
-using OperationClientCmd;
-using BillingCmd;
-using LuckytestClientCmd;
-using ConsortiaClientCmd;
-using TaskClientCmd;
-using PetClientCmd;
-using Package;
-using NpcServerCmd;
-using XC_ChineseFontCmd;
-using ItemClientCmd;
-using ActiveClientCmd;
-using Xml;
+using static MapDataClientCmd;
+using static ChatClientCmd;
+using static RelationClientCmd;
+using static PetClientCmd;
+using static ItemClientCmd;
 using UnityEngine.EventSystems;
 
 public partial class GlobalData
@@ -349,7 +330,7 @@ public partial class GlobalData
                 {
                     dwFromID = RoleInfo.dwUserID,
                     pstrName = RoleController.GetInstance.name,
-                    dwType = (uint)eChatType.chat_type_newworld,
+                    dwType = (byte)eChatType.chat_type_newworld,
                     pstrChat = CTableManagerSys.FilterInfo(text),
                     linkType = (byte)LinkType.LinkType_UseProp,
                     linkData = id

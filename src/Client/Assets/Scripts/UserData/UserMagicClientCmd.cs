@@ -722,6 +722,7 @@ public class UserMagicClientCmd
         PKMODE_GOODNESS = 6,
         PKMODE_ALLY = 7,
         PKMODE_CAMP = 8,
+        PKMODE_GOODEVIL = PKMODE_CAMP,      // 善恶模式：只攻击罪恶玩家
         PKMODE_MAX
     };
     public class stPKModeClientCmd : stMagicClientCmd
@@ -1047,6 +1048,8 @@ public class UserMagicClientCmd
         ReliveSkill,                //技能原地复活
         ReliveFree,                 //免费原地复活
         ReliveItem,                 //道具原地复活
+        RELIVE_ON_SECURITY = ReliveHome,    //安全区复活
+        RELIVE_ON_SKILLPOINT = ReliveSkill, //技能原地复活
     };
 
 

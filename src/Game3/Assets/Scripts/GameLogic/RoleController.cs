@@ -3,10 +3,7 @@ using UnityEngine.AI;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using XMLConfig;
-using SimpleJSON;
 using UnityEngine.EventSystems;
-using LM;
 
 public partial class RoleController : FightRole
 {

@@ -1,12 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Platform_Ios;
-using Assets.Scripts.Platform_OhterChannel;
-using Assets.Scripts.ServerSystem;
-using Assets.Scripts.Platform_Oppo;
-using Assets.Scripts.Platform_Fed;
-using Assets.Scripts.Platform_Android;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.AI;
@@ -452,7 +446,7 @@ public class SettingLayer : UIBase
                 GamePrefs.IsMaskCardDes.IsOn = false;
                 GlobalBehaviour.GetInstance.PlayTts("已重置所有功能设置为默认设置", "All function settings have been reset to default");
             });
-            ms.AddOption("取消", "Cancel");
+            ms.AddOption("取消", "Cancel", null);
         });
     }
     public void GetSpeakTargetModeName(byte mode, ref string cn)
@@ -870,7 +864,7 @@ public class SettingLayer : UIBase
                 GamePrefs.SkillCooldownTip.Value = 3;
                 GlobalBehaviour.GetInstance.PlayTts("已重置所有战斗设置为默认设置", "All fight settings have been reset to default");
             });
-            ms.AddOption("取消", "Cancel");
+            ms.AddOption("取消", "Cancel", null);
         });
     }
     string GetAutoSelectTargetStr(byte mode)
@@ -1187,7 +1181,7 @@ public class SettingLayer : UIBase
                 recordsInput.text = "10";
                 GlobalBehaviour.GetInstance.PlayTts("已重置所有消息设置为默认设置", "All message settings have been reset to default");
             });
-            ms.AddOption("取消", "Cancel");
+            ms.AddOption("取消", "Cancel", null);
         });
     }
     //声音设置

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using EService;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -407,7 +406,7 @@ public partial class GlobalData
 		HandleEmbranch(ref npcLayer, qbranch, cmd.eventID, tempid, actionElse);
 		//npcLayer为空时显示的是上一层
 		if (npcLayer != null)
-			npcLayer.SetCallNpc(tempid == 0 ? GlobalNpc : tempid);
+			npcLayer.SetCallNpc(GlobalNpc, tempid, NpcController.npcDict.TryGetValue(tempid, out NpcController npc) ? npc : null);
 	}
 
 	public bool GetEmbranch(string text, out QEmbranchment embra)
@@ -537,7 +536,7 @@ public partial class GlobalData
 				stTaskData task = AllTaskList.Find(o => o.TaskID == uint.Parse(qmain.para));
 				if (task != null && !task.bIsFinish)
 				{
-					result = task.TaskState;
+					result = (uint)task.TaskState;
 					return true;
 				}
 				return false;

@@ -2,10 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using SGF;
-using SGF.Network.Core;
-using SGFclient;
-using SGFclient.CTable;
 
 public class NavgationLayer : UIBase
 {

@@ -1,4 +1,4 @@
-using ChatClientCmd;
+using static ChatClientCmd;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine.UI;
-using ItemClientCmd;
+using static ItemClientCmd;
 
 /// <summary>
 /// 坐骑界面

@@ -549,6 +549,8 @@ public class QStory
 {
     public string audio;
     public List<QMenu> qmenuList = new List<QMenu>();
+    // 剧情播完后执行的菜单
+    public List<QMenu> nextMenu { get { return qmenuList; } }
 }
 public class QRelate
 {

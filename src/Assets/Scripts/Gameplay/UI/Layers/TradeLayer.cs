@@ -80,6 +80,7 @@ public class TradeLayer : UIBase
         Last,
         Next,
         Null,
+        Pre = Last,     //上一页（GlobalData 按此翻回上一页）
     };
     private ApplyType applytype = ApplyType.Null;
     public ApplyType applyType

@@ -1189,7 +1189,7 @@ public class UserDetail : UIBase
         }
         RelationClientCmd.stRelationStatusClientCmd req = new RelationClientCmd.stRelationStatusClientCmd();
         req.data.name = userName;
-        req.data.type = (uint)RelationClientCmd.eRELATION_TYPE.RELATION_TYPE_BAD;
+        req.data.type = (byte)RelationClientCmd.eRELATION_TYPE.RELATION_TYPE_BAD;
         req.data.userid = userId;
         req.op = 4;
         NetClient.ClientSendCommand(req);

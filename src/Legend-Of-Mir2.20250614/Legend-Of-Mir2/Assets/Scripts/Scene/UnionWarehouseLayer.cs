@@ -1,5 +1,3 @@
-using Engine;
-using Engine.Utility;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using Games.GlobalDefine;
 public class ShenJingLayer : UIBase
 {
     protected override void Init()

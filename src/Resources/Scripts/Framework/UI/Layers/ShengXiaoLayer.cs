@@ -1,4 +1,3 @@
-using Games.GlobalDefine;
 public class ShengXiaoLayer : UIBase
 {
     public static string[] names = new string[] { "子鼠", "丑牛", "寅虎", "卯兔", "辰龙", "巳蛇", "午马", "未羊", "申猴", "酉鸡", "戌狗", "亥猪" };

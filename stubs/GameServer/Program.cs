@@ -1,0 +1,208 @@
+// Stand-in for the game's servers (login server and gateway). It holds no game rules: it listens on
+// 127.0.0.1 at [Normal] ServerPort of data/setting.ini, speaks NetClient's framing, and answers each
+// client message (cmd, param) with the messages that a script names, each built as one of the
+// client's own command classes and packed with its own Pack().
+//
+// Script (JSON):
+// { "onConnect": [ message… ],
+//   "rules": [ { "when": [cmd, param], "send": [ message… ] }, … ] }
+// message: { "class": "LoginClientCmd.stLoginZoneListClientCmd", "set": { field: value, … },
+//            "append": [ ["u8", 1], ["u16", 2], ["u32", 3], ["f32", 1.5], ["str", 33, "text"] ], "reply": false }
+// Fields and properties are set by name; nested objects and arrays follow the field's type. Where a
+// class packs less than it unpacks (many server-to-client messages), "append" writes the rest of the
+// body after what Pack() wrote: little-endian numbers, strings as fixed-size NUL-padded UTF-8. The string
+// "$port" stands for the port the stand-in listens on. A message with "reply": true echoes the
+// request's timestamp (an answer to RequestServerYieldReturn); others carry the server's clock.
+// Every message received is written to standard output as "recv cmd,param".
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading;
+
+public static class GameServer
+{
+    static JsonElement script;
+    static int port;
+    static readonly Assembly client = typeof(stNullClientCmd).Assembly;
+
+    public static int Main(string[] args)
+    {
+        if (args.Length < 1)
+        {
+            Console.Error.WriteLine("usage: GameServer <script.json> [setting.ini]");
+            return 2;
+        }
+        script = JsonDocument.Parse(File.ReadAllText(args[0])).RootElement;
+        port = ReadPort(args.Length > 1 ? args[1] : Path.Combine("data", "setting.ini"));
+        var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        Console.WriteLine("listening 127.0.0.1:" + port);
+        while (true)
+        {
+            var socket = listener.AcceptTcpClient();
+            new Thread(() => Serve(socket)) { IsBackground = true }.Start();
+        }
+    }
+
+    static int ReadPort(string ini)
+    {
+        string section = null;
+        foreach (var raw in File.ReadAllLines(ini))
+        {
+            var line = raw.Trim();
+            if (line.StartsWith("[")) section = line.Trim('[', ']');
+            else if (section == "Normal" && line.StartsWith("ServerPort") && line.Contains('='))
+                return int.Parse(line.Substring(line.IndexOf('=') + 1).Trim());
+        }
+        return 10004;
+    }
+
+    static void Serve(TcpClient socket)
+    {
+        var stream = socket.GetStream();
+        try
+        {
+            if (script.TryGetProperty("onConnect", out var first)) Send(stream, first, null);
+            while (true)
+            {
+                var msg = ReadFrame(stream);
+                if (msg == null) break;
+                byte cmd = msg[0], param = msg.Length > 5 ? msg[5] : (byte)0;
+                Console.WriteLine("recv " + cmd + "," + param);
+                foreach (var rule in script.GetProperty("rules").EnumerateArray())
+                {
+                    var when = rule.GetProperty("when");
+                    if (when[0].GetInt32() == cmd && when[1].GetInt32() == param)
+                        Send(stream, rule.GetProperty("send"), msg);
+                }
+            }
+        }
+        catch (IOException) { }
+        catch (Exception e) { Console.Error.WriteLine(e); }
+        socket.Close();
+    }
+
+    // NetClient's framing: a 4-byte little-endian length, then the message.
+    static byte[] ReadFrame(Stream stream)
+    {
+        var head = ReadExactly(stream, 4);
+        return head == null ? null : ReadExactly(stream, BitConverter.ToInt32(head, 0));
+    }
+
+    static byte[] ReadExactly(Stream stream, int count)
+    {
+        var buf = new byte[count];
+        for (int got = 0; got < count;)
+        {
+            int n = stream.Read(buf, got, count - got);
+            if (n <= 0) return null;
+            got += n;
+        }
+        return buf;
+    }
+
+    static void Send(Stream stream, JsonElement messages, byte[] request)
+    {
+        foreach (var m in messages.EnumerateArray())
+        {
+            var cmd = (stNullClientCmd)Build(FindType(m.GetProperty("class").GetString()), m.TryGetProperty("set", out var set) ? set : default);
+            cmd.Pack();
+            if (m.TryGetProperty("append", out var tail)) Append(cmd.mData, tail);
+            var data = cmd.mData.ToArray();
+            bool reply = m.TryGetProperty("reply", out var r) && r.GetBoolean() && request != null;
+            uint stamp = reply ? BitConverter.ToUInt32(request, 6) : (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() & 0x7fffffff;
+            BitConverter.GetBytes(stamp).CopyTo(data, 6);
+            lock (stream)
+            {
+                stream.Write(BitConverter.GetBytes(data.Length), 0, 4);
+                stream.Write(data, 0, data.Length);
+            }
+        }
+    }
+
+    static void Append(List<byte> data, JsonElement values)
+    {
+        foreach (var v in values.EnumerateArray())
+        {
+            switch (v[0].GetString())
+            {
+                case "u8": data.Add((byte)v[1].GetInt32()); break;
+                case "u16": data.AddRange(BitConverter.GetBytes((ushort)v[1].GetInt32())); break;
+                case "u32": data.AddRange(BitConverter.GetBytes((uint)v[1].GetInt64())); break;
+                case "u64": data.AddRange(BitConverter.GetBytes((ulong)v[1].GetInt64())); break;
+                case "f32": data.AddRange(BitConverter.GetBytes((float)v[1].GetDouble())); break;
+                case "str":
+                    var text = new byte[v[1].GetInt32()];
+                    var utf8 = System.Text.Encoding.UTF8.GetBytes(v[2].GetString());
+                    Array.Copy(utf8, text, Math.Min(utf8.Length, text.Length - 1));
+                    data.AddRange(text);
+                    break;
+                default: throw new ArgumentException("unknown append type " + v[0]);
+            }
+        }
+    }
+
+    static Type FindType(string name)
+    {
+        var type = client.GetType(name.Replace('.', '+'));
+        if (type != null) return type;
+        var found = client.GetTypes().Where(t => t.Name == name).ToList();
+        if (found.Count != 1) throw new ArgumentException("no single client class named " + name);
+        return found[0];
+    }
+
+    static object Build(Type type, JsonElement set)
+    {
+        var obj = Activator.CreateInstance(type, true);
+        if (set.ValueKind != JsonValueKind.Object) return obj;
+        const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        foreach (var p in set.EnumerateObject())
+        {
+            var field = type.GetField(p.Name, all);
+            var prop = field == null ? type.GetProperty(p.Name, all) : null;
+            if (field == null && prop == null) throw new ArgumentException(type.Name + " has no member " + p.Name);
+            var memberType = field != null ? field.FieldType : prop.PropertyType;
+            if (prop != null && !prop.CanWrite && typeof(IList).IsAssignableFrom(memberType))
+            {
+                var list = (IList)prop.GetValue(obj);
+                foreach (var item in p.Value.EnumerateArray()) list.Add(Convert(memberType.GetGenericArguments()[0], item));
+                continue;
+            }
+            var value = Convert(memberType, p.Value);
+            if (field != null) field.SetValue(obj, value); else prop.SetValue(obj, value);
+        }
+        return obj;
+    }
+
+    static object Convert(Type type, JsonElement v)
+    {
+        if (v.ValueKind == JsonValueKind.String && v.GetString() == "$port") return System.Convert.ChangeType(port, type);
+        if (type == typeof(string)) return v.GetString();
+        if (type.IsEnum) return Enum.ToObject(type, v.GetInt64());
+        if (type.IsPrimitive) return v.ValueKind == JsonValueKind.True || v.ValueKind == JsonValueKind.False
+            ? System.Convert.ChangeType(v.GetBoolean(), type) : System.Convert.ChangeType(v.GetDouble(), type);
+        if (type.IsArray)
+        {
+            var element = type.GetElementType();
+            if (element == typeof(byte) && v.ValueKind == JsonValueKind.String)
+                return System.Text.Encoding.UTF8.GetBytes(v.GetString());
+            var items = v.EnumerateArray().ToList();
+            var array = Array.CreateInstance(element, items.Count);
+            for (int i = 0; i < items.Count; i++) array.SetValue(Convert(element, items[i]), i);
+            return array;
+        }
+        if (typeof(IList).IsAssignableFrom(type))
+        {
+            var list = (IList)Activator.CreateInstance(type);
+            foreach (var item in v.EnumerateArray()) list.Add(Convert(type.GetGenericArguments()[0], item));
+            return list;
+        }
+        return Build(type, v);
+    }
+}
