@@ -31,6 +31,9 @@ public static class GameServer
     static int port;
     static readonly Assembly client = typeof(stNullClientCmd).Assembly;
 
+    /// <summary>Every (cmd, param) received, in order: what reached the server.</summary>
+    internal static readonly System.Collections.Concurrent.ConcurrentQueue<(byte cmd, byte param)> received = new System.Collections.Concurrent.ConcurrentQueue<(byte, byte)>();
+
     public static int Main(string[] args)
     {
         if (args.Length < 1)
@@ -38,19 +41,35 @@ public static class GameServer
             Console.Error.WriteLine("usage: GameServer <script.json> [setting.ini]");
             return 2;
         }
-        script = JsonDocument.Parse(File.ReadAllText(args[0])).RootElement;
-        port = ReadPort(args.Length > 1 ? args[1] : Path.Combine("data", "setting.ini"));
-        var listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
+        Start(File.ReadAllText(args[0]), ReadPort(args.Length > 1 ? args[1] : Path.Combine("data", "setting.ini")));
         Console.WriteLine("listening 127.0.0.1:" + port);
-        while (true)
-        {
-            var socket = listener.AcceptTcpClient();
-            new Thread(() => Serve(socket)) { IsBackground = true }.Start();
-        }
+        Thread.Sleep(Timeout.Infinite);
+        return 0;
     }
 
-    static int ReadPort(string ini)
+    /// <summary>Listens on 127.0.0.1:listenPort and answers from the script, on background threads.</summary>
+    internal static TcpListener Start(string scriptJson, int listenPort)
+    {
+        script = JsonDocument.Parse(scriptJson).RootElement;
+        port = listenPort;
+        var listener = new TcpListener(IPAddress.Loopback, port);
+        listener.Start();
+        new Thread(() =>
+        {
+            try
+            {
+                while (true)
+                {
+                    var socket = listener.AcceptTcpClient();
+                    new Thread(() => Serve(socket)) { IsBackground = true }.Start();
+                }
+            }
+            catch (SocketException) { } // stopped
+        }) { IsBackground = true }.Start();
+        return listener;
+    }
+
+    internal static int ReadPort(string ini)
     {
         string section = null;
         foreach (var raw in File.ReadAllLines(ini))
@@ -75,6 +94,7 @@ public static class GameServer
                 if (msg == null) break;
                 byte cmd = msg[0], param = msg.Length > 5 ? msg[5] : (byte)0;
                 Console.WriteLine("recv " + cmd + "," + param);
+                received.Enqueue((cmd, param));
                 foreach (var rule in script.GetProperty("rules").EnumerateArray())
                 {
                     var when = rule.GetProperty("when");

@@ -13,7 +13,7 @@ using UnityEngine.Audio;
 /// Starts the client the way Unity would start its scene:
 ///   dotnet run --project stubs/Player [-- DATA_DIR]
 /// DATA_DIR (default: the first data/ folder holding setting.ini found from the current directory upwards) becomes
-/// Application.dataPath, Application.persistentDataPath and GlobalBehaviour.GameRootPath.
+/// Application.dataPath and GlobalBehaviour.GameRootPath; PlayerPrefs are kept under the user's application data.
 /// Each line of standard input is one key press: a KeyCode name (DownArrow, Return, Escape, F1, B ...), optionally with
 /// Alt+, Ctrl+ and Shift+ before it (Alt+B). While an input box is open, a line is the text typed into it and then
 /// submitted with Return; the line "Escape" cancels it. End of input ends the program after a few more frames.
@@ -40,7 +40,8 @@ static class Program
             return 1;
         }
         Application.dataPath = dataDir;
-        Application.persistentDataPath = dataDir;
+        // As Unity's, outside the game's folder: the user's application data.
+        Application.persistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Dreamland");
         GlobalBehaviour.GameRootPath = dataDir + "/";
 
         CreateScene();
@@ -57,13 +58,8 @@ static class Program
             {
                 Schedule(line.Trim());
             }
-            if (frameActions.Count > 0)
-            {
-                frameActions.Dequeue()();
-            }
-
             double now = clock.Elapsed.TotalSeconds;
-            FrameLoop.Step((float)(now - last));
+            RunFrame((float)(now - last));
             last = now;
 
             if (endOfInput && lines.IsEmpty && frameActions.Count == 0)
@@ -77,6 +73,17 @@ static class Program
         }
         Console.Error.Flush();
         return 0;
+    }
+
+    /// <summary>One frame: the next scheduled key action, then the engine's step. True while key actions wait.</summary>
+    internal static bool RunFrame(float deltaSeconds)
+    {
+        if (frameActions.Count > 0)
+        {
+            frameActions.Dequeue()();
+        }
+        FrameLoop.Step(deltaSeconds);
+        return frameActions.Count > 0;
     }
 
     /// <summary>The argument, else data/ beside the current directory or one of its parents.</summary>
@@ -95,7 +102,7 @@ static class Program
     }
 
     /// <summary>The scene's objects, as the scene file would place them: the dispatcher, the audio manager with its inspector fields, the root.</summary>
-    static void CreateScene()
+    internal static void CreateScene()
     {
         new GameObject("CEventMgr").AddComponent<CEventMgr>();
 
@@ -128,7 +135,7 @@ static class Program
     }
 
     /// <summary>Turns one line into actions, one per frame: modifiers down, key down, then the ups, then a few idle frames.</summary>
-    static void Schedule(string line)
+    internal static void Schedule(string line)
     {
         if (InputBoxOpen && line != "Escape")
         {

@@ -1,5 +1,6 @@
 /* Stand-in for the SapiInterface TTS engine (Windows SAPI): it writes each text it is asked to
-   speak to standard output, one line each. That line is what the player hears. */
+   speak to standard output, one line each. That line is what the player hears. A host that wants
+   the speech elsewhere (the tests) names a file with SapiStandInOutput. */
 #include <stdio.h>
 #include <stdint.h>
 #include <string.h>
@@ -8,23 +9,32 @@
 static int speed[TYPES], volume[TYPES] = {100, 100, 100, 100, 100, 100, 100, 100}, pitch[TYPES], nvda[TYPES];
 static char token[TYPES][64];
 
+static FILE *out;
+
+void SapiStandInOutput(const char *path)
+{
+    if (out && out != stdout) fclose(out);
+    out = path ? fopen(path, "a") : stdout;
+}
+
 static int valid(int type) { return type >= 0 && type < TYPES; }
 
 /* The text comes as UTF-16 (CharSet.Unicode); it is written as one UTF-8 line. */
 static void speak(const uint16_t *text)
 {
+    FILE *f = out ? out : stdout;
     for (; text && *text; text++) {
         uint32_t c = *text;
         if (c >= 0xD800 && c < 0xDC00 && text[1] >= 0xDC00 && text[1] < 0xE000)
             c = 0x10000 + ((c - 0xD800) << 10) + (*++text - 0xDC00);
         if (c == '\n' || c == '\r') c = ' ';
-        if (c < 0x80) putchar((int)c);
-        else if (c < 0x800) { putchar(0xC0 | c >> 6); putchar(0x80 | (c & 0x3F)); }
-        else if (c < 0x10000) { putchar(0xE0 | c >> 12); putchar(0x80 | (c >> 6 & 0x3F)); putchar(0x80 | (c & 0x3F)); }
-        else { putchar(0xF0 | c >> 18); putchar(0x80 | (c >> 12 & 0x3F)); putchar(0x80 | (c >> 6 & 0x3F)); putchar(0x80 | (c & 0x3F)); }
+        if (c < 0x80) fputc((int)c, f);
+        else if (c < 0x800) { fputc(0xC0 | c >> 6, f); fputc(0x80 | (c & 0x3F), f); }
+        else if (c < 0x10000) { fputc(0xE0 | c >> 12, f); fputc(0x80 | (c >> 6 & 0x3F), f); fputc(0x80 | (c & 0x3F), f); }
+        else { fputc(0xF0 | c >> 18, f); fputc(0x80 | (c >> 12 & 0x3F), f); fputc(0x80 | (c >> 6 & 0x3F), f); fputc(0x80 | (c & 0x3F), f); }
     }
-    putchar('\n');
-    fflush(stdout);
+    fputc('\n', f);
+    fflush(f);
 }
 
 /* The placeholder key that the client holds is not a key: the stand-in refuses it, as the engine would. */

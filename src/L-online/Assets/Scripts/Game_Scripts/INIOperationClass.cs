@@ -12,6 +12,8 @@ public class INIOperationClass
     private class IniFile
     {
         public List<string> lines = new List<string>();
+        /// <summary>读入时文件的修改时间，文件被别的程序改过后重新读入</summary>
+        public DateTime writeTime;
     }
 
     private static readonly Dictionary<string, IniFile> fileDict = new Dictionary<string, IniFile>();
@@ -19,10 +21,12 @@ public class INIOperationClass
     private static IniFile Load(string iniPath)
     {
         IniFile file;
-        if (!fileDict.TryGetValue(iniPath, out file))
+        DateTime writeTime = File.Exists(iniPath) ? File.GetLastWriteTimeUtc(iniPath) : DateTime.MinValue;
+        if (!fileDict.TryGetValue(iniPath, out file) || file.writeTime != writeTime)
         {
             file = new IniFile();
-            if (File.Exists(iniPath))
+            file.writeTime = writeTime;
+            if (writeTime != DateTime.MinValue)
             {
                 file.lines.AddRange(File.ReadAllLines(iniPath, Encoding.UTF8));
             }
@@ -123,6 +127,7 @@ public class INIOperationClass
                     Directory.CreateDirectory(dir);
                 }
                 File.WriteAllLines(iniPath, file.lines, new UTF8Encoding(false));
+                file.writeTime = File.GetLastWriteTimeUtc(iniPath);
             }
             catch (Exception e)
             {

@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The client as the program joins it: the Player host's scene and keyboard, the engine's frame loop,
+/// a copy of data/, and what the TTS stand-in speaks, read back from a file.
+/// </summary>
+public sealed class Client
+{
+    [DllImport("SapiInterface")]
+    static extern void SapiStandInOutput(string path);
+
+    const float Frame = 1f / 60f;
+    public readonly string DataDir;
+    readonly string speechFile;
+    int heard;
+
+    public Client(int serverPort = 10004)
+    {
+        FrameLoop.Reset();
+        DataDir = Path.Combine(Path.GetTempPath(), "dreamland-test-" + Guid.NewGuid().ToString("N"));
+        CopyDir(Path.Combine(RepoRoot(), "data"), DataDir);
+        var ini = Path.Combine(DataDir, "setting.ini");
+        File.WriteAllText(ini, File.ReadAllText(ini).Replace("ServerPort=10004", "ServerPort=" + serverPort));
+        Application.dataPath = DataDir;
+        Application.persistentDataPath = Path.Combine(DataDir, "prefs");
+        GlobalBehaviour.GameRootPath = DataDir + "/";
+        speechFile = Path.Combine(DataDir, "speech.txt");
+        SapiStandInOutput(speechFile);
+        Program.CreateScene();
+        Frames(5);
+    }
+
+    public static string RepoRoot() => typeof(Client).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
+        .Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
+
+    static void CopyDir(string from, string to)
+    {
+        foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.Copy(file, target);
+        }
+    }
+
+    public void Frames(int count)
+    {
+        for (int i = 0; i < count; i++) Program.RunFrame(Frame);
+    }
+
+    /// <summary>Each line as the Player takes it from standard input: a key (with Alt+/Ctrl+/Shift+) or the text of an open input box.</summary>
+    public void Press(params string[] lines)
+    {
+        foreach (var line in lines)
+        {
+            Program.Schedule(line);
+            while (Program.RunFrame(Frame)) { }
+        }
+    }
+
+    /// <summary>Runs frames until the client says something containing the text, or fails after a few seconds of frames.</summary>
+    public string WaitFor(string text, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            var line = Spoken().FirstOrDefault(l => l.Contains(text));
+            if (line != null) return line;
+            Program.RunFrame(Frame);
+            System.Threading.Thread.Sleep(1);
+        }
+        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard:\n" + string.Join("\n", Spoken()));
+    }
+
+    /// <summary>Everything spoken since the client started.</summary>
+    public List<string> Spoken() => File.Exists(speechFile) ? File.ReadAllLines(speechFile).ToList() : new List<string>();
+
+    /// <summary>What was spoken since the last call.</summary>
+    public List<string> Heard()
+    {
+        var all = Spoken();
+        var news = all.Skip(heard).ToList();
+        heard = all.Count;
+        return news;
+    }
+
+    /// <summary>A server message, as the network pump hands it on: the class's own Pack(), then the rest of the body where the class packs less than it unpacks.</summary>
+    public void Deliver(stNullClientCmd cmd, Action<List<byte>> body = null)
+    {
+        cmd.Pack();
+        body?.Invoke(cmd.mData);
+        var data = cmd.mData.ToArray();
+        data[9] &= 0x7f; // a push from the server, not an answer to a request
+        CEventMgr.GetInstance.HandleCommond(data);
+        Frames(2);
+    }
+}

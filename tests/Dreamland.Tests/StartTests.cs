@@ -1,0 +1,18 @@
+using Xunit;
+
+// The start: the Player's scene → GlobalBehaviour → the login screen, speaking; its menus by keyboard.
+public class StartTests
+{
+    [Fact]
+    public void StartReachesTheLoginScreenAndSpeaksEachFocus()
+    {
+        var client = new Client();
+        Assert.NotNull(GlobalBehaviour.GetInstance.GetUILayer<LoginLayer>());
+        Assert.Equal("账号输入框", client.Heard()[0]);
+
+        client.Press("DownArrow");
+        Assert.Contains("密码输入框", client.Heard());
+        client.Press("UpArrow");
+        Assert.Contains("账号输入框", client.Heard());
+    }
+}
