@@ -90,6 +90,31 @@ public sealed class Client
         return news;
     }
 
+    /// <summary>
+    /// Into the world as the server's messages carry a player there: the main user's data (RoleController.CreateRole
+    /// opens MainLayer), the map, and LOADMAPOK (MainLayer builds its menus, the role is enabled).
+    /// </summary>
+    public void EnterWorld(ushort level = 60, ushort mapID = 10, string mapName = "梦境城")
+    {
+        var main = new MapDataClientCmd.stMainUserMobileDataClientCmd();
+        main.data.dwUserID = 1001; main.data.dwUserTempID = 1001; main.data.level = level;
+        main.data.hp = main.data.maxhp = 1000; main.data.dwBodyID = 1;
+        Deliver(main, body => { for (int i = 0; i < 5; i++) CUtility.ushortToBytesList(0, body); });
+        Deliver(new MapDataClientCmd.stMapScreenSizeDataClientCmd(), body =>
+        {
+            CUtility.stringToBytesList(mapName, body, 32);
+            CUtility.ushortToBytesList(mapID, body);
+            CUtility.floatToBytesList(100f, body); CUtility.floatToBytesList(0f, body); CUtility.floatToBytesList(100f, body);
+            CUtility.uintToBytesList(0, body);
+            CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(1, body);
+            CUtility.uintToBytesList(0, body);
+            body.Add(0);
+        });
+        Frames(5);
+        Deliver(new MapDataClientCmd.stLoadMapOKDataUserCmd());
+        Frames(5);
+    }
+
     /// <summary>A server message, as the network pump hands it on: the class's own Pack(), then the rest of the body where the class packs less than it unpacks.</summary>
     public void Deliver(stNullClientCmd cmd, Action<List<byte>> body = null)
     {

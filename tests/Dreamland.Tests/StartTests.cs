@@ -16,3 +16,17 @@ public class StartTests
         Assert.Contains("账号输入框", client.Heard());
     }
 }
+
+public class WorldEntryTests
+{
+    [Fact]
+    public void MainUserDataAndLoadMapOkOpenTheMainScreen()
+    {
+        var client = new Client();
+        client.EnterWorld();
+        Assert.NotNull(RoleController.GetInstance);
+        Assert.NotNull(GlobalBehaviour.GetInstance.GetUILayer<MainLayer>());
+        Assert.Null(GlobalBehaviour.GetInstance.GetUILayer<LoginLayer>());
+        Assert.Equal(60, RoleController.GetInstance.level);
+    }
+}
