@@ -167,7 +167,19 @@ namespace UnityEngine
             AllowTrailingCommas = true,
             ReadCommentHandling = JsonCommentHandling.Skip,
             TypeInfoResolver = new DefaultJsonTypeInfoResolver { Modifiers = { UnityFieldsOnly } },
+            Converters = { new LenientString() },
         };
+        // Like Unity's, a string field whose JSON value is of another kind (an object, an array) keeps its default.
+        sealed class LenientString : System.Text.Json.Serialization.JsonConverter<string>
+        {
+            public override string Read(ref Utf8JsonReader reader, Type type, JsonSerializerOptions options)
+            {
+                if (reader.TokenType == JsonTokenType.String) return reader.GetString();
+                reader.Skip();
+                return null;
+            }
+            public override void Write(Utf8JsonWriter writer, string value, JsonSerializerOptions options) => writer.WriteStringValue(value);
+        }
         static void UnityFieldsOnly(JsonTypeInfo info)
         {
             if (info.Kind != JsonTypeInfoKind.Object) return;
