@@ -6,13 +6,20 @@
 // Script (JSON):
 // { "onConnect": [ message… ],
 //   "rules": [ { "when": [cmd, param], "send": [ message… ] }, … ] }
+// "when" may go on with [offset, byte] pairs that the request must hold too (e.g. [7, 2, [18, 0]]: a
+// stOp whose type byte is 0), for messages that share (cmd, param).
 // message: { "class": "LoginClientCmd.stLoginZoneListClientCmd", "set": { field: value, … },
 //            "append": [ ["u8", 1], ["u16", 2], ["u32", 3], ["f32", 1.5], ["str", 33, "text"] ], "reply": false }
 // Fields and properties are set by name; nested objects and arrays follow the field's type. Where a
 // class packs less than it unpacks (many server-to-client messages), "append" writes the rest of the
-// body after what Pack() wrote: little-endian numbers, strings as fixed-size NUL-padded UTF-8. The string
-// "$port" stands for the port the stand-in listens on. A message with "reply": true echoes the
-// request's timestamp (an answer to RequestServerYieldReturn); others carry the server's clock.
+// body after what Pack() wrote: little-endian numbers, strings as fixed-size NUL-padded UTF-8, and
+// ["req", offset, count]: bytes of the client message that the rule answers (e.g. a name it sent).
+// Where a class packs another layout than it unpacks, "body" (same entries) replaces what Pack() wrote
+// after the 10-byte header. The string "$port" stands for the port the stand-in listens on (also as a
+// number in "append"/"body"). A message with "reply": true echoes the request's timestamp (an answer to
+// RequestServerYieldReturn); others carry the server's clock. A protobuf message class (the client's
+// stProtobufClientCmd<T>, which packs only the header) given "set": { "protobuf": {…} } gets its body as
+// it unpacks it: a u16 length, then that message serialized with protobuf-net.
 // Every message received is written to standard output as "recv cmd,param".
 using System;
 using System.Collections;
@@ -33,6 +40,8 @@ public static class GameServer
 
     /// <summary>Every (cmd, param) received, in order: what reached the server.</summary>
     internal static readonly System.Collections.Concurrent.ConcurrentQueue<(byte cmd, byte param)> received = new System.Collections.Concurrent.ConcurrentQueue<(byte, byte)>();
+    /// <summary>Every message received, whole (header and body), in the same order.</summary>
+    internal static readonly System.Collections.Concurrent.ConcurrentQueue<byte[]> receivedMessages = new System.Collections.Concurrent.ConcurrentQueue<byte[]>();
 
     public static int Main(string[] args)
     {
@@ -65,6 +74,7 @@ public static class GameServer
                 }
             }
             catch (SocketException) { } // stopped
+            catch (InvalidOperationException) { } // stopped between two accepts
         }) { IsBackground = true }.Start();
         return listener;
     }
@@ -95,10 +105,12 @@ public static class GameServer
                 byte cmd = msg[0], param = msg.Length > 5 ? msg[5] : (byte)0;
                 Console.WriteLine("recv " + cmd + "," + param);
                 received.Enqueue((cmd, param));
+                receivedMessages.Enqueue(msg);
                 foreach (var rule in script.GetProperty("rules").EnumerateArray())
                 {
                     var when = rule.GetProperty("when");
-                    if (when[0].GetInt32() == cmd && when[1].GetInt32() == param)
+                    if (when[0].GetInt32() == cmd && when[1].GetInt32() == param
+                        && when.EnumerateArray().Skip(2).All(at => at[0].GetInt32() < msg.Length && msg[at[0].GetInt32()] == at[1].GetInt32()))
                         Send(stream, rule.GetProperty("send"), msg);
                 }
             }
@@ -133,7 +145,19 @@ public static class GameServer
         {
             var cmd = (stNullClientCmd)Build(FindType(m.GetProperty("class").GetString()), m.TryGetProperty("set", out var set) ? set : default);
             cmd.Pack();
-            if (m.TryGetProperty("append", out var tail)) Append(cmd.mData, tail);
+            if (set.ValueKind == JsonValueKind.Object && set.TryGetProperty("protobuf", out _))
+            {
+                var proto = new MemoryStream();
+                ProtoBuf.Serializer.NonGeneric.Serialize(proto, cmd.GetType().GetField("protobuf", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(cmd));
+                cmd.mData.AddRange(BitConverter.GetBytes((ushort)proto.Length));
+                cmd.mData.AddRange(proto.ToArray());
+            }
+            if (m.TryGetProperty("body", out var body))
+            {
+                cmd.mData.RemoveRange(10, cmd.mData.Count - 10);
+                Append(cmd.mData, body, request);
+            }
+            if (m.TryGetProperty("append", out var tail)) Append(cmd.mData, tail, request);
             var data = cmd.mData.ToArray();
             bool reply = m.TryGetProperty("reply", out var r) && r.GetBoolean() && request != null;
             uint stamp = reply ? BitConverter.ToUInt32(request, 6) : (uint)DateTimeOffset.UtcNow.ToUnixTimeSeconds() & 0x7fffffff;
@@ -146,16 +170,17 @@ public static class GameServer
         }
     }
 
-    static void Append(List<byte> data, JsonElement values)
+    static void Append(List<byte> data, JsonElement values, byte[] request)
     {
         foreach (var v in values.EnumerateArray())
         {
             switch (v[0].GetString())
             {
-                case "u8": data.Add((byte)v[1].GetInt32()); break;
-                case "u16": data.AddRange(BitConverter.GetBytes((ushort)v[1].GetInt32())); break;
-                case "u32": data.AddRange(BitConverter.GetBytes((uint)v[1].GetInt64())); break;
-                case "u64": data.AddRange(BitConverter.GetBytes((ulong)v[1].GetInt64())); break;
+                case "u8": data.Add((byte)Number(v[1])); break;
+                case "u16": data.AddRange(BitConverter.GetBytes((ushort)Number(v[1]))); break;
+                case "u32": data.AddRange(BitConverter.GetBytes((uint)Number(v[1]))); break;
+                case "u64": data.AddRange(BitConverter.GetBytes((ulong)Number(v[1]))); break;
+                case "req": data.AddRange(request.Skip(v[1].GetInt32()).Take(v[2].GetInt32())); break;
                 case "f32": data.AddRange(BitConverter.GetBytes((float)v[1].GetDouble())); break;
                 case "str":
                     var text = new byte[v[1].GetInt32()];
@@ -167,6 +192,8 @@ public static class GameServer
             }
         }
     }
+
+    static long Number(JsonElement v) => v.ValueKind == JsonValueKind.String && v.GetString() == "$port" ? port : v.GetInt64();
 
     static Type FindType(string name)
     {

@@ -15,7 +15,8 @@ using UnityEngine.Audio;
 /// DATA_DIR (default: the first data/ folder holding setting.ini found from the current directory upwards) becomes
 /// Application.dataPath and GlobalBehaviour.GameRootPath; PlayerPrefs are kept under the user's application data.
 /// Each line of standard input is one key press: a KeyCode name (DownArrow, Return, Escape, F1, B ...), optionally with
-/// Alt+, Ctrl+ and Shift+ before it (Alt+B). While an input box is open, a line is the text typed into it and then
+/// Alt+, Ctrl+ and Shift+ before it (Alt+B). Hold+ puts a key down and leaves it held, Release+ lifts it: Hold+F1 holds F1 until
+/// the line Release+F1 arrives. While an input box is open, a line is the text typed into it and then
 /// submitted with Return; the line "Escape" cancels it. End of input ends the program after a few more frames.
 /// Standard output carries only what is spoken (written by the TTS stand-in); logs go to standard error.
 /// </summary>
@@ -113,7 +114,13 @@ static class Program
             .SetValue(audio, audioObj.AddComponent<AudioSource>());
 
         new GameObject("GlobalBehaviour").AddComponent<GlobalBehaviour>();
+
+        // The notice host that NoticeLayer and CollectLayer name is reached where [Normal] NoticeHost of setting.ini points (the web site stand-in).
+        string noticeHost = INIOperationClass.INIGetStringValue(GamePrefs.iniPath, "Normal", "NoticeHost", "");
+        WWW.MapUrl = url => noticeHost.Length > 0 && url.StartsWith(NoticeStorage) ? noticeHost + url.Substring(NoticeStorage.Length) : url;
     }
+
+    const string NoticeStorage = "https://notice-storage.example/";
 
     static void ReadInput()
     {
@@ -148,10 +155,13 @@ static class Program
             var modifiers = new List<KeyCode>();
             string[] parts = line.Split('+');
             KeyCode key;
+            bool hold = false, release = false;
             for (int i = 0; i < parts.Length - 1; i++)
             {
                 switch (parts[i].Trim().ToLowerInvariant())
                 {
+                    case "hold": hold = true; break;
+                    case "release": release = true; break;
                     case "alt": modifiers.Add(KeyCode.LeftAlt); break;
                     case "ctrl": modifiers.Add(KeyCode.LeftControl); break;
                     case "shift": modifiers.Add(KeyCode.LeftShift); break;
@@ -164,12 +174,18 @@ static class Program
                 Console.Error.WriteLine("[Player] unknown key: " + line);
                 return;
             }
-            if (modifiers.Count > 0)
+            if (modifiers.Count > 0 && !release)
             {
                 frameActions.Enqueue(() => { foreach (var m in modifiers) Input.QueueKeyDown(m); });
             }
-            frameActions.Enqueue(() => Input.QueueKeyDown(key));
-            frameActions.Enqueue(() => { Input.QueueKeyUp(key); foreach (var m in modifiers) Input.QueueKeyUp(m); });
+            if (!release)
+            {
+                frameActions.Enqueue(() => Input.QueueKeyDown(key));
+            }
+            if (!hold)
+            {
+                frameActions.Enqueue(() => { Input.QueueKeyUp(key); foreach (var m in modifiers) Input.QueueKeyUp(m); });
+            }
         }
         for (int i = 0; i < GapFrames; i++)
         {

@@ -303,6 +303,7 @@ namespace UnityEngine
                 foreach (var mb in frame) if (mb.started && Scene.Live(mb)) Scene.Call(mb, Scene.FixedUpdate);
                 Time.deltaTime = deltaSeconds;
             }
+            Triggers.Step();
             foreach (var mb in frame) if (mb.started && Scene.Live(mb)) Scene.Call(mb, Scene.Update);
             foreach (var co in Scene.coroutines.ToArray()) if (!co.done && Scene.Ready(co)) Scene.Advance(co);
             foreach (var agent in Scene.behaviours.OfType<AI.NavMeshAgent>().ToArray()) agent.Tick(deltaSeconds);
@@ -324,6 +325,7 @@ namespace UnityEngine
             Scene.behaviours.Clear();
             Scene.coroutines.Clear();
             Scene.pendingDestroys.Clear();
+            Triggers.Clear();
             Time.time = Time.deltaTime = 0f;
             Time.frameCount = 0;
             fixedTime = 0f;

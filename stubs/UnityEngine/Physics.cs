@@ -1,5 +1,9 @@
-// Stand-in for the Unity engine: physics and navigation as plain stand-ins (no colliders are hit, paths are straight lines).
+// Stand-in for the Unity engine: physics and navigation as plain stand-ins (no colliders are hit, paths are straight lines;
+// trigger volumes tell when a character controller enters or leaves them).
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -10,6 +14,71 @@ namespace UnityEngine
         {
             hitInfo = default;
             return false;
+        }
+    }
+
+    /// <summary>
+    /// Trigger volumes, once a frame after the physics step: a CharacterController whose position enters or leaves an
+    /// enabled trigger collider's box (axis-aligned, rotation ignored) sends OnTriggerEnter/OnTriggerExit(Collider other)
+    /// to the scripts of both objects, as Unity does.
+    /// </summary>
+    internal static class Triggers
+    {
+        static readonly HashSet<(Collider trigger, CharacterController body)> inside = new HashSet<(Collider, CharacterController)>();
+
+        internal static void Clear() => inside.Clear();
+
+        internal static void Step()
+        {
+            var live = Scene.objects.Where(g => g.activeInHierarchy).ToList();
+            var bodies = live.SelectMany(g => g.components.OfType<CharacterController>()).Where(c => c.enabled).ToList();
+            var triggers = live.SelectMany(g => g.components.OfType<Collider>()).Where(c => c.isTrigger && c.enabled && !(c is CharacterController)).ToList();
+            foreach (var pair in inside.ToArray())
+            {
+                if (triggers.Contains(pair.trigger) && bodies.Contains(pair.body) && Contains(pair.trigger, pair.body.transform.position)) continue;
+                inside.Remove(pair);
+                Send(pair.trigger, pair.body, "OnTriggerExit");
+            }
+            foreach (var trigger in triggers)
+                foreach (var body in bodies)
+                    if (trigger.gameObject != body.gameObject && !inside.Contains((trigger, body)) && Contains(trigger, body.transform.position))
+                    {
+                        inside.Add((trigger, body));
+                        Send(trigger, body, "OnTriggerEnter");
+                    }
+        }
+
+        static bool Contains(Collider c, Vector3 point)
+        {
+            Vector3 center = Vector3.zero, size = new Vector3(1, 1, 1);
+            if (c is BoxCollider box) { center = box.center; size = box.size; }
+            else if (c is CapsuleCollider capsule) { center = capsule.center; size = new Vector3(1, capsule.height, 1); }
+            var scale = c.transform.localScale;
+            var at = c.transform.position + new Vector3(center.x * scale.x, center.y * scale.y, center.z * scale.z);
+            return Math.Abs(point.x - at.x) <= Math.Abs(size.x * scale.x) / 2 && Math.Abs(point.y - at.y) <= Math.Abs(size.y * scale.y) / 2
+                && Math.Abs(point.z - at.z) <= Math.Abs(size.z * scale.z) / 2;
+        }
+
+        static void Send(Collider trigger, CharacterController body, string message)
+        {
+            Call(trigger.gameObject, message, body);
+            Call(body.gameObject, message, trigger);
+        }
+
+        static void Call(GameObject target, string message, Collider other)
+        {
+            if (target == null || !target.activeInHierarchy) return;
+            foreach (var mb in target.components.OfType<MonoBehaviour>().ToArray())
+            {
+                for (var t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    var m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new[] { typeof(Collider) }, null);
+                    if (m == null) continue;
+                    try { m.Invoke(mb, new object[] { other }); }
+                    catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+                    break;
+                }
+            }
         }
     }
 
@@ -161,7 +230,8 @@ namespace UnityEngine.AI
         internal void Tick(float deltaTime)
         {
             if (m_Destroyed || !enabled || !gameObject.activeInHierarchy || isStopped || !hasPath) return;
-            float budget = Math.Min(speed * deltaTime, remainingDistance - stoppingDistance);
+            // As Unity's: it stops a little inside the stopping distance and keeps its path there.
+            float budget = Math.Min(speed * deltaTime, remainingDistance - stoppingDistance + StopInside);
             while (budget > 1e-6f && next < corners.Length)
             {
                 var from = transform.position;
@@ -172,7 +242,7 @@ namespace UnityEngine.AI
                 if (d <= budget) { transform.position = to; budget -= d; next++; }
                 else { transform.position = Vector3.MoveTowards(from, to, budget); budget = 0f; }
             }
-            if (remainingDistance <= stoppingDistance + 1e-3f) ResetPath();
         }
+        const float StopInside = 0.01f;
     }
 }

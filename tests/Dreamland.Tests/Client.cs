@@ -21,20 +21,47 @@ public sealed class Client
     readonly string speechFile;
     int heard;
 
-    public Client(int serverPort = 10004)
+    /// <summary>A new data folder (a copy of data/), or restartIn: the program started again on an earlier client's folder, with what it wrote there.</summary>
+    public Client(int serverPort = 10004, int webPort = 10080, string restartIn = null)
     {
+        NetClient.Close();
         FrameLoop.Reset();
-        DataDir = Path.Combine(Path.GetTempPath(), "dreamland-test-" + Guid.NewGuid().ToString("N"));
-        CopyDir(Path.Combine(RepoRoot(), "data"), DataDir);
+        DataDir = restartIn ?? Path.Combine(Path.GetTempPath(), "dreamland-test-" + Guid.NewGuid().ToString("N"));
         var ini = Path.Combine(DataDir, "setting.ini");
-        File.WriteAllText(ini, File.ReadAllText(ini).Replace("ServerPort=10004", "ServerPort=" + serverPort));
+        if (restartIn == null)
+        {
+            CopyDir(Path.Combine(RepoRoot(), "data"), DataDir);
+            File.WriteAllText(ini, File.ReadAllText(ini).Replace("ServerPort=10004", "ServerPort=" + serverPort).Replace("127.0.0.1:10080/", "127.0.0.1:" + webPort + "/"));
+        }
         Application.dataPath = DataDir;
         Application.persistentDataPath = Path.Combine(DataDir, "prefs");
         GlobalBehaviour.GameRootPath = DataDir + "/";
+        FreshStatics(); // after the folder is set: the settings read when GamePrefs starts come from this client's setting.ini
+        GamePrefs.iniPath = ini; // set once from GameRootPath when GamePrefs is first touched: this client's copy
         speechFile = Path.Combine(DataDir, "speech.txt");
         SapiStandInOutput(speechFile);
         Program.CreateScene();
         Frames(5);
+    }
+
+    /// <summary>
+    /// Each client starts as a new process would: the client's static fields back to their initial values. A type's
+    /// static initializer is run again directly (reflection would run it only once); types with a static constructor
+    /// of their own keep their state, since that constructor runs when the program first needs the type.
+    /// </summary>
+    static unsafe void FreshStatics()
+    {
+        const System.Reflection.BindingFlags statics = System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
+        foreach (var type in typeof(GlobalBehaviour).Assembly.GetTypes())
+        {
+            if (type.ContainsGenericParameters || (type.Attributes & System.Reflection.TypeAttributes.BeforeFieldInit) == 0) continue;
+            var fields = type.GetFields(statics).Where(f => !f.IsLiteral && !f.IsInitOnly).ToList();
+            if (fields.Count == 0) continue;
+            foreach (var field in fields)
+                field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            if (type.TypeInitializer != null)
+                ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
+        }
     }
 
     public static string RepoRoot() => typeof(Client).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
@@ -55,7 +82,7 @@ public sealed class Client
         for (int i = 0; i < count; i++) Program.RunFrame(Frame);
     }
 
-    /// <summary>Each line as the Player takes it from standard input: a key (with Alt+/Ctrl+/Shift+) or the text of an open input box.</summary>
+    /// <summary>Each line as the Player takes it from standard input: a key (with Alt+/Ctrl+/Shift+; Hold+/Release+ keep it down, lift it) or the text of an open input box.</summary>
     public void Press(params string[] lines)
     {
         foreach (var line in lines)

@@ -553,6 +553,42 @@ public class GlobalBehaviour : MonoBehaviour
         }
         if (cmd != null)
         {
+            //象棋与大话骰子的对局消息交给棋桌、酒桌（对局开始时data1为1表示自己执红/先手，骰子点数按字节放在data2）
+            switch ((RelationClientCmd.eHomeOp)cmd.op)
+            {
+                case RelationClientCmd.eHomeOp.eHomeOp_wantChess:
+                    ChessLayer.handleHomeHostWantChessWithMe(cmd.userID);
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_chessBegin:
+                    ChessLayer.OnStartChess(cmd.userID, cmd.build.data1 != 0);
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_chessMove:
+                    ChessLayer.handleChessMove(cmd.build.data1, cmd.build.data2);
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_chessGameOver:
+                    ChessLayer.staticHandleGameOver(cmd.userID);
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_chessQuit:
+                    ChessLayer.handleChessQuit();
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_wantDice:
+                    DiceLayer.handleHomeHostWantDiceWithMe(cmd.userID);
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_diceBegin:
+                    DiceLayer.OnStartDice(cmd.userID, cmd.build.data1 != 0, (byte)cmd.build.data2, (byte)(cmd.build.data2 >> 8), (byte)(cmd.build.data2 >> 16));
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_diceMove:
+                    DiceLayer.handleDiceMove((byte)cmd.build.data1, (byte)cmd.build.data2);
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_diceGameOver:
+                    DiceLayer.staticHandleGameOver(cmd.userID, (byte)cmd.build.data2, (byte)(cmd.build.data2 >> 8), (byte)(cmd.build.data2 >> 16));
+                    return;
+                case RelationClientCmd.eHomeOp.eHomeOp_wantChessReply:
+                case RelationClientCmd.eHomeOp.eHomeOp_wantDiceReply:
+                case RelationClientCmd.eHomeOp.eHomeOp_diceQuit:
+                    //对方的回复与离开由对局开始、结束消息告知
+                    return;
+            }
             if (info.homeBuild == null)
             {
                 info.homeBuild = new List<RelationClientCmd.stHomeBuild>();
@@ -564,6 +600,26 @@ public class GlobalBehaviour : MonoBehaviour
                 info.homeBuild.Add(cmd.build);
             }
             info.num = (byte)info.homeBuild.Count;
+        }
+        //家具处的家园建筑Npc：古筝(111)带上GuZheng，弹奏主人保存的曲谱(家具的value为曲谱位：1高级歌曲，2低级歌曲)
+        foreach (RelationClientCmd.stHomeBuild build in info.homeBuild)
+        {
+            if (build.id != 111)
+            {
+                continue;
+            }
+            NpcController npc = NpcController.ExecAllNpc(x => !(x.dataId == 2290 && (uint)x.transform.position.x == (uint)build.x && (uint)x.transform.position.z == (uint)build.z));
+            if (npc == null)
+            {
+                continue;
+            }
+            GuZheng zither = npc.GetComponent<GuZheng>();
+            if (zither == null)
+            {
+                zither = npc.gameObject.AddComponent<GuZheng>();
+            }
+            zither.value = (byte)build.value;
+            mapRegionDict["GuZheng" + npc.id] = npc.gameObject;
         }
         foreach (GameObject region in mapRegionDict.Values)
         {

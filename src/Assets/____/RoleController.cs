@@ -93,7 +93,7 @@ public partial class RoleController : FightRole
         en += distance + " meters ";
 
         //方位
-        float angle = Vector3.SignedAngle(Vector3.forward, new Vector3(target.x - transform.position.x, transform.position.y, target.z - transform.position.z), Vector3.up);
+        float angle = Vector3.SignedAngle(Vector3.forward, new Vector3(target.x - transform.position.x, 0, target.z - transform.position.z), Vector3.up);
         if (angle <= -175 || angle >= 175)
         {
             cn += "南";

@@ -7,19 +7,19 @@ public enum OBJECTTYPE
 }
 
 /// <summary>
-/// 代表货币的道具ID（按 DefineClientCmd.eMoneyType 编号）
+/// 代表货币的道具ID（ObjectBase 的道具ID，与 CUtility.GetMoneyIdByType 一致；GlobalData.GetItemNum 按道具ID查询）
 /// </summary>
 public enum ITEMTYPE
 {
-    ITEM_COIN_FINE = DefineClientCmd.eMoneyType.eMoneyType_xianBi,          // 仙币
-    ITEM_COIN_MY = DefineClientCmd.eMoneyType.eMoneyType_tongBao,           // 铜宝
-    SHOP_MONEY_XIANSHI = DefineClientCmd.eMoneyType.eMoneyType_xianShi,     // 仙石
-    SHOP_MONEY_SPIRIT = DefineClientCmd.eMoneyType.eMoneyType_lingShi,      // 灵石
-    DAOGUO_DOT = DefineClientCmd.eMoneyType.eMoneyType_daoGuo,              // 道果
-    XIAYI_DOT = DefineClientCmd.eMoneyType.eMoneyType_xiaYi,                // 侠义
-    Points_BGREWARD = DefineClientCmd.eMoneyType.eMoneyType_battleHonor,    // 战场荣誉
-    TILI_DOT = DefineClientCmd.eMoneyType.eMoneyType_huoLi,                 // 活力
-    SOUL_DOT = DefineClientCmd.eMoneyType.eMoneyType_genGu,                 // 根骨（灵魂）
+    ITEM_COIN_FINE = 665,           // 仙币
+    ITEM_COIN_MY = 669,             // 铜宝（通宝）
+    SHOP_MONEY_XIANSHI = 666,       // 仙石
+    SHOP_MONEY_SPIRIT = 668,        // 灵石
+    DAOGUO_DOT = 674,               // 道果
+    XIAYI_DOT = 670,                // 侠义
+    Points_BGREWARD = 676,          // 战场荣誉
+    TILI_DOT = 677,                 // 活力
+    SOUL_DOT = 681,                 // 根骨（灵魂）
 }
 
 /// <summary>

@@ -86,6 +86,12 @@ public class NetAutoConnect
     public void Login(ushort zone)
     {
         GlobalBehaviour.GetInstance.serverId = zone;
+        if (!NetClient.IsConnected)
+        {
+            //登录失败后连接已关闭：重新连接后用这个区登录
+            ReLogin();
+            return;
+        }
         ShowWaiting();
         NetClient.ClientSendCommand(new LoginClientCmd.stSessionKeyLoginClientCmd
         {

@@ -39,7 +39,7 @@ namespace Assets.Scripts.Framework.Event
             private int OperationTimeout = 15;
             private int NullificationCountDown;
 
-            internal static ServerInfoStruct ServerInfo;
+            internal static ServerInfoStruct ServerInfo = new ServerInfoStruct();
 
             internal int getCommandTimeout(CardKillClientCmd.CommandType command,
             CardKillClientCmd.ProcessInstanceType instance)

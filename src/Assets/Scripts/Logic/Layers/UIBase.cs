@@ -275,8 +275,9 @@ public class UIBase : MonoBehaviour
         }
         if (global.OnInputClose)
         {
-            //关闭输入框的回车
-            global.OnInputClose = false;
+            //关闭输入框的回车(松开时角色的回车点击 ExecuteCurListItemClick 也要跳过它，由它清除)
+            if (!Input.GetKey(KeyCode.Return) && !Input.GetKeyUp(KeyCode.Return))
+                global.OnInputClose = false;
             return;
         }
         if (Input.GetKey(KeyCode.LeftAlt) || Input.GetKey(KeyCode.RightAlt)

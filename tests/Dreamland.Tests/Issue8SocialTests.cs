@@ -1,0 +1,324 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Xunit;
+
+// Issue 8: the social, trade and economy screens, from the login screen through the server stand-in
+// (stubs/GameServer/issue8.json): each opens the way the code opens it, speaks the server's data, and its
+// action reaches the server; then the rules those actions rest on.
+public class Issue8SocialTests : IDisposable
+{
+    readonly int port;
+    readonly TcpListener server;
+    Client client;
+
+    public Issue8SocialTests()
+    {
+        while (GameServer.received.TryDequeue(out _)) { }
+        var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue8.json")), port);
+    }
+
+    public void Dispose()
+    {
+        NetClient.Close();
+        server.Stop();
+    }
+
+    /// <summary>From the login screen into the world with the script's role, and the friends, mails, tasks … the server sends on entering.</summary>
+    void EnterWorld()
+    {
+        client = new Client(port);
+        client.Press("Return", "tester", "DownArrow", "Return", "pw", "DownArrow", "DownArrow", "Return");
+        client.WaitFor("区，上次登录");
+        client.Press("Return");
+        client.WaitFor("角色列表");
+        client.Press("Return", "Return");
+        client.WaitFor("导航按钮");
+        Until(() => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
+        client.Heard();
+    }
+
+    void Until(Func<bool> condition)
+    {
+        for (int i = 0; i < 300 && !condition(); i++)
+        {
+            client.Frames(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        Assert.True(condition());
+    }
+
+    /// <summary>Whether the client sent a command of this class to the server (waiting a little for it to arrive).</summary>
+    bool Sent(Type command)
+    {
+        var cmd = (stNullClientCmd)Activator.CreateInstance(command, true);
+        for (int i = 0; i < 200; i++)
+        {
+            if (GameServer.received.Any(m => m.cmd == cmd.gsCmd && m.param == cmd.gsParam)) return true;
+            client.Frames(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        return false;
+    }
+
+    /// <summary>Runs frames until the client says something containing the text, counting only what it said since the last Heard().</summary>
+    void Hears(string text)
+    {
+        var news = new System.Collections.Generic.List<string>();
+        for (int i = 0; i < 300; i++)
+        {
+            news.AddRange(client.Heard());
+            if (news.Any(l => l.Contains(text))) return;
+            client.Frames(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news));
+    }
+
+    /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client has said the text (a server answer).</summary>
+    void Keys(string keys)
+    {
+        foreach (var key in keys.Split(' '))
+        {
+            if (key.StartsWith("?")) Hears(key.Substring(1));
+            else client.Press(key);
+        }
+    }
+
+    /// <summary>The server's answer to a visit of an NPC whose dialogue opens a window (quest 8800 in QuestElement.xml).</summary>
+    void VisitNpc(uint npc) => client.Deliver(new ItemClientCmd.stMobileVisitNpcTradeClientCmd(), body =>
+    {
+        CUtility.ushortToBytesList(8800, body);
+        body.Add((byte)QuestClientCmd.eQuestEvent.eQuestEvent_visit);
+        CUtility.uintToBytesList(npc, body);
+        CUtility.ushortToBytesList(1 << 1, body);
+    });
+
+    [Theory]
+    [InlineData("Alt+F", "好友列表，1人在线，共2人", "Return Return", typeof(ItemClientCmd.stSelectMainUserPropertyClientCmd), "林月如，等级58，神霄，女，称号无， 成就点数300")]
+    [InlineData("Alt+F", "好友列表", "Return Return ?成就点数300 DownArrow DownArrow DownArrow Return", typeof(ItemClientCmd.stRequestTradeClientCmd), "正在与林月如交易")]
+    [InlineData("Alt+N", "1，问候，无附件，来自林月如，2小时后到期", "DownArrow Return", typeof(MailAuctionClientCmd.stOpenMailClientCmd), "邮件内容，恭喜你达到60级")]
+    [InlineData("Alt+Q", "拜入师门", "DownArrow Return DownArrow DownArrow Return DownArrow Return", typeof(QuestClientCmd.stAbandonQuestClientCmd), null)]
+    [InlineData("Alt+R", "当前活跃度30，可领取一级活跃奖励", "Return Return", typeof(QuestClientCmd.stNewRequestQuestClientCmd), null)]
+    [InlineData("Alt+A", "每日充值奖励", "DownArrow DownArrow DownArrow DownArrow Return Return", typeof(ItemClientCmd.stGiveAwardTradeClientCmd), null)]
+    [InlineData("Alt+H", "等级排行", "Return", typeof(MapDataClientCmd.stReqPaiHangClientCmd), "我的排行2，等级60")]
+    [InlineData("Alt+S", "仙石商店，你拥有仙石2000", "Return ?金创药 DownArrow Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
+    [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "创建队伍", "Return", typeof(ChatClientCmd.stCreateNewTeamClientCmd), "队伍信息")]
+    [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return", typeof(UnionClientCmd.stReqUnionInfoListClientCmd), "青云门，5级，未申请，帮主云天河")]
+    [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return ?青云门 Return ?帮派按钮 Return ?进入帮派基地 DownArrow DownArrow DownArrow DownArrow DownArrow Return", typeof(UnionClientCmd.stReqApplyListClientCmd), null)]
+    public void MainScreenOpensSpeaksTheServersDataAndSends(string open, string first, string action, Type command, string answer)
+    {
+        EnterWorld();
+        Keys(open);
+        client.WaitFor(first);
+        Keys(action);
+        Assert.True(Sent(command), "not sent; heard:\n" + string.Join("\n", client.Spoken().Skip(16)));
+        if (answer != null) client.WaitFor(answer);
+    }
+
+    [Theory]
+    [InlineData(8801u, "神秘商人", "?金创药 Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
+    [InlineData(8802u, "回春丹", "Return DownArrow DownArrow DownArrow Return", typeof(ItemClientCmd.stComposeItemPropertyClientCmd), null)]
+    [InlineData(8803u, "逛摊按钮", "Return DownArrow Return", typeof(MailAuctionClientCmd.stQueryAuctionClientCmd), "金创药")]
+    [InlineData(8804u, "淘汰赛", "Return", typeof(MapDataClientCmd.stReqGambleListClientCmd), "景天 对决 雪见")]
+    [InlineData(8805u, "当前好友未选择", "Return DownArrow Return DownArrow Return 你好 DownArrow DownArrow DownArrow Return", typeof(RelationClientCmd.stQiaoQiaoHuaClinetCmd), null)]
+    [InlineData(8806u, "开始转换", "Return Return Return DownArrow Return DownArrow Return", typeof(MapDataClientCmd.stChangeProfessionClientCmd), null)]
+    [InlineData(8807u, null, "", typeof(UnionClientCmd.stUnionCangKuUpSetClientCmd), null)]
+    public void NpcWindowOpensSpeaksAndSends(uint npc, string first, string action, Type command, string answer)
+    {
+        EnterWorld();
+        VisitNpc(npc);
+        if (first != null) client.WaitFor(first);
+        if (action.Length > 0) Keys(action);
+        Assert.True(Sent(command), "not sent; heard:\n" + string.Join("\n", client.Spoken().Skip(16)));
+        if (answer != null) client.WaitFor(answer);
+    }
+
+    [Theory]
+    [InlineData("trade", "正在与林月如交易", "DownArrow DownArrow DownArrow Return", typeof(ItemClientCmd.stCommitTradeClientCmd))]
+    [InlineData("hongbao", "拆红包按钮", "Return", typeof(ChatClientCmd.stHongBaoGetClientCmd))]
+    [InlineData("lover", "你的仙侣正在召唤你，是否前往？", "DownArrow Return", typeof(MapDataClientCmd.stXianLvGoToClientCmd))]
+    public void ServerMessageOpensAScreenThatSends(string message, string first, string action, Type command)
+    {
+        EnterWorld();
+        switch (message)
+        {
+            case "trade":
+                client.Deliver(new ItemClientCmd.stBeginTradeClientCmd(), body => CUtility.stringToBytesList("林月如", body, 33));
+                break;
+            case "hongbao":
+                client.Deliver(new ChatClientCmd.stHongBaoListClientCmd(), body =>
+                {
+                    CUtility.uintToBytesList(9, body);
+                    CUtility.uintToBytesList(888, body);
+                    body.Add((byte)(3 << 3));                       // not grabbed yet, 仙石
+                    CUtility.ushortToBytesList(5, body);
+                    CUtility.ushortToBytesList(2, body);
+                    CUtility.uintToBytesList(0, body);
+                    body.Add(0);
+                    body.Add(0);
+                });
+                break;
+            case "lover":
+                client.Deliver(new MapDataClientCmd.stXianLvGoToClientCmd { op = 1 });
+                break;
+        }
+        client.WaitFor(first);
+        Keys(action);
+        Assert.True(Sent(command), "not sent; heard:\n" + string.Join("\n", client.Spoken().Skip(16)));
+    }
+
+    [Theory]
+    [InlineData(3, false)]
+    [InlineData(4, true)]
+    public void MailAttachmentsNeedRoomInTheBag(ushort bagSize, bool extracted)
+    {
+        EnterWorld();
+        client.Deliver(new ItemClientCmd.stStoreInfoNpcTradeClientCmd(), body => CUtility.ushortToBytesList(bagSize, body));
+        Keys("Alt+N ?1，问候 DownArrow Return ?邮件内容 DownArrow DownArrow DownArrow");
+        client.WaitFor("提取附件");
+        client.Heard();
+        Keys("Return");
+        Assert.Equal(extracted, Sent(typeof(MailAuctionClientCmd.stGetItemMailClientCmd)));
+        if (!extracted) Hears("背包不足，请使用包袱扩容或清理背包");
+    }
+
+    [Theory]
+    [InlineData("精炼石", "5", true, null)]
+    [InlineData("精炼石", "6", false, "购买数量大于今日可购买数量")]
+    [InlineData("金创药", "700", false, "仙石不足")]
+    [InlineData("金创药", "0", false, "购买数量必须在1-9999之间")]
+    public void ShopPurchasesKeepToTheLimitsAndThePurse(string goods, string count, bool bought, string refusal)
+    {
+        EnterWorld();
+        Keys("Alt+S Return ?金创药" + (goods == "精炼石" ? " DownArrow" : "") + " Return DownArrow Return");
+        client.Heard();
+        Keys(count + " DownArrow Return");
+        Assert.Equal(bought, Sent(typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd)));
+        if (refusal != null) Hears(refusal);
+    }
+
+    [Theory]
+    [InlineData(10, 2, 130, 120)]
+    [InlineData(34, 0, 102, 92)]
+    [InlineData(100, 4, 500, 420)]
+    [InlineData(1, 0, 3, 3)]
+    public void ShoppingCartTotalsAndTheFullCutDiscount(int salves, int stones, int total, int discounted)
+    {
+        EnterWorld();
+        // the server's activity list: the full-cut offer, and the pet-shop activity that puts shop 46 first in the mall
+        client.Deliver(new QuestClientCmd.stActivityInfoClientCmd(), body =>
+        {
+            CUtility.ushortToBytesList(2, body);
+            foreach (var (payType, npc) in new[] { (ItemClientCmd.eActivetyId.act_love_full_cut, 0), ((ItemClientCmd.eActivetyId)ActivityType.Pet, 46) })
+            {
+                CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList((ushort)npc, body); body.Add(0);
+                CUtility.stringToBytesList("", body, 33); body.Add(0);
+                CUtility.ushortToBytesList(0x7000, body); CUtility.ushortToBytesList(0, body);   // ends in 2029
+                CUtility.stringToBytesList("", body, 33); body.Add(0);
+                body.Add((byte)payType);
+            }
+        });
+        Keys("Alt+S ?限时满减商店 Return ");
+        Keys("?满减活动 DownArrow Return ?金创药 Return DownArrow Return " + salves + " ?添加成功");
+        if (stones > 0) Keys("Escape DownArrow Return DownArrow Return " + stones + " ?添加成功");
+        Keys("Escape Escape DownArrow Return ?购物车有" + (stones > 0 ? 2 : 1) + "种商品 End");
+        Hears("购买（总价" + total + "仙石，折后价" + discounted + "仙石）");
+        Keys("Return ?一键结算需要花费" + discounted + "仙石 Return");
+        Assert.True(Sent(typeof(ItemClientCmd.stShoppingCartBuyNpcTradeUserCmd)));
+    }
+
+    [Fact]
+    public void PlayerTradeAddRemoveLockAndConfirm()
+    {
+        EnterWorld();
+        Keys("Alt+F Return Return ?成就点数300 DownArrow DownArrow DownArrow Return ?正在与林月如交易");
+        uint me = RoleController.GetInstance.id;
+
+        // currency beyond what the player owns is refused; within it, it goes on the trade
+        Keys("DownArrow Return Return Return 600 DownArrow DownArrow Return ?你输入的数量已超出500");
+        Assert.False(Sent(typeof(ItemClientCmd.stAddObjectTradeClientCmd)));
+        Keys("Return Return 300 DownArrow DownArrow Return ?已将通宝更改为300");
+
+        // an item: 5 of the 20 salves, then taken off again
+        Keys("DownArrow Return DownArrow DownArrow Return ?金创药，20个 Return DownArrow Return Return 5 DownArrow DownArrow Return ?5个金创药已添加到交易物品");
+        Keys("Escape Escape UpArrow UpArrow Return ?已将金创药移除出交易物品");
+        Assert.True(Sent(typeof(ItemClientCmd.stRemoveObjectTradeClientCmd)));
+
+        // locked: nothing more can be added; once both sides are locked, the trade is confirmed
+        Keys("Escape DownArrow DownArrow Return");
+        Assert.True(Sent(typeof(ItemClientCmd.stCommitTradeClientCmd)));
+        client.Deliver(new ItemClientCmd.stCommitTradeClientCmd(), body => CUtility.uintToBytesList(2001, body));
+        Keys("?确认交易 Return ?你已确认交易");
+        client.Deliver(new ItemClientCmd.stFinishTradeClientCmd(), body => CUtility.uintToBytesList(2001, body));
+        Hears("交易已经完成");
+        Assert.Null(GlobalBehaviour.GetInstance.GetUILayer<PlayerTradeLayer>());
+    }
+
+    [Fact]
+    public void TeamLeaderIsGivenToAMemberAndAskedBack()
+    {
+        EnterWorld();
+        Keys("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return ?创建队伍 Return ?队伍信息 Return DownArrow ?林月如，等级58 Return");
+        Keys("?成就点数300 DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow ?升为队长 Return ?你确定将队员林月如升为队长吗 Return");
+        Assert.True(Sent(typeof(ChatClientCmd.stRequestChangeTeamLeaderClientCmd)));
+        Until(() => GlobalData.GetInstance.teamId == 2001);
+
+        // no longer the leader: the team screen offers to ask for the lead back, and asking reaches the server
+        while (GameServer.received.TryDequeue(out _)) { }
+        Keys("Escape Escape ?申请队长 Return ?你确定要申请成为队长吗 Return ?已提交申请");
+        Assert.True(Sent(typeof(ChatClientCmd.stRequestChangeTeamLeaderClientCmd)));
+    }
+
+    [Theory]
+    [InlineData(enumPosType.ePosTypeGeneral, enumPosType.ePosTypeGeneral, false, false)]
+    [InlineData(enumPosType.ePosTypeOfficer, enumPosType.ePosTypeGeneral, false, true)]
+    [InlineData(enumPosType.ePosTypePremier, enumPosType.ePosTypeOfficer, true, true)]
+    [InlineData(enumPosType.ePosTypePremier, enumPosType.ePosTypePremier, false, false)]
+    [InlineData(enumPosType.ePosTypeMaster, enumPosType.ePosTypePremier, true, true)]
+    public void GangPositionsDecideWhoMayPromoteAndExpel(enumPosType mine, enumPosType his, bool mayPromote, bool mayExpel)
+    {
+        EnterWorld();
+        client.Deliver(new UnionClientCmd.stUnionBaseInfoClientCmd(), body =>
+        {
+            CUtility.uintToBytesList(301, body);
+            CUtility.stringToBytesList("青云门", body, 32);
+            CUtility.stringToBytesList("云天河", body, 32);
+            body.AddRange(new byte[] { 5, 1, 1, 1, 1 });
+            CUtility.stringToBytesList("", body, 255);
+            for (int i = 0; i < 5; i++) CUtility.uintToBytesList(10, body);
+            CUtility.stringToBytesList("", body, 90);
+            body.Add(0);
+            CUtility.ulongToBytesList(0, body);
+        });
+        client.Deliver(new UnionClientCmd.stAllUnionMemberClientCmd(), body =>
+        {
+            CUtility.ushortToBytesList(2, body);
+            foreach (var (id, name, online, pos) in new[] { (1001u, "李逍遥", (byte)1, mine), (2002u, "阿奴", (byte)0, his) })
+            {
+                CUtility.uintToBytesList(id, body);
+                CUtility.stringToBytesList(name, body, 32);
+                body.Add(online);
+                body.Add((byte)(1 << (int)pos));                   // the position is a bit of byPower
+                body.Add(0);
+                CUtility.ushortToBytesList(2, body);
+                body.Add(0);
+                CUtility.ushortToBytesList(50, body);
+                for (int i = 0; i < 5; i++) CUtility.uintToBytesList(0, body);
+            }
+        });
+        Keys("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return ?进入帮派基地 DownArrow DownArrow ?帮派成员共2项 Return");
+        if (!client.Spoken().Last().StartsWith("阿奴")) Keys("DownArrow ?阿奴");
+        Keys("Return");
+        Until(() => GlobalBehaviour.GetInstance.GetUILayer<UserDetail>()?.baseMenu.menuList.Count > 0);
+        var menus = GlobalBehaviour.GetInstance.GetUILayer<UserDetail>().baseMenu.menuList.Select(m => m.name).ToList();
+        Assert.Contains("职位" + GlobalData.GetInstance.GetGangPosName(his), menus);
+        Assert.Equal(mayPromote, menus.Contains("设置成员职位"));
+        Assert.Equal(mayExpel, menus.Contains("请离帮派"));
+    }
+}
