@@ -89,6 +89,8 @@ public partial class RoleController : FightRole
     byte[] curListType = new byte[3];
     /// <summary>每个大类的最大小类</summary>
     byte[] largeTypeMax = new byte[] { 1, 4, 6 };
+    /// <summary>回车选择列表项(大类 4 为不在列表中，回车由界面菜单处理，见 ResetListLargeType)</summary>
+    public bool IsInList { get { return curListLargeType != 4; } }
 
     /// <summary>导航位、快捷消息的序号读法</summary>
     string[] navOrder = new string[] { "一", "二", "三", "四", "五", "六", "七", "八", "九", "十", "十一", "十二", "十三", "十四", "十五", "十六", "十七", "十八", "十九", "二十" };

@@ -13,7 +13,8 @@
 // Fields and properties are set by name; nested objects and arrays follow the field's type. Where a
 // class packs less than it unpacks (many server-to-client messages), "append" writes the rest of the
 // body after what Pack() wrote: little-endian numbers, strings as fixed-size NUL-padded UTF-8, and
-// ["req", offset, count]: bytes of the client message that the rule answers (e.g. a name it sent).
+// ["req", offset, count]: bytes of the client message that the rule answers (e.g. a name it sent), and
+// ["pb", "dreamland.ClientObjects", {…}]: a u16 length, then that protobuf message (set as "set" sets).
 // Where a class packs another layout than it unpacks, "body" (same entries) replaces what Pack() wrote
 // after the 10-byte header. The string "$port" stands for the port the stand-in listens on (also as a
 // number in "append"/"body"). A message with "reply": true echoes the request's timestamp (an answer to
@@ -188,6 +189,12 @@ public static class GameServer
                     Array.Copy(utf8, text, Math.Min(utf8.Length, text.Length - 1));
                     data.AddRange(text);
                     break;
+                case "pb": // ["pb", "dreamland.ClientObjects", {…}]: a u16 length, then that protobuf message
+                    var pb = new MemoryStream();
+                    ProtoBuf.Serializer.NonGeneric.Serialize(pb, Build(client.GetType(v[1].GetString()) ?? FindType(v[1].GetString()), v[2]));
+                    data.AddRange(BitConverter.GetBytes((ushort)pb.Length));
+                    data.AddRange(pb.ToArray());
+                    break;
                 default: throw new ArgumentException("unknown append type " + v[0]);
             }
         }
@@ -206,7 +213,11 @@ public static class GameServer
 
     static object Build(Type type, JsonElement set)
     {
-        var obj = Activator.CreateInstance(type, true);
+        // a class whose constructor has only optional parameters (e.g. stNebularVariable(byte idx = 255)) is made with their defaults
+        var optional = type.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+            .FirstOrDefault(c => c.GetParameters().Length > 0 && c.GetParameters().All(p => p.IsOptional));
+        var obj = type.IsValueType || type.GetConstructor(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null) != null || optional == null
+            ? Activator.CreateInstance(type, true) : optional.Invoke(optional.GetParameters().Select(p => p.DefaultValue).ToArray());
         if (set.ValueKind != JsonValueKind.Object) return obj;
         const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         foreach (var p in set.EnumerateObject())

@@ -40,7 +40,7 @@ public static class WebServer
         public long OrderNo; public int Diamonds; public double Amount; public long Created;
         public string Status = "unpaid";
     }
-    public class MoneyLog { public string UserId, RoleId; public byte MoneyType; public long Change, Remain; public string Reason; public long LogTime; }
+    public class MoneyLog { public string UserId, RoleId; public byte MoneyType; public long Change; public long LogTime; }
     public class Store
     {
         public int NextId = 1;
@@ -114,6 +114,7 @@ public static class WebServer
             }
             catch (SocketException) { } // stopped
             catch (ObjectDisposedException) { }
+            catch (InvalidOperationException) { } // stopped between two accepts
         }) { IsBackground = true }.Start();
         return listener;
     }
@@ -453,14 +454,13 @@ public static class WebServer
     // ---------- money log ----------
     static Response MoneyLogList(Request r) =>
         Json(new { list = store.MoneyLogs.Where(m => m.UserId == F(r, "UserId") && m.RoleId == F(r, "RoleId")).OrderByDescending(m => m.LogTime)
-            .Select(m => new { m.MoneyType, m.Change, m.Remain, m.Reason, m.LogTime }).ToList() });
+            .Select(m => new { m.MoneyType, m.Change, m.LogTime }).ToList() });
 
     static Response AddMoneyLog(Request r)
     {
         byte.TryParse(F(r, "MoneyType"), out byte type);
         long.TryParse(F(r, "Change"), out long change);
-        long.TryParse(F(r, "Remain"), out long remain);
-        store.MoneyLogs.Add(new MoneyLog { UserId = F(r, "UserId"), RoleId = F(r, "RoleId"), MoneyType = type, Change = change, Remain = remain, Reason = F(r, "Reason"), LogTime = DateTime.Now.Ticks });
+        store.MoneyLogs.Add(new MoneyLog { UserId = F(r, "UserId"), RoleId = F(r, "RoleId"), MoneyType = type, Change = change, LogTime = DateTime.Now.Ticks });
         Save();
         return Json(Ok());
     }

@@ -133,7 +133,7 @@ public sealed class Client
             CUtility.ushortToBytesList(mapID, body);
             CUtility.floatToBytesList(100f, body); CUtility.floatToBytesList(0f, body); CUtility.floatToBytesList(100f, body);
             CUtility.uintToBytesList(0, body);
-            CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(1, body);
+            CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); // quest, function, zone (0: on its own server, not cross-server)
             CUtility.uintToBytesList(0, body);
             body.Add(0);
         });

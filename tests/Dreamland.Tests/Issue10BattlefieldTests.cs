@@ -152,7 +152,7 @@ public class Issue10BattlefieldTests : IDisposable
         PressAndWait("DownArrow", "Return", "Return", "Return", "Return");
         Assert.Contains("成功升到2级", client.Heard());
 
-        client.Press("Escape", "Escape", "Escape", "DownArrow");
+        client.Press("Escape", "Escape", "DownArrow");
         Assert.Contains("技能点2，点击查看技能", client.Heard());
         client.Press("Return");
         Assert.Equal("雷霆击，1级，使用距离10米，使用间隔5秒，点击升级，对目标造成120%雷属性伤害", client.Heard().Last());

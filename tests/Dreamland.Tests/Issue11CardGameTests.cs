@@ -49,7 +49,6 @@ public class Issue11CardGameTests : IDisposable
         client.EnterWorld();
         NetClient.Connect("127.0.0.1", Port);
         for (int i = 0; i < 100 && !NetClient.IsConnected; i++) { client.Frames(1); System.Threading.Thread.Sleep(5); }
-        Console.Error.WriteLine("DBG state " + NetClient.CurState + " port " + Port);
         client.Heard();
         return client;
     }
@@ -108,8 +107,8 @@ public class Issue11CardGameTests : IDisposable
 
         client.Deliver(new CardKillClientCmd.stOp { type = 0, uint32_0 = 2002, uint32_1 = 2 });
         Assert.Null(GlobalBehaviour.GetInstance.GetUILayer<CardKillMain>());
-        var table = GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>();
-        Assert.Equal((2002, 4), (table.masterId, (int)table.seatNum));
+        var joined = GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>();
+        Assert.Equal((2002, 4), (joined.masterId, (int)joined.seatNum));
     }
 
     [Fact]
@@ -271,6 +270,7 @@ public class Issue11CardGameTests : IDisposable
     [InlineData(2, ".|^club", false)]
     [InlineData(1, ".|.|A", true)]
     [InlineData(3, ".|.|2~4", true)]
+    [InlineData(2, ".|.|~2", true)]
     [InlineData(3, ".|.|~2", false)]
     [InlineData(26, ".|.|J,Q,K", true)]
     [InlineData(9, "Jink#.|heart", true)]

@@ -25,8 +25,6 @@ public class Issue13ChatTests : IDisposable
         client.EnterWorld();
         NetClient.Connect("127.0.0.1", Port);
         for (int i = 0; i < 500 && !NetClient.IsConnected; i++) Thread.Sleep(2);
-        GlobalData.GetInstance.allChatDic.Clear();             // left by earlier tests in this process
-        GlobalData.GetInstance.privateSessionList.Clear();
         GameServer.received.Clear();
         client.Heard();
     }

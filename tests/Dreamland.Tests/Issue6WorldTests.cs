@@ -8,7 +8,6 @@ using Xunit;
 // messages in through CEventMgr, keys through the Player's Input, what the client sends caught by the server stand-in.
 public class Issue6WorldTests : IDisposable
 {
-    const int Port = 10606;
     const uint Me = 1001;
     readonly System.Net.Sockets.TcpListener server;
     readonly Client client;
@@ -16,10 +15,11 @@ public class Issue6WorldTests : IDisposable
     public Issue6WorldTests()
     {
         while (GameServer.received.TryDequeue(out _)) { }
-        server = GameServer.Start("{\"rules\": []}", Port);
+        while (GameServer.receivedMessages.TryDequeue(out _)) { }
+        server = GameServer.Start("{\"rules\": []}", 0);     // a free port: other test runs may hold fixed ones
         try
         {
-            client = new Client(Port);
+            client = new Client(((System.Net.IPEndPoint)server.LocalEndpoint).Port);
             NetAutoConnect.Instance.Connect();
             for (int i = 0; i < 300 && !NetClient.IsConnected; i++) { client.Frames(1); System.Threading.Thread.Sleep(1); }
             client.EnterWorld();
@@ -42,12 +42,17 @@ public class Issue6WorldTests : IDisposable
 
     RoleController Role => RoleController.GetInstance;
 
-    /// <summary>What reached the server since the last call, as "cmd,param".</summary>
+    /// <summary>The messages of the last Sent(), whole.</summary>
+    List<byte[]> sentMessages = new List<byte[]>();
+
+    /// <summary>What reached the server since the last call, as "cmd,param" (after a moment of frames for the loopback).</summary>
     List<string> Sent()
     {
-        client.Frames(3);
+        for (int i = 0; i < 20; i++) { client.Frames(1); System.Threading.Thread.Sleep(5); }
         var list = new List<string>();
         while (GameServer.received.TryDequeue(out var r)) list.Add(r.cmd + "," + r.param);
+        sentMessages.Clear();
+        while (GameServer.receivedMessages.TryDequeue(out var m)) sentMessages.Add(m);
         return list;
     }
 
@@ -70,6 +75,19 @@ public class Issue6WorldTests : IDisposable
         cmd.data.hp = cmd.data.maxhp = hp; cmd.data.level = 5;
         cmd.data.x = x; cmd.data.y = y; cmd.data.z = z;
         client.Deliver(cmd);
+    }
+
+    /// <summary>A pet added by the server (ADD_MAP_NPCPET: the NPC, then its pet data), its master a player.</summary>
+    void AddPet(uint tempId, uint dataId, float x, float z, uint master, string masterName)
+    {
+        var npc = new MapDataClientCmd.stMapNpcDataPos { dwMapNpcDataPosition = tempId, dwNpcDataID = dataId, hp = 300, maxhp = 300, level = 5, x = x, z = z };
+        client.Deliver(new MapDataClientCmd.stAddMapNpcPetMapScreenClientCmd(), body =>
+        {
+            npc.Pack(body);
+            CUtility.uintToBytesList(tempId, body); CUtility.stringToBytesList("", body, 32);
+            body.Add(0); CUtility.uintToBytesList(master, body); CUtility.stringToBytesList(masterName, body, 32);
+            body.Add((byte)MapDataClientCmd.petType.PET_TYPE_PET); CUtility.uintToBytesList(0, body);
+        });
     }
 
     /// <summary>Another player added by the server.</summary>
@@ -125,6 +143,8 @@ public class Issue6WorldTests : IDisposable
         var pos = Role.transform.position;
         Assert.True(pos.z > 100f && Math.Abs(pos.x - 100f) < 1e-3f, "W goes forward (north): " + pos);
         Assert.Contains("6,2", Sent());
+        var step = sentMessages.Last(m => m[0] == 6 && m[5] == 2);   // stUserMoveMoveClientCmd: temp id, direction, speed, x, y, z
+        Assert.Equal(new[] { pos.x, pos.z }, new[] { BitConverter.ToSingle(step, 17), BitConverter.ToSingle(step, 25) });
 
         client.Press("D", "B");
         Assert.True(Role.transform.position.x > 100f, "D goes right (east): " + Role.transform.position);
@@ -138,8 +158,8 @@ public class Issue6WorldTests : IDisposable
         Add(5001, 616, 105, 100);      // NPC
         Add(5002, 101, 103, 102);      // monsters
         Add(5003, 102, 90, 100);
-        Add(5004, 2001, 100, 104);     // pet
         AddPlayer(2002, "赵灵儿", 100, 96);
+        AddPet(5004, 2001, 100, 104, Me, "李逍遥");
         client.Frames(5);
 
         client.Press("V");
@@ -148,9 +168,10 @@ public class Issue6WorldTests : IDisposable
         Assert.Contains("1，野狼，生命500，上限500，5级，3米东偏北", client.Heard());
         client.Press("Tab");
         Assert.Contains("2，山贼，生命500，上限500，5级，10米西", client.Heard());
-        client.Press("Comma");
-        Assert.Contains(client.Heard(), s => s.StartsWith("1，赵灵儿") && s.Contains("4米南"));
-        Assert.Contains(PetController.petDict.Values, p => p.name == "灵狐");
+        client.Press("Comma", "Period");
+        var players = client.Heard();
+        Assert.Contains("1，赵灵儿，生命800，上限800，30级，鹤鸣，4米南", players);
+        Assert.Contains("2，灵狐属于李逍遥，生命300，上限300，4米北", players);
 
         client.Press("Tab", "Return");      // the list stays on 山贼; Return selects it
         Assert.Equal(5003u, Role.GetTarget().id);
@@ -169,6 +190,9 @@ public class Issue6WorldTests : IDisposable
 
         client.Press("J");
         Assert.Contains("18,5", Sent());
+        var attack = sentMessages.First(m => m[0] == 18 && m[5] == 5);  // stAttackMagicClientCmd: me, the target, the skill
+        Assert.Equal(5002u, BitConverter.ToUInt32(attack, 14));
+        Assert.InRange(BitConverter.ToUInt16(attack, 18), 1001, 1003);  // the normal attack, 1001 and its chained blows
 
         client.Heard();
         Hp(5002, 0, Me, -120, 380);
@@ -190,9 +214,8 @@ public class Issue6WorldTests : IDisposable
         Assert.Equal(100f, Role.transform.position.z);
 
         client.Heard();
-        client.Press("DownArrow");
-        var heard = client.Heard();
-        Assert.Contains("安全区复活按钮", heard);
+        client.Press("UpArrow");        // from 导航, the first button, up to the respawn buttons shown before it
+        Assert.Contains("安全区复活按钮", client.Heard());
         client.Press("Return");
         Assert.Contains("12,3", Sent());
 
@@ -219,8 +242,8 @@ public class Issue6WorldTests : IDisposable
     }
 
     [Theory]
-    [InlineData("E", "正东方")]
-    [InlineData("Q", "正西方")]
+    [InlineData("E", "东")]
+    [InlineData("Q", "西")]
     public void TurningSpeaksTheNewFacing(string key, string words)
     {
         client.Press(key);
@@ -237,26 +260,44 @@ public class Issue6WorldTests : IDisposable
         client.Frames(2);
         Assert.Equal(new uint[] { 5002, 5003 }, NpcController.showMonsterList.Select(m => m.id));
 
-        client.Press("Tab", "Tab", "Tab");
-        var heard = client.Heard();
-        Assert.Equal(new[] { "1，野狼", "2，山贼", "2，山贼" }, heard.Where(s => s.Contains("，")).Select(s => s.Substring(0, s.IndexOf('，', 2))));
+        client.Press("Tab", "Tab", "Tab");          // the last one stays at the end of the list
+        Assert.Equal(new[] { "1，野狼", "2，山贼", "2，山贼" }, client.Heard().Select(s => string.Join("，", s.Split('，').Take(2))));
 
-        Place(135, 0, 100, 60);         // the server moves the player: the far one comes into range, the others stay in 25 m
+        Place(135, 0, 100, 60);         // the server moves the player: 5003 is now 33 m away, 5004 5 m
         client.Frames(2);
-        Assert.Contains(NpcController.showMonsterList, m => m.id == 5004);
+        Assert.Equal(new uint[] { 5002, 5004 }, NpcController.showMonsterList.Select(m => m.id));
+    }
+
+    [Fact]
+    public void FlyingNeedsAnAircraftAndThenHAndGClimbAndSink()
+    {
+        var change = new PetClientCmd.stHorseChangeClientCmd();
+        client.Press("X", "H");
+        Assert.Contains("你未装备飞行器", client.Heard());
+        Assert.DoesNotContain(change.gsCmd + "," + change.gsParam, Sent());
+        Assert.Equal(0f, Role.transform.position.y);         // on land H does not climb
+
+        client.Deliver(new PetClientCmd.stHorseChangeClientCmd { areaType = 1, user = Me, movespeed = 80 });   // the server: flying
+        Assert.Equal(RoleController.MoveStateEnum.Fly, Role.MoveState);
+        client.Press("H", "H");
+        var y = Role.transform.position.y;
+        Assert.True(y > 0f, "H climbs: " + y);
+        client.Press("G");
+        Assert.True(Role.transform.position.y < y, "G sinks: " + Role.transform.position.y);
     }
 
     [Fact]
     public void StunStopsMovingAndTurningUntilItEnds()
     {
-        Buff(2, 1);                     // 眩晕 for a second
+        client.Frames(120);             // the refusals are spoken at most every 2 s of the game's clock
+        Buff(2, 3);                     // 眩晕 for 3 s
+        client.Press("E");
+        Assert.Contains("眩晕或冰冻状态无法转向", client.Heard());
         client.Press("W");
         Assert.Equal(100f, Role.transform.position.z);
         Assert.Contains("定身、眩晕、冰冻或死亡状态无法移动", client.Heard());
-        client.Press("E");
-        Assert.Contains("眩晕或冰冻状态无法转向", client.Heard());
 
-        client.Frames(70);
+        client.Frames(180);
         client.Press("W");
         Assert.True(Role.transform.position.z > 100f);
     }
@@ -275,5 +316,18 @@ public class Issue6WorldTests : IDisposable
         client.Frames(10);
         client.Press("K");
         Assert.DoesNotContain("18,5", Sent());   // 雷霆击 cools down for 5 s
+    }
+
+    [Fact]
+    public void ReturnGoesToWhatWasSpokenLastTheListedMonsterOrTheMainMenu()
+    {
+        Add(5002, 101, 103, 100);
+        client.Frames(2);
+        client.Press("Tab", "Return");          // the monster selected, 导航 (the focused button) not clicked
+        Assert.Equal(5002u, Role.GetTarget().id);
+        Assert.DoesNotContain(client.Heard(), s => s.StartsWith("常用导航"));
+
+        client.Press("DownArrow", "UpArrow", "Return");     // back in the menus: Return clicks 导航
+        Assert.Contains(client.Heard(), s => s.StartsWith("常用导航"));
     }
 }

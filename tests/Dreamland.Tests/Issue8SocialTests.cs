@@ -77,7 +77,7 @@ public class Issue8SocialTests : IDisposable
             client.Frames(1);
             System.Threading.Thread.Sleep(2);
         }
-        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news));
+        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news) + "\n---- all:\n" + string.Join("\n", client.Spoken().Skip(16)));
     }
 
     /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client has said the text (a server answer).</summary>
@@ -90,14 +90,17 @@ public class Issue8SocialTests : IDisposable
         }
     }
 
-    /// <summary>The server's answer to a visit of an NPC whose dialogue opens a window (quest 8800 in QuestElement.xml).</summary>
-    void VisitNpc(uint npc) => client.Deliver(new ItemClientCmd.stMobileVisitNpcTradeClientCmd(), body =>
+    /// <summary>
+    /// To one of the market's NPCs as the player goes there: V through the NPC list until it is spoken, Return (the player walks
+    /// up and the dialogue opens), then the dialogue's option (quest 50001's visit event for the NPC in QuestElement.xml).
+    /// </summary>
+    void TalkTo(string npc, string option)
     {
-        CUtility.ushortToBytesList(8800, body);
-        body.Add((byte)QuestClientCmd.eQuestEvent.eQuestEvent_visit);
-        CUtility.uintToBytesList(npc, body);
-        CUtility.ushortToBytesList(1 << 1, body);
-    });
+        for (int i = 0; i < 10 && !client.Heard().Any(l => l.Contains(npc)); i++) client.Press("V");
+        client.Press("Return");
+        Until(() => GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() != null);
+        Keys("DownArrow ?" + option + " Return");
+    }
 
     [Theory]
     [InlineData("Alt+F", "好友列表，1人在线，共2人", "Return Return", typeof(ItemClientCmd.stSelectMainUserPropertyClientCmd), "林月如，等级58，神霄，女，称号无， 成就点数300")]
@@ -110,7 +113,7 @@ public class Issue8SocialTests : IDisposable
     [InlineData("Alt+S", "仙石商店，你拥有仙石2000", "Return ?金创药 DownArrow Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "创建队伍", "Return", typeof(ChatClientCmd.stCreateNewTeamClientCmd), "队伍信息")]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return", typeof(UnionClientCmd.stReqUnionInfoListClientCmd), "青云门，5级，未申请，帮主云天河")]
-    [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return ?青云门 Return ?帮派按钮 Return ?进入帮派基地 DownArrow DownArrow DownArrow DownArrow DownArrow Return", typeof(UnionClientCmd.stReqApplyListClientCmd), null)]
+    [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return ?青云门 Return ?帮派按钮 Return ?进入帮派基地 DownArrow DownArrow DownArrow DownArrow DownArrow Return", typeof(UnionClientCmd.stReqApplyListClientCmd), "目前没有玩家申请加入帮派")]
     public void MainScreenOpensSpeaksTheServersDataAndSends(string open, string first, string action, Type command, string answer)
     {
         EnterWorld();
@@ -122,17 +125,17 @@ public class Issue8SocialTests : IDisposable
     }
 
     [Theory]
-    [InlineData(8801u, "神秘商人", "?金创药 Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
-    [InlineData(8802u, "回春丹", "Return DownArrow DownArrow DownArrow Return", typeof(ItemClientCmd.stComposeItemPropertyClientCmd), null)]
-    [InlineData(8803u, "逛摊按钮", "Return DownArrow Return", typeof(MailAuctionClientCmd.stQueryAuctionClientCmd), "金创药")]
-    [InlineData(8804u, "淘汰赛", "Return", typeof(MapDataClientCmd.stReqGambleListClientCmd), "景天 对决 雪见")]
-    [InlineData(8805u, "当前好友未选择", "Return DownArrow Return DownArrow Return 你好 DownArrow DownArrow DownArrow Return", typeof(RelationClientCmd.stQiaoQiaoHuaClinetCmd), null)]
-    [InlineData(8806u, "开始转换", "Return Return Return DownArrow Return DownArrow Return", typeof(MapDataClientCmd.stChangeProfessionClientCmd), null)]
-    [InlineData(8807u, null, "", typeof(UnionClientCmd.stUnionCangKuUpSetClientCmd), null)]
-    public void NpcWindowOpensSpeaksAndSends(uint npc, string first, string action, Type command, string answer)
+    [InlineData("神秘商人", "看看货物", "金创药, 价格3仙石 ，库存 0", "Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
+    [InlineData("巧匠", "制作物品", "回春丹", "Return DownArrow DownArrow DownArrow Return", typeof(ItemClientCmd.stComposeItemPropertyClientCmd), null)]
+    [InlineData("集市管事", "去集市", "逛摊按钮", "Return DownArrow Return", typeof(MailAuctionClientCmd.stQueryAuctionClientCmd), "金创药")]
+    [InlineData("英雄会主持", "英雄会竞猜", "淘汰赛", "Return", typeof(MapDataClientCmd.stReqGambleListClientCmd), "景天 对决 雪见")]
+    [InlineData("传信使", "给好友传悄悄话", "当前好友未选择", "Return DownArrow Return DownArrow Return 你好 DownArrow DownArrow DownArrow Return", typeof(RelationClientCmd.stQiaoQiaoHuaClinetCmd), null)]
+    [InlineData("门派长老", "转换门派", "开始转换", "Return Return Return DownArrow Return DownArrow Return", typeof(MapDataClientCmd.stChangeProfessionClientCmd), null)]
+    [InlineData("帮派仓库管理员", "打开帮派仓库", null, "", typeof(UnionClientCmd.stUnionCangKuUpSetClientCmd), null)]
+    public void NpcWindowOpensSpeaksAndSends(string npc, string option, string first, string action, Type command, string answer)
     {
         EnterWorld();
-        VisitNpc(npc);
+        TalkTo(npc, option);
         if (first != null) client.WaitFor(first);
         if (action.Length > 0) Keys(action);
         Assert.True(Sent(command), "not sent; heard:\n" + string.Join("\n", client.Spoken().Skip(16)));
@@ -185,7 +188,7 @@ public class Issue8SocialTests : IDisposable
         client.Heard();
         Keys("Return");
         Assert.Equal(extracted, Sent(typeof(MailAuctionClientCmd.stGetItemMailClientCmd)));
-        if (!extracted) Hears("背包不足，请使用包袱扩容或清理背包");
+        Hears(extracted ? "邮件附件提取成功" : "背包不足，请使用包袱扩容或清理背包");
     }
 
     [Theory]
@@ -238,19 +241,18 @@ public class Issue8SocialTests : IDisposable
     {
         EnterWorld();
         Keys("Alt+F Return Return ?成就点数300 DownArrow DownArrow DownArrow Return ?正在与林月如交易");
-        uint me = RoleController.GetInstance.id;
 
         // currency beyond what the player owns is refused; within it, it goes on the trade
         Keys("DownArrow Return Return Return 600 DownArrow DownArrow Return ?你输入的数量已超出500");
         Assert.False(Sent(typeof(ItemClientCmd.stAddObjectTradeClientCmd)));
-        Keys("Return Return 300 DownArrow DownArrow Return ?已将通宝更改为300");
+        Keys("Return 300 DownArrow DownArrow Return ?已将通宝更改为300");
 
         // an item: 5 of the 20 salves, then taken off again
         Keys("DownArrow Return DownArrow DownArrow Return ?金创药，20个 Return DownArrow Return Return 5 DownArrow DownArrow Return ?5个金创药已添加到交易物品");
-        Keys("Escape Escape UpArrow UpArrow Return ?已将金创药移除出交易物品");
+        Keys("Escape UpArrow UpArrow Return ?已将金创药移除出交易物品");
         Assert.True(Sent(typeof(ItemClientCmd.stRemoveObjectTradeClientCmd)));
 
-        // locked: nothing more can be added; once both sides are locked, the trade is confirmed
+        // locked by the player (the server echoes it) and then by the other side: the trade can be confirmed, and both confirmations end it
         Keys("Escape DownArrow DownArrow Return");
         Assert.True(Sent(typeof(ItemClientCmd.stCommitTradeClientCmd)));
         client.Deliver(new ItemClientCmd.stCommitTradeClientCmd(), body => CUtility.uintToBytesList(2001, body));
@@ -264,14 +266,16 @@ public class Issue8SocialTests : IDisposable
     public void TeamLeaderIsGivenToAMemberAndAskedBack()
     {
         EnterWorld();
-        Keys("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return ?创建队伍 Return ?队伍信息 Return DownArrow ?林月如，等级58 Return");
+        Keys("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return ?创建队伍 Return");
+        Until(() => GlobalData.GetInstance.teamMemberList.Count == 1);   // the server's two messages: the player leads, 林月如 joins
+        Keys("Return DownArrow ?林月如，等级58 Return");
         Keys("?成就点数300 DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow ?升为队长 Return ?你确定将队员林月如升为队长吗 Return");
         Assert.True(Sent(typeof(ChatClientCmd.stRequestChangeTeamLeaderClientCmd)));
         Until(() => GlobalData.GetInstance.teamId == 2001);
 
         // no longer the leader: the team screen offers to ask for the lead back, and asking reaches the server
         while (GameServer.received.TryDequeue(out _)) { }
-        Keys("Escape Escape ?申请队长 Return ?你确定要申请成为队长吗 Return ?已提交申请");
+        Keys("Escape DownArrow ?申请队长 Return ?你确定要申请成为队长吗 Return ?已提交申请");
         Assert.True(Sent(typeof(ChatClientCmd.stRequestChangeTeamLeaderClientCmd)));
     }
 
@@ -296,9 +300,8 @@ public class Issue8SocialTests : IDisposable
             body.Add(0);
             CUtility.ulongToBytesList(0, body);
         });
-        client.Deliver(new UnionClientCmd.stAllUnionMemberClientCmd(), body =>
+        client.Deliver(new UnionClientCmd.stAllUnionMemberClientCmd { size = 2 }, body =>
         {
-            CUtility.ushortToBytesList(2, body);
             foreach (var (id, name, online, pos) in new[] { (1001u, "李逍遥", (byte)1, mine), (2002u, "阿奴", (byte)0, his) })
             {
                 CUtility.uintToBytesList(id, body);

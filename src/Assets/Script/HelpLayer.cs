@@ -14,7 +14,7 @@ public class HelpLayer : UIBase
         {
             menu.onclick = () =>
             {
-                if (menu.menuList == null)
+                if (menu.IsEmpty)
                 {
                     string[] cs = content.Remove(0, 4).Split('-');
                     foreach (var c in cs)

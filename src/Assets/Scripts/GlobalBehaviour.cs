@@ -148,6 +148,16 @@ public class GlobalBehaviour : MonoBehaviour
 
         UpdateInput();
 
+        //F11 重复朗读最近一条提示(AudioManager.LastVoice：引导语音、消息播报等)
+        if (KeyInput.GetKeyDown(KeyCode.F11) && AudioManager.GetInstance != null)
+        {
+            string lastVoice = AudioManager.GetInstance.LastVoice;
+            if (!string.IsNullOrEmpty(lastVoice))
+            {
+                PlayTts(lastVoice, lastVoice);
+            }
+        }
+
         //网络消息
         NetClient.Update();
 

@@ -178,7 +178,7 @@ public class AudioManager : MonoBehaviour {
 
             case 2:
                 WeatherSoundVolume += 1;
-                GlobalBehaviour.GetInstance.PlayTts("音效音量" + weatherSoundVolume.ToString() + (weatherSoundVolume >= 10 ? "已最大" : ""), "The weather sound volume is " + weatherSoundVolume.ToString() + (weatherSoundVolume >= 10 ? ", and it is the max value" : ""));
+                GlobalBehaviour.GetInstance.PlayTts("天气音效音量" + weatherSoundVolume.ToString() + (weatherSoundVolume >= 10 ? "已最大" : ""), "The weather sound volume is " + weatherSoundVolume.ToString() + (weatherSoundVolume >= 10 ? ", and it is the max value" : ""));
                 PlayAudio("Sound/System/click", AudioManager.AudioType.twoweather);
                 break;
         }

@@ -309,6 +309,11 @@ public class UIBase : MonoBehaviour
         }
         else if (Input.GetKeyDown(KeyCode.Return))
         {
+            //角色在列表中(最后朗读的是列表项)时回车由角色选择列表项(ExecuteCurListItemClick)
+            if (IsRoleInList())
+            {
+                return;
+            }
             Menu item = GetFocusMenu();
             if (item != null && item.onhold != null)
             {
@@ -604,8 +609,19 @@ public class UIBase : MonoBehaviour
         FocusMenu(level.menuList[level.curIndex]);
     }
 
+    /// <summary>角色和界面同时接收按键(order 为 0 的界面)且角色的回车在列表上</summary>
+    private bool IsRoleInList()
+    {
+        return order == (byte)UIOrder.MainUI && RoleController.GetInstance != null && RoleController.GetInstance.IsInList;
+    }
+
     private void FocusMenu(Menu menu)
     {
+        //朗读界面菜单：角色的回车回到界面菜单
+        if (order == (byte)UIOrder.MainUI && RoleController.GetInstance != null)
+        {
+            RoleController.GetInstance.ResetListLargeType();
+        }
         if (menu.onfocus != null)
         {
             menu.onfocus();

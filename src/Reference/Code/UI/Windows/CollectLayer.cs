@@ -2,7 +2,7 @@ using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// 迷梦文集：游戏的文章合集，目录与各篇文章为公告服务器上的文本（与公告相同的格式：'★'前为中文，后为英文，每行一项）
+/// 迷梦文集：游戏的文章合集，放在公告服务器上，同历史公告：目录每行一篇文章的名字，文章为同名文本（'★'前为中文，后为英文，每行一项）
 /// </summary>
 public class CollectLayer : UIBase
 {
@@ -23,9 +23,7 @@ public class CollectLayer : UIBase
 
     static string[] GetLines(string text)
     {
-        string[] strs = text.Split('★');
-        string part = GlobalBehaviour.GetInstance.UseEnglish ? strs[strs.Length - 1] : strs[0];
-        return part.Split(new char[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
+        return text.Split(new char[] { '\n', '\r' }, System.StringSplitOptions.RemoveEmptyEntries);
     }
 
     /// <summary>
@@ -71,7 +69,7 @@ public class CollectLayer : UIBase
     /// </summary>
     IEnumerator GetArticle(Menu menu, string name)
     {
-        WWW w = new WWW(COLLECT_URL + System.Uri.EscapeDataString(name) + ".txt");
+        WWW w = new WWW(COLLECT_URL + name + ".txt");
         yield return w;
         DelAllMenu(menu);
         if (w.error != null)
@@ -79,7 +77,8 @@ public class CollectLayer : UIBase
             GlobalBehaviour.GetInstance.PlayTts("获取文章失败", "Get the article failure");
             yield break;
         }
-        foreach (string line in GetLines(w.text))
+        string[] strs = w.text.Split('★');
+        foreach (string line in GetLines(GlobalBehaviour.GetInstance.UseEnglish ? strs[strs.Length - 1] : strs[0]))
         {
             CreateMenu(line, line, menu);
         }

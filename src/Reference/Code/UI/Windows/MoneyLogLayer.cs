@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// 财富变动记录：服务器记录的货币变动（游戏中的操作约3到7分钟后才记录），从官网按账号和角色查询
+/// 财富变动记录：服务器记录的货币变动（游戏中的操作约3到7分钟后才记录），从官网按账号和角色查询：每条为时间、货币与变动数量
 /// </summary>
 public class MoneyLogLayer : UIBase
 {
@@ -52,8 +52,8 @@ public class MoneyLogLayer : UIBase
         foreach (MoneyLog log in ret.list)
         {
             string money = CUtility.GetStrMoney(log.MoneyType);
-            CreateMenu(string.Format("{0}，{1}{2}{3}，剩余{4}，{5}", log.LogTime2.ToString("yyyy年MM月dd日HH时mm分"), money, log.Change < 0 ? "减少" : "增加", Math.Abs(log.Change), log.Remain, log.Reason),
-                string.Format("{0}, {1} {2} {3}, remain {4}, {5}", log.LogTime2.ToString("yyyy/MM/dd HH:mm"), money, log.Change < 0 ? "decreased" : "increased", Math.Abs(log.Change), log.Remain, log.Reason));
+            CreateMenu(string.Format("{0}，{1}{2}{3}", log.LogTime2.ToString("yyyy年MM月dd日HH时mm分"), money, log.Change < 0 ? "减少" : "增加", Math.Abs(log.Change)),
+                string.Format("{0}, {1} {2} {3}", log.LogTime2.ToString("yyyy/MM/dd HH:mm"), money, log.Change < 0 ? "decreased" : "increased", Math.Abs(log.Change)));
         }
         FocusCurMenu();
     }
@@ -63,8 +63,6 @@ public class MoneyLogLayer : UIBase
     {
         public byte MoneyType;      // 货币类型（CUtility.GetStrMoney）
         public long Change;         // 变动数量，负数为减少
-        public long Remain;         // 变动后剩余
-        public string Reason;       // 变动原因
         public long LogTime;        // 记录时间（DateTime.Ticks）
 
         internal DateTime LogTime2 { get { return new DateTime(LogTime); } }
