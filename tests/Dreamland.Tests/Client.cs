@@ -121,7 +121,7 @@ public sealed class Client
     /// Into the world as the server's messages carry a player there: the main user's data (RoleController.CreateRole
     /// opens MainLayer), the map, and LOADMAPOK (MainLayer builds its menus, the role is enabled).
     /// </summary>
-    public void EnterWorld(ushort level = 60, ushort mapID = 10, string mapName = "梦境城")
+    public void EnterWorld(ushort level = 60, ushort mapID = 10, string mapName = "梦境城", ushort zone = 1)
     {
         var main = new MapDataClientCmd.stMainUserMobileDataClientCmd();
         main.data.dwUserID = 1001; main.data.dwUserTempID = 1001; main.data.level = level;
@@ -133,7 +133,7 @@ public sealed class Client
             CUtility.ushortToBytesList(mapID, body);
             CUtility.floatToBytesList(100f, body); CUtility.floatToBytesList(0f, body); CUtility.floatToBytesList(100f, body);
             CUtility.uintToBytesList(0, body);
-            CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); // quest, function, zone (0: on its own server, not cross-server)
+            CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(zone, body); // quest, function, zone (0: on its own server, not cross-server)
             CUtility.uintToBytesList(0, body);
             body.Add(0);
         });

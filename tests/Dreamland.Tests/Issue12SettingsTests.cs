@@ -52,7 +52,7 @@ public class Issue12SettingsTests : IDisposable
     void Start(string restartIn = null)
     {
         client = new Client(port, webPort, restartIn);
-        client.EnterWorld();
+        client.EnterWorld(zone: 0); // on the player's own server: gang creation and a player's details are refused cross-server
         GlobalBehaviour.GetInstance.account = "tester"; // as the login screen leaves it (the world is entered here by the server's messages alone)
         NetClient.Connect("127.0.0.1", port);
         for (int i = 0; i < 500 && !NetClient.IsConnected; i++) Thread.Sleep(2);

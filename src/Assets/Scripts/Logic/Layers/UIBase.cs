@@ -181,6 +181,8 @@ public class UIBase : MonoBehaviour
     /// <summary>DestroySelf 之后(对象在帧末销毁)不再接收按键</summary>
     private bool isClosing;
     private bool wasActiveOnClose;
+    /// <summary>朗读菜单焦点的帧</summary>
+    private int focusFrame = -1;
 
     /// <summary>当前所在的菜单层</summary>
     protected Menu ank
@@ -212,6 +214,14 @@ public class UIBase : MonoBehaviour
             KeyBoardEvent();
         }
         UpdateAlways();
+    }
+
+    void LateUpdate()
+    {
+        if (focusFrame == Time.frameCount && RoleController.GetInstance != null)
+        {
+            RoleController.GetInstance.ResetListLargeType();
+        }
     }
 
     void OnDestroy()
@@ -617,10 +627,11 @@ public class UIBase : MonoBehaviour
 
     private void FocusMenu(Menu menu)
     {
-        //朗读界面菜单：角色的回车回到界面菜单
+        //朗读界面菜单：角色的回车回到界面菜单(同一帧角色也朗读了列表时(Home/End)在帧末再回到菜单)
         if (order == (byte)UIOrder.MainUI && RoleController.GetInstance != null)
         {
             RoleController.GetInstance.ResetListLargeType();
+            focusFrame = Time.frameCount;
         }
         if (menu.onfocus != null)
         {
