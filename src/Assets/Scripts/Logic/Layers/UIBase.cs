@@ -324,6 +324,11 @@ public class UIBase : MonoBehaviour
             {
                 return;
             }
+            //界面上的回车：松开时角色的回车点击(ExecuteCurListItemClick)跳过它，界面因此关闭时也不会再选列表项
+            if (order != (byte)UIOrder.MainUI)
+            {
+                GlobalBehaviour.GetInstance.OnInputClose = true;
+            }
             Menu item = GetFocusMenu();
             if (item != null && item.onhold != null)
             {
