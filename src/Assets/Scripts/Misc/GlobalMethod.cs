@@ -16,16 +16,7 @@ public static class GlobalMethod
     /// </summary>
     public static string GetMD5WithString(string str)
     {
-        using (MD5 md5 = MD5.Create())
-        {
-            byte[] hash = md5.ComputeHash(Encoding.UTF8.GetBytes(str ?? string.Empty));
-            StringBuilder sb = new StringBuilder(hash.Length * 2);
-            foreach (byte b in hash)
-            {
-                sb.Append(b.ToString("x2"));
-            }
-            return sb.ToString();
-        }
+        return GamePrefs.StringEncryption.GetMD5_32(str ?? string.Empty, Encoding.UTF8);
     }
 
     /// <summary>
@@ -33,16 +24,7 @@ public static class GlobalMethod
     /// </summary>
     public static string EncryptData(string data)
     {
-        using (SHA256 sha = SHA256.Create())
-        {
-            byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(data ?? string.Empty));
-            StringBuilder sb = new StringBuilder(hash.Length * 2);
-            foreach (byte b in hash)
-            {
-                sb.Append(b.ToString("X2"));
-            }
-            return sb.ToString();
-        }
+        return System.Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(data ?? string.Empty)));
     }
 
     /// <summary>
