@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: audio (sources, clips, listener, settings, mixer); plain state, no sound is made.
+// Stand-in for the Unity engine: audio (sources, clips, listener, settings, mixer); plain state, no sound is made: a source that starts playing names its clip on standard error.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Audio;
 
@@ -38,7 +39,7 @@ namespace UnityEngine
         /// <summary>True from Play until Stop/Pause, or until a non-looping clip's length has passed.</summary>
         public bool isPlaying => m_Playing && m_Clip && (loop || Time.time <= m_StartTime + m_Clip.length);
         public void Play() => PlayDelayed(0f);
-        public void PlayDelayed(float delay) { m_Playing = m_Clip; m_StartTime = Time.time + delay; }
+        public void PlayDelayed(float delay) { m_Playing = m_Clip; m_StartTime = Time.time + delay; if (m_Playing) Console.Error.WriteLine("[Sound] " + m_Clip.name + (loop ? " (loop)" : "")); }
         public void Stop() => m_Playing = false;
         public void Pause() => m_Playing = false;
     }

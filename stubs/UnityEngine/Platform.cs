@@ -154,7 +154,7 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.ChineseSimplified;
         public static readonly List<string> openedUrls = new List<string>();
         public static bool isQuitting { get; internal set; }
-        public static void OpenURL(string url) { lock (openedUrls) openedUrls.Add(url); }
+        public static void OpenURL(string url) { lock (openedUrls) openedUrls.Add(url); Debug.Log("Application.OpenURL " + url); } // recorded and logged, nothing opened
         public static void Quit() { isQuitting = true; }
     }
 

@@ -159,6 +159,8 @@ public class Issue10BattlefieldTests : IDisposable
         PressAndWait("Return", "Return");
         Assert.True(Sent(61));
         Assert.Contains("技能升级成功", client.Heard());
+        client.Press("Escape", "Return");   // the server's battlefield data again (1 point left, 1011 at level 2) rebuilt the skills
+        Assert.Equal(new[] { "技能点1，点击查看技能", "雷霆击，2级，使用距离10米，使用间隔5秒，点击升级，对目标造成140%雷属性伤害" }, client.Heard());
 
         client.Press("Escape", "End", "Return", "DownArrow");
         Assert.Equal("确定", client.Heard().Last());

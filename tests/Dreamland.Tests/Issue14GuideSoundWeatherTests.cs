@@ -160,7 +160,7 @@ public class Issue14GuideSoundWeatherTests
         Assert.Equal(weather == 0 ? 0 : 7, AudioManager.GetInstance.WeatherID);
         if (weather != 0)
         {
-            var sound = AudioManager.GetInstance.gameObject.components.OfType<AudioSource>().Single(s => s.isPlaying && s.clip != null && s.clip.name == "3");
+            var sound = AudioManager.GetInstance.gameObject.components.OfType<AudioSource>().Single(s => s.isPlaying && s.clip != null && s.clip.name == "Audios/Sound/Weather/3");
             Assert.True(sound.loop);
             Assert.Equal("Master/Sound/NotStory/2D/Weather", sound.outputAudioMixerGroup.name);
         }

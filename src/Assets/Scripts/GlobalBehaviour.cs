@@ -478,7 +478,7 @@ public class GlobalBehaviour : MonoBehaviour
             else
             {
                 asset = (UnityEngine.Object)Activator.CreateInstance(typeof(T));
-                asset.name = assetName;
+                asset.name = bundlePath + "/" + assetName;
             }
             assetDict[key] = asset;
         }
