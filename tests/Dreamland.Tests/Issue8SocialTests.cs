@@ -110,7 +110,7 @@ public class Issue8SocialTests : IDisposable
     [InlineData("Alt+R", "当前活跃度30，可领取一级活跃奖励", "Return Return", typeof(QuestClientCmd.stNewRequestQuestClientCmd), null)]
     [InlineData("Alt+A", "每日充值奖励", "DownArrow DownArrow DownArrow DownArrow Return Return", typeof(ItemClientCmd.stGiveAwardTradeClientCmd), null)]
     [InlineData("Alt+H", "等级排行", "Return", typeof(MapDataClientCmd.stReqPaiHangClientCmd), "我的排行2，等级60")]
-    [InlineData("Alt+S", "仙石商店，你拥有仙石2000", "Return ?金创药 DownArrow Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
+    [InlineData("Alt+S DownArrow", "仙石商店，你拥有仙石2000", "Return ?金创药 DownArrow Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "创建队伍", "Return", typeof(ChatClientCmd.stCreateNewTeamClientCmd), "队伍信息")]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return", typeof(UnionClientCmd.stReqUnionInfoListClientCmd), "青云门，5级，未申请，帮主云天河")]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return ?青云门 Return ?帮派按钮 Return ?进入帮派基地 DownArrow DownArrow DownArrow DownArrow DownArrow Return", typeof(UnionClientCmd.stReqApplyListClientCmd), "目前没有玩家申请加入帮派")]
@@ -199,7 +199,7 @@ public class Issue8SocialTests : IDisposable
     public void ShopPurchasesKeepToTheLimitsAndThePurse(string goods, string count, bool bought, string refusal)
     {
         EnterWorld();
-        Keys("Alt+S Return ?金创药" + (goods == "精炼石" ? " DownArrow" : "") + " Return DownArrow Return");
+        Keys("Alt+S DownArrow Return ?金创药" + (goods == "精炼石" ? " DownArrow" : "") + " Return DownArrow Return");
         client.Heard();
         Keys(count + " DownArrow Return");
         Assert.Equal(bought, Sent(typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd)));
@@ -213,20 +213,7 @@ public class Issue8SocialTests : IDisposable
     [InlineData(1, 0, 3, 3)]
     public void ShoppingCartTotalsAndTheFullCutDiscount(int salves, int stones, int total, int discounted)
     {
-        EnterWorld();
-        // the server's activity list: the full-cut offer, and the pet-shop activity that puts shop 46 first in the mall
-        client.Deliver(new QuestClientCmd.stActivityInfoClientCmd(), body =>
-        {
-            CUtility.ushortToBytesList(2, body);
-            foreach (var (payType, npc) in new[] { (ItemClientCmd.eActivetyId.act_love_full_cut, 0), ((ItemClientCmd.eActivetyId)ActivityType.Pet, 46) })
-            {
-                CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList(0, body); CUtility.ushortToBytesList((ushort)npc, body); body.Add(0);
-                CUtility.stringToBytesList("", body, 33); body.Add(0);
-                CUtility.ushortToBytesList(0x7000, body); CUtility.ushortToBytesList(0, body);   // ends in 2029
-                CUtility.stringToBytesList("", body, 33); body.Add(0);
-                body.Add((byte)payType);
-            }
-        });
+        EnterWorld();   // the server's activity list holds the full-cut offer and the pet-shop activity that puts shop 46 first in the mall
         Keys("Alt+S ?限时满减商店 Return ");
         Keys("?满减活动 DownArrow Return ?金创药 Return DownArrow Return " + salves + " ?添加成功");
         if (stones > 0) Keys("Escape DownArrow Return DownArrow Return " + stones + " ?添加成功");
@@ -252,13 +239,11 @@ public class Issue8SocialTests : IDisposable
         Keys("Escape UpArrow UpArrow Return ?已将金创药移除出交易物品");
         Assert.True(Sent(typeof(ItemClientCmd.stRemoveObjectTradeClientCmd)));
 
-        // locked by the player (the server echoes it) and then by the other side: the trade can be confirmed, and both confirmations end it
+        // locked by the player (the server echoes it, and 林月如 locks hers): the trade can be confirmed, and both confirmations end it
         Keys("Escape DownArrow DownArrow Return");
         Assert.True(Sent(typeof(ItemClientCmd.stCommitTradeClientCmd)));
-        client.Deliver(new ItemClientCmd.stCommitTradeClientCmd(), body => CUtility.uintToBytesList(2001, body));
-        Keys("?确认交易 Return ?你已确认交易");
-        client.Deliver(new ItemClientCmd.stFinishTradeClientCmd(), body => CUtility.uintToBytesList(2001, body));
-        Hears("交易已经完成");
+        Keys("?确认交易 Return ?交易已经完成");
+        Assert.True(Sent(typeof(ItemClientCmd.stFinishTradeClientCmd)));
         Assert.Null(GlobalBehaviour.GetInstance.GetUILayer<PlayerTradeLayer>());
     }
 
