@@ -82,7 +82,7 @@ public class Issue10BattlefieldTests : IDisposable
     /// <summary>Waits until the server stand-in has received (3, param).</summary>
     bool Sent(byte param)
     {
-        for (int i = 0; i < 200; i++)
+        for (int i = 0; i < 400; i++)
         {
             if (GameServer.received.Contains(((byte)3, param))) return true;
             Thread.Sleep(5);

@@ -224,6 +224,44 @@ public class Issue6WorldTests : IDisposable
         Assert.Equal(new Vector3(120, 0, 90), Role.transform.position);
     }
 
+    [Fact]
+    public void CtrlGHangsUpStrikingTheNearestMonsterUntilPressedAgain()
+    {
+        Skills();
+        Add(5002, 101, 106, 100);
+        client.Frames(2);
+        client.Press("Ctrl+G");
+        Assert.Contains("开始挂机", client.Heard());
+        client.Frames(300);             // 5 s: walking up, then a blow each time the last one's action time is over
+        Assert.True(Sent().Count(s => s == "18,5") >= 2);
+
+        client.Press("Ctrl+G");
+        Assert.Contains("挂机结束", client.Heard());
+        client.Frames(200);
+        Assert.DoesNotContain("18,5", Sent());
+    }
+
+    [Fact]
+    public void AQuickUseKeyUsesTheBagItemPutOnItAndTheServersAnswerIsSpoken()
+    {
+        var bag = new dreamland.ClientObjects();
+        bag.objects.Add(new dreamland.ClientObject { qwThisID = 13, dwObjectID = 801, dwNum = 5, upgrade = 1 });   // 金创药 on quick-use key 1 (P)
+        var stream = new System.IO.MemoryStream();
+        ProtoBuf.Serializer.Serialize(stream, bag);
+        client.Deliver(new ItemClientCmd.stAddObjectListPropertyClientCmd(), body =>
+        {
+            body.Add(0); CUtility.ushortToBytesList((ushort)stream.Length, body); body.AddRange(stream.ToArray());
+        });
+        Hp(Me, 1, 5002, -500, 500);     // 金创药 only heals a wounded player
+
+        client.Press("P");
+        Assert.Contains("4,7", Sent());
+        Assert.Equal(13u, BitConverter.ToUInt32(sentMessages.Last(m => m[0] == 4 && m[5] == 7), 11));   // stUseObjectPropertyClientCmd: ret, the item's thisID
+        client.Heard();
+        client.Deliver(new ItemClientCmd.stUseObjectPropertyClientCmd { qwThisID = 13, dwNumber = 1, dwUserID = Me, itemID = 801 });
+        Assert.Contains("使用成功", client.Heard());
+    }
+
     // ---- the rules they rest on ----
 
     [Theory]
