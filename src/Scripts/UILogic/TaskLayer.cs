@@ -119,7 +119,7 @@ public class TaskLayer : UIBase
         }
         if (moveTargetIndex == -1)
         {
-            JumpMenu(baseMenu.menuList[baseMenu.curIndex]);
+            JumpMenu(baseMenu, true, false);
         }
         else
         {
