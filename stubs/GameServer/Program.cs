@@ -148,10 +148,7 @@ public static class GameServer
             cmd.Pack();
             if (set.ValueKind == JsonValueKind.Object && set.TryGetProperty("protobuf", out _))
             {
-                var proto = new MemoryStream();
-                ProtoBuf.Serializer.NonGeneric.Serialize(proto, cmd.GetType().GetField("protobuf", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(cmd));
-                cmd.mData.AddRange(BitConverter.GetBytes((ushort)proto.Length));
-                cmd.mData.AddRange(proto.ToArray());
+                CardKillClientCmd.ProtobufPack(cmd.GetType().GetField("protobuf", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(cmd), cmd.mData);
             }
             if (m.TryGetProperty("body", out var body))
             {
@@ -190,10 +187,7 @@ public static class GameServer
                     data.AddRange(text);
                     break;
                 case "pb": // ["pb", "dreamland.ClientObjects", {…}]: a u16 length, then that protobuf message
-                    var pb = new MemoryStream();
-                    ProtoBuf.Serializer.NonGeneric.Serialize(pb, Build(client.GetType(v[1].GetString()) ?? FindType(v[1].GetString()), v[2]));
-                    data.AddRange(BitConverter.GetBytes((ushort)pb.Length));
-                    data.AddRange(pb.ToArray());
+                    CardKillClientCmd.ProtobufPack(Build(client.GetType(v[1].GetString()) ?? FindType(v[1].GetString()), v[2]), data);
                     break;
                 default: throw new ArgumentException("unknown append type " + v[0]);
             }

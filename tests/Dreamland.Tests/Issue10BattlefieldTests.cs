@@ -67,16 +67,8 @@ public class Issue10BattlefieldTests : IDisposable
         talents.skill.Add(new dreamland.MobaMentalSkillClient { skill = new dreamland.MobaMentalSkill { id = 1, level = 1 }, need_money = 200 });
         talents.skill.Add(new dreamland.MobaMentalSkillClient { skill = new dreamland.MobaMentalSkill { id = 2, level = 0 }, need_money = 3000 });
         talents.skill.Add(new dreamland.MobaMentalSkillClient { skill = new dreamland.MobaMentalSkill { id = 3, level = 0 }, need_money = 500 });
-        client.Deliver(new MapDataClientCmd.stMobaMentalSkillClientCmd(), body => Proto(body, talents));
+        client.Deliver(new MapDataClientCmd.stMobaMentalSkillClientCmd(), body => CardKillClientCmd.ProtobufPack(talents, body));
         client.Deliver(new MapDataClientCmd.stSetTiliDataClientCmd { type = (byte)MapDataClientCmd.eSetUserData.eSetUserData_mobaGold, dwTili = 1500 });
-    }
-
-    static void Proto(System.Collections.Generic.List<byte> body, object message)
-    {
-        var stream = new MemoryStream();
-        ProtoBuf.Serializer.NonGeneric.Serialize(stream, message);
-        CUtility.ushortToBytesList((ushort)stream.Length, body);
-        body.AddRange(stream.ToArray());
     }
 
     /// <summary>Waits until the server stand-in has received (3, param).</summary>
@@ -130,7 +122,7 @@ public class Issue10BattlefieldTests : IDisposable
         list.user_hero.Add(new dreamland.UserHero { id = 1001 });
         list.user_hero.Add(new dreamland.UserHero { id = 1002, card_hero = 2 });
         client.Heard();
-        client.Deliver(new MapDataClientCmd.stMobaHeroSelectedListClientCmd(), body => Proto(body, list));
+        client.Deliver(new MapDataClientCmd.stMobaHeroSelectedListClientCmd(), body => CardKillClientCmd.ProtobufPack(list, body));
         Assert.Contains("请选择英雄", client.Heard());
 
         client.Press("DownArrow", "DownArrow");
@@ -139,7 +131,7 @@ public class Issue10BattlefieldTests : IDisposable
         Assert.True(Sent(5));
 
         list.user_hero[0].card_hero = 1; list.user_hero[0].confirmed = 1;
-        client.Deliver(new MapDataClientCmd.stMobaHeroSelectedListClientCmd(), body => Proto(body, list));
+        client.Deliver(new MapDataClientCmd.stMobaHeroSelectedListClientCmd(), body => CardKillClientCmd.ProtobufPack(list, body));
         Assert.Contains("李逍遥确认选择了神霄（男）", client.Heard());
         Assert.Null(GlobalBehaviour.GetInstance.GetUILayer<MobaSelectHeroLayer>());
     }
@@ -286,7 +278,7 @@ public class Issue10BattlefieldTests : IDisposable
         var talents = new dreamland.MobaMentalSkillsClient();
         talents.skill.Add(new dreamland.MobaMentalSkillClient { skill = new dreamland.MobaMentalSkill { id = 1, level = 2 } });
         talents.skill.Add(new dreamland.MobaMentalSkillClient { skill = new dreamland.MobaMentalSkill { id = 2, level = 0 }, need_money = 3000 });
-        client.Deliver(new MapDataClientCmd.stMobaMentalSkillClientCmd(), body => Proto(body, talents));
+        client.Deliver(new MapDataClientCmd.stMobaMentalSkillClientCmd(), body => CardKillClientCmd.ProtobufPack(talents, body));
         OpenBattlefieldScreen();
         client.Press("DownArrow");
         Assert.Equal("天赋总等级2，最高6，金币1500，2级初级天赋·强攻，点击查看天赋", client.Heard().Last());

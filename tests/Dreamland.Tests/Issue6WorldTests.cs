@@ -246,12 +246,7 @@ public class Issue6WorldTests : IDisposable
     {
         var bag = new dreamland.ClientObjects();
         bag.objects.Add(new dreamland.ClientObject { qwThisID = 13, dwObjectID = 801, dwNum = 5, upgrade = 1 });   // 金创药 on quick-use key 1 (P)
-        var stream = new System.IO.MemoryStream();
-        ProtoBuf.Serializer.Serialize(stream, bag);
-        client.Deliver(new ItemClientCmd.stAddObjectListPropertyClientCmd(), body =>
-        {
-            body.Add(0); CUtility.ushortToBytesList((ushort)stream.Length, body); body.AddRange(stream.ToArray());
-        });
+        client.Deliver(new ItemClientCmd.stAddObjectListPropertyClientCmd(), body => { body.Add(0); CardKillClientCmd.ProtobufPack(bag, body); });
         Hp(Me, 1, 5002, -500, 500);     // 金创药 only heals a wounded player
 
         client.Press("P");
