@@ -80,18 +80,8 @@ public static class GameServer
         return listener;
     }
 
-    internal static int ReadPort(string ini)
-    {
-        string section = null;
-        foreach (var raw in File.ReadAllLines(ini))
-        {
-            var line = raw.Trim();
-            if (line.StartsWith("[")) section = line.Trim('[', ']');
-            else if (section == "Normal" && line.StartsWith("ServerPort") && line.Contains('='))
-                return int.Parse(line.Substring(line.IndexOf('=') + 1).Trim());
-        }
-        return 10004;
-    }
+    /// <summary>[Normal] ServerPort of the client's setting.ini, read as GamePrefs.ServerPort reads it.</summary>
+    internal static int ReadPort(string ini) => int.Parse(INIOperationClass.INIGetStringValue(ini, "Normal", "ServerPort", "10004"));
 
     static void Serve(TcpClient socket)
     {
