@@ -129,6 +129,7 @@ public class Issue10BattlefieldTests : IDisposable
         Assert.Equal(new[] { "神霄（男）", "鹤鸣（男），1002已选择" }, client.Heard());
         client.Press("UpArrow", "Return");
         Assert.True(Sent(5));
+        client.WaitFor("李逍遥选择了神霄"); // the server's answer first: arriving later, it would open the choice again
 
         list.user_hero[0].card_hero = 1; list.user_hero[0].confirmed = 1;
         client.Deliver(new MapDataClientCmd.stMobaHeroSelectedListClientCmd(), body => CardKillClientCmd.ProtobufPack(list, body));
