@@ -268,8 +268,8 @@ public class Issue10BattlefieldTests : IDisposable
         client.Deliver(new MapDataClientCmd.stSetTiliDataClientCmd { type = (byte)MapDataClientCmd.eSetUserData.eSetUserData_mengHuaiJianGold, dwTili = gold });
         client.Heard();
         client.Press("P");
-        Assert.Equal(sent, Sent(68));
-        Assert.Equal(sent ? new string[0] : new[] { "金币不足，放置箭塔需要100金币，当前拥有99金币" }, client.Heard());
+        Assert.Equal(sent, Sent(68));   // once sent, the server's answer (the tower) may be heard too
+        Assert.Equal(sent ? null : "金币不足，放置箭塔需要100金币，当前拥有99金币", client.Heard().FirstOrDefault(s => s.StartsWith("金币不足")));
     }
 
     [Fact]
