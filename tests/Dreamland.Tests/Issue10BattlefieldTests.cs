@@ -83,9 +83,11 @@ public class Issue10BattlefieldTests : IDisposable
     }
 
     /// <summary>Presses the keys, then lets the server's answer arrive.</summary>
-    void PressAndWait(params string[] keys)
+    /// <summary>Presses the keys, waits until the server's answer is heard, then a little more for the messages after it.</summary>
+    void PressAndWait(string answer, params string[] keys)
     {
         client.Press(keys);
+        client.WaitFor(answer);
         Thread.Sleep(100);
         client.Frames(10);
     }
@@ -142,14 +144,14 @@ public class Issue10BattlefieldTests : IDisposable
     {
         Battlefield();
         OpenBattlefieldScreen();
-        PressAndWait("DownArrow", "Return", "Return", "Return", "Return");
+        PressAndWait("成功升到2级", "DownArrow", "Return", "Return", "Return", "Return");
         Assert.Contains("成功升到2级", client.Heard());
 
         client.Press("Escape", "Escape", "DownArrow");
         Assert.Contains("技能点2，点击查看技能", client.Heard());
         client.Press("Return");
         Assert.Equal("雷霆击，1级，使用距离10米，使用间隔5秒，点击升级，对目标造成120%雷属性伤害", client.Heard().Last());
-        PressAndWait("Return", "Return");
+        PressAndWait("技能升级成功", "Return", "Return");
         Assert.True(Sent(61));
         Assert.Contains("技能升级成功", client.Heard());
         client.Press("Escape", "Return");   // the server's battlefield data again (1 point left, 1011 at level 2) rebuilt the skills
@@ -157,7 +159,7 @@ public class Issue10BattlefieldTests : IDisposable
 
         client.Press("Escape", "End", "Return", "DownArrow");
         Assert.Equal("确定", client.Heard().Last());
-        PressAndWait("Return");
+        PressAndWait("投降成功", "Return");
         Assert.True(Sent(62));
         Assert.Contains("投降成功", client.Heard());
     }
@@ -169,7 +171,7 @@ public class Issue10BattlefieldTests : IDisposable
         OpenBattlefieldScreen();
         client.Press("End", "UpArrow", "UpArrow");
         Assert.Equal("查看KDA", client.Heard().Last());
-        PressAndWait("Return");
+        PressAndWait("我方玩家赵灵儿", "Return");
         Assert.True(Sent(77));
         client.Press("DownArrow", "DownArrow");
         Assert.Equal(new[] {
@@ -185,13 +187,13 @@ public class Issue10BattlefieldTests : IDisposable
         Assert.Equal(new[] { "2级箭塔，点击升级" }, client.Heard());
         client.Press("Return");
         Assert.Contains("升级需要花费250金币, 当前拥有500金币", client.Heard().Last());
-        PressAndWait("Return");
+        PressAndWait("箭塔升级成功", "Return");
         Assert.True(Sent(70));
         Assert.Contains("箭塔升级成功", client.Heard());
 
         client.Press("DownArrow", "DownArrow", "Return");
         Assert.StartsWith("学习连珠箭需要花费150金币", client.Heard().Last());
-        PressAndWait("Return");
+        PressAndWait("箭塔学会了连珠箭", "Return");
         Assert.True(Sent(71));
         Assert.Contains("箭塔学会了连珠箭", client.Heard());
     }
@@ -209,7 +211,7 @@ public class Issue10BattlefieldTests : IDisposable
         Assert.Equal(new[] { "神霄（男），初始英雄" }, client.Heard());
         client.Press("End", "UpArrow", "UpArrow", "UpArrow");
         Assert.Equal(new[] { "小乔，未解锁，点击解锁", "吕布，未解锁，点击解锁", "貂蝉，已解锁", "赵云，未解锁，点击解锁" }, client.Heard());
-        PressAndWait("Return", "Return");
+        PressAndWait("赵云，已解锁", "Return", "Return");
         Assert.True(Sent(67));
         Assert.Equal(new[] { "你确定要解锁赵云吗？再次点击确定，返回取消", "解锁成功", "赵云，已解锁" }, client.Heard());
     }
