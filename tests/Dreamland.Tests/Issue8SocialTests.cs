@@ -189,6 +189,7 @@ public class Issue8SocialTests : IDisposable
         Keys("Return");
         Assert.Equal(extracted, Sent(typeof(MailAuctionClientCmd.stGetItemMailClientCmd)));
         Hears(extracted ? "邮件附件提取成功" : "背包不足，请使用包袱扩容或清理背包");
+        if (extracted) client.WaitFor("删除邮件");   // the mail again, without its attachments
     }
 
     [Theory]

@@ -136,7 +136,7 @@ public class MailLayer : UIBase {
             tempSeeInfo.menuList[i].onback = () => JumpMenu(baseMenu.menuList[baseMenu.curIndex], true);
         }
 
-        JumpMenu(tempSeeInfo.menuList[tempSeeInfo.curIndex], true);
+        JumpMenu(tempSeeInfo.menuList[Math.Min(tempSeeInfo.curIndex, tempSeeInfo.menuList.Count - 1)], true);
 
     }
 
