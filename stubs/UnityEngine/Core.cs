@@ -236,6 +236,7 @@ namespace UnityEngine
         internal readonly MonoBehaviour owner;
         internal readonly IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal readonly Stack<int> nestedFrames = new Stack<int>();   // the frame each nested routine began in
         internal object wait;
         internal int waitFrame;
         internal float waitUntil;
@@ -471,7 +472,8 @@ namespace UnityEngine
             return g;
         }
 
-        // Coroutines: a stack of iterators; a yielded IEnumerator runs nested, every other yield waits at least one frame.
+        // Coroutines: a stack of iterators; a yielded IEnumerator runs nested, every other yield waits at least one frame,
+        // and so does the caller of a nested routine that ends in the frame it began in.
         internal static void Advance(Coroutine co)
         {
             while (!co.done)
@@ -490,10 +492,13 @@ namespace UnityEngine
                         foreach (var waiter in coroutines.Where(c => c.wait == (object)co && Time.frameCount > c.waitFrame).ToArray()) if (!waiter.done) Advance(waiter);
                         return;
                     }
-                    continue;
+                    if (co.nestedFrames.Pop() < Time.frameCount) continue;
+                    co.wait = null;
+                    co.waitFrame = Time.frameCount;
+                    return;
                 }
                 var y = top.Current;
-                if (y is IEnumerator nested) { co.stack.Push(nested); continue; }
+                if (y is IEnumerator nested) { co.stack.Push(nested); co.nestedFrames.Push(Time.frameCount); continue; }
                 co.wait = y;
                 co.waitFrame = Time.frameCount;
                 if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;

@@ -224,12 +224,15 @@ public class Issue6WorldTests : IDisposable
         Assert.Equal(new Vector3(120, 0, 90), Role.transform.position);
     }
 
-    [Fact]
-    public void CtrlGHangsUpStrikingTheNearestMonsterUntilPressedAgain()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]  // a normal attack under way: the hang-up waits for its end
+    public void CtrlGHangsUpStrikingTheNearestMonsterUntilPressedAgain(bool attacking)
     {
         Skills();
         Add(5002, 101, 106, 100);
         client.Frames(2);
+        if (attacking) { client.Press("J"); for (int i = 0; i < 300 && !Sent().Contains("18,5"); i++) client.Frames(1); }
         client.Press("Ctrl+G");
         Assert.Contains("开始挂机", client.Heard());
         client.Frames(300);             // 5 s: walking up, then a blow each time the last one's action time is over
