@@ -417,6 +417,7 @@ public partial class RoleController : FightRole
     private void LeftInList(bool isMost = false, bool isKeyBoard = false)
     {
         lastIsSelectTarget = false;
+        if (curListLargeType == 4) curListLargeType = (byte)(isPrivateChat ? 3 : 2);   // 不在列表中(ResetListLargeType)：进入聊天列表
         if (curListLargeType == 3)
         {
             LeftInPrivateChatList(isMost);
@@ -480,6 +481,7 @@ public partial class RoleController : FightRole
     private void RightInList(bool isMost = false, bool isKeyBoard = false)
     {
         lastIsSelectTarget = false;
+        if (curListLargeType == 4) curListLargeType = (byte)(isPrivateChat ? 3 : 2);   // 不在列表中(ResetListLargeType)：进入聊天列表
         if (curListLargeType == 3)
         {
             RightInPrivateChatList(isMost);
@@ -544,6 +546,7 @@ public partial class RoleController : FightRole
     private void UpInList(bool isMost = false,bool isKeyboard=false)
     {
         lastIsSelectTarget = false;
+        if (curListLargeType == 4) curListLargeType = (byte)(isPrivateChat ? 3 : 2);   // 不在列表中(ResetListLargeType)：进入聊天列表
         AudioManager.GetInstance.PlayAudio("Sound/System/left_select");
         if(curListLargeType != 3)
         {
@@ -594,6 +597,7 @@ public partial class RoleController : FightRole
     private void DownInList(bool isMost = false, bool isKeyboard = false)
     {
         lastIsSelectTarget = false;
+        if (curListLargeType == 4) curListLargeType = (byte)(isPrivateChat ? 3 : 2);   // 不在列表中(ResetListLargeType)：进入聊天列表
         AudioManager.GetInstance.PlayAudio("Sound/System/right_select");
         if(curListLargeType != 3)
         {

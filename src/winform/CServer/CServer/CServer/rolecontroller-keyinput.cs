@@ -66,12 +66,12 @@ public partial class RoleController : FightRole
 				}
 				else if (UnityEngine.Input.GetKeyDown(KeyCode.F6))
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.UpInList(true);
 				}
 				else if (UnityEngine.Input.GetKeyDown(KeyCode.F7))
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.DownInList(true);
 				}
 			}
@@ -157,12 +157,12 @@ public partial class RoleController : FightRole
 				}
 				else if (UnityEngine.Input.GetKeyDown(KeyCode.F6))
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.UpInList(false);
 				}
 				else if (UnityEngine.Input.GetKeyDown(KeyCode.F7))
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.DownInList(false);
 				}
 				else if (UnityEngine.Input.GetKeyDown(KeyCode.Return))
@@ -423,22 +423,22 @@ public partial class RoleController : FightRole
 			}
 			else if (UnityEngine.Input.GetKeyDown(KeyCode.Home))
 			{
-				if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+				if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 				this.UpInList(true);
 			}
 			else if (UnityEngine.Input.GetKeyDown(KeyCode.End))
 			{
-				if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+				if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 				this.DownInList(true);
 			}
 			else if (UnityEngine.Input.GetKeyDown(KeyCode.PageUp) || UnityEngine.Input.GetKeyDown(KeyCode.F6))
 			{
-				if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+				if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 				this.RightInList(true);
 			}
 			else if (UnityEngine.Input.GetKeyDown(KeyCode.PageDown) || UnityEngine.Input.GetKeyDown(KeyCode.F7))
 			{
-				if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+				if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 				this.LeftInList(true);
 			}
 			else if (UnityEngine.Input.GetKeyDown(KeyCode.F1))
@@ -601,7 +601,7 @@ public partial class RoleController : FightRole
 			{
 				this.StartCoroutine(UIBase.PressHold(KeyCode.Home, delegate
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.UpInList(false);
 				}, false));
 			}
@@ -609,7 +609,7 @@ public partial class RoleController : FightRole
 			{
 				this.StartCoroutine(UIBase.PressHold(KeyCode.End, delegate
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.DownInList(false);
 				}, false));
 			}
@@ -617,7 +617,7 @@ public partial class RoleController : FightRole
 			{
 				this.StartCoroutine(UIBase.PressHold(KeyCode.PageUp, delegate
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.RightInList(false);
 				}, false));
 			}
@@ -625,7 +625,7 @@ public partial class RoleController : FightRole
 			{
 				this.StartCoroutine(UIBase.PressHold(KeyCode.PageDown, delegate
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.LeftInList(false);
 				}, false));
 			}
@@ -633,7 +633,7 @@ public partial class RoleController : FightRole
 			{
 				this.StartCoroutine(UIBase.PressHold(KeyCode.F6, delegate
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.RightInList(false);
 				}, false));
 			}
@@ -641,7 +641,7 @@ public partial class RoleController : FightRole
 			{
 				this.StartCoroutine(UIBase.PressHold(KeyCode.F7, delegate
 				{
-					if (this.curListLargeType < 2 || this.curListLargeType == 4) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
+					if (this.curListLargeType < 2) this.curListLargeType = (this.isPrivateChat ? (byte)3 : (byte)2);
 					this.LeftInList(false);
 				}, false));
 			}
