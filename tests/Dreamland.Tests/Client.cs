@@ -105,6 +105,30 @@ public sealed class Client
         throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard:\n" + string.Join("\n", Spoken()));
     }
 
+    /// <summary>Runs frames until the client says something containing the text, counting only what it said since the last Heard().</summary>
+    public void Hears(string text, int maxFrames = 300)
+    {
+        var news = new List<string>();
+        for (int i = 0; i < maxFrames; i++)
+        {
+            news.AddRange(Heard());
+            if (news.Any(l => l.Contains(text))) return;
+            Frames(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news) + "\n---- all:\n" + string.Join("\n", Spoken().Skip(16)));
+    }
+
+    /// <summary>A port that is free on this machine, for a server stand-in.</summary>
+    public static int FreePort()
+    {
+        var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        free.Start();
+        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        return port;
+    }
+
     /// <summary>Everything spoken since the client started.</summary>
     public List<string> Spoken() => File.Exists(speechFile) ? File.ReadAllLines(speechFile).ToList() : new List<string>();
 

@@ -12,7 +12,7 @@ public class Issue10BattlefieldTests : IDisposable
 {
     readonly TcpListener server;
     readonly Client client;
-    readonly int port = FreePort();
+    readonly int port = Client.FreePort();
 
     public Issue10BattlefieldTests()
     {
@@ -36,15 +36,6 @@ public class Issue10BattlefieldTests : IDisposable
         });
         NetClient.Connect("127.0.0.1", port);
         for (int i = 0; i < 400 && !NetClient.IsConnected; i++) Thread.Sleep(5);
-    }
-
-    static int FreePort()
-    {
-        var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        return port;
     }
 
     public void Dispose()
@@ -82,7 +73,6 @@ public class Issue10BattlefieldTests : IDisposable
         return false;
     }
 
-    /// <summary>Presses the keys, then lets the server's answer arrive.</summary>
     /// <summary>Presses the keys, waits until the server's answer is heard, then a little more for the messages after it.</summary>
     void PressAndWait(string answer, params string[] keys)
     {

@@ -73,8 +73,7 @@ public class Issue11CardGameTests : IDisposable
 
     static Issue11CardGameTests()
     {
-        var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start(); Port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port; free.Stop();
+        Port = Client.FreePort();
         GameServer.Start("{\"rules\": []}", Port);
     }
     public void Dispose() => NetClient.Close();

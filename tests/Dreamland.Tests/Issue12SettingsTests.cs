@@ -15,7 +15,7 @@ public class Issue12SettingsTests : IDisposable
     // The server answers the task memory's request with one finished branch task (2001: Story 20011).
     const string Script = @"{ ""rules"": [ { ""when"": [23, 11], ""send"": [ { ""class"": ""QuestClientCmd.stReqFinQuestSetClientCmd"",
         ""set"": { ""num"": 1 }, ""append"": [ [""u16"", 2001] ] } ] } ] }";
-    readonly int port = FreePort(), webPort = FreePort();
+    readonly int port = Client.FreePort(), webPort = Client.FreePort();
     readonly string site = Path.Combine(Path.GetTempPath(), "dreamland-web-" + Guid.NewGuid().ToString("N"));
     readonly TcpListener server, web;
     Client client;
@@ -37,15 +37,6 @@ public class Issue12SettingsTests : IDisposable
         NetClient.Close();
         server.Stop();
         web.Stop();
-    }
-
-    static int FreePort()
-    {
-        var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start();
-        int found = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
-        return found;
     }
 
     /// <summary>The program started (again, on the same folder, when restartIn is given) and carried into the world.</summary>
@@ -80,24 +71,11 @@ public class Issue12SettingsTests : IDisposable
     {
         foreach (var key in keys.Split(' '))
         {
-            if (key.StartsWith("?")) Hears(key.Substring(1));
+            if (key.StartsWith("?")) client.Hears(key.Substring(1), 500);
             else if (key == "~") for (int i = 0; i < 100; i++) { Thread.Sleep(5); client.Frames(1); }
             else if (key.Contains('*')) for (int i = int.Parse(key.Split('*')[1]); i > 0; i--) client.Press(key.Split('*')[0] + "Arrow");
             else client.Press(key is "Up" or "Down" ? key + "Arrow" : key);
         }
-    }
-
-    void Hears(string text)
-    {
-        var news = new System.Collections.Generic.List<string>();
-        for (int i = 0; i < 500; i++)
-        {
-            news.AddRange(client.Heard());
-            if (news.Any(l => l.Contains(text))) return;
-            client.Frames(1);
-            Thread.Sleep(2);
-        }
-        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news));
     }
 
     /// <summary>The messages of this class the client sent, whole, waiting a little for them to arrive.</summary>
@@ -129,7 +107,7 @@ public class Issue12SettingsTests : IDisposable
     {
         Platform(4 | 8);
         Keys(keys);
-        Hears(heard);
+        client.Hears(heard, 500);
     }
 
     [Fact]
@@ -139,7 +117,7 @@ public class Issue12SettingsTests : IDisposable
         Assert.Equal("45", INIOperationClass.INIGetStringValue(GamePrefs.iniPath, "Function", "IsTurnAngle45", null));
         Start(client.DataDir);
         Keys("Alt+M Down Return");
-        Hears("转向控制，当前角度45");
+        client.Hears("转向控制，当前角度45", 500);
     }
 
     // ---------- the screens opened elsewhere ----------
@@ -228,7 +206,7 @@ public class Issue12SettingsTests : IDisposable
     {
         Platform(4 | 8);
         Keys("Alt+M Down*12 Return Down*5 Return ?您尚未实名认证 Return Down Return " + name + " Down Return " + idno + " Down Return");
-        Hears(heard);
+        client.Hears(heard, 500);
         Assert.Equal(type, GlobalBehaviour.GetInstance.realnameType);
         Assert.Equal(type == 0 ? null : idno, Account("Idno"));
     }
@@ -254,7 +232,7 @@ public class Issue12SettingsTests : IDisposable
         var sent = Sent(new MailAuctionClientCmd.stSetSafePassClientCmd());
         if (refused != null)
         {
-            Hears(refused);
+            client.Hears(refused, 500);
             Assert.Empty(sent);
         }
         else Assert.Equal("1234", System.Text.Encoding.UTF8.GetString(sent.Single(), 10 + 17, 4)); // old (empty), new

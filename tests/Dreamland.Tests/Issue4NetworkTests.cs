@@ -22,10 +22,7 @@ public class Issue4NetworkTests : IDisposable
     {
         var script = JsonNode.Parse(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/example.json")));
         edit?.Invoke(script);
-        var free = new TcpListener(IPAddress.Loopback, 0);
-        free.Start();
-        int port = ((IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        int port = Client.FreePort();
         server = GameServer.Start(script.ToJsonString(), port);
         GameServer.received.Clear();
         client = new Client(port);

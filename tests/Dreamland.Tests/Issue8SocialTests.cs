@@ -16,10 +16,7 @@ public class Issue8SocialTests : IDisposable
     public Issue8SocialTests()
     {
         while (GameServer.received.TryDequeue(out _)) { }
-        var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
-        free.Start();
-        port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-        free.Stop();
+        port = Client.FreePort();
         server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue8.json")), port);
     }
 
@@ -66,26 +63,12 @@ public class Issue8SocialTests : IDisposable
         return false;
     }
 
-    /// <summary>Runs frames until the client says something containing the text, counting only what it said since the last Heard().</summary>
-    void Hears(string text)
-    {
-        var news = new System.Collections.Generic.List<string>();
-        for (int i = 0; i < 300; i++)
-        {
-            news.AddRange(client.Heard());
-            if (news.Any(l => l.Contains(text))) return;
-            client.Frames(1);
-            System.Threading.Thread.Sleep(2);
-        }
-        throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news) + "\n---- all:\n" + string.Join("\n", client.Spoken().Skip(16)));
-    }
-
     /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client has said the text (a server answer).</summary>
     void Keys(string keys)
     {
         foreach (var key in keys.Split(' '))
         {
-            if (key.StartsWith("?")) Hears(key.Substring(1));
+            if (key.StartsWith("?")) client.Hears(key.Substring(1));
             else client.Press(key);
         }
     }
@@ -188,7 +171,7 @@ public class Issue8SocialTests : IDisposable
         client.Heard();
         Keys("Return");
         Assert.Equal(extracted, Sent(typeof(MailAuctionClientCmd.stGetItemMailClientCmd)));
-        Hears(extracted ? "邮件附件提取成功" : "背包不足，请使用包袱扩容或清理背包");
+        client.Hears(extracted ? "邮件附件提取成功" : "背包不足，请使用包袱扩容或清理背包");
         if (extracted) client.WaitFor("删除邮件");   // the mail again, without its attachments
     }
 
@@ -204,7 +187,7 @@ public class Issue8SocialTests : IDisposable
         client.Heard();
         Keys(count + " DownArrow Return");
         Assert.Equal(bought, Sent(typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd)));
-        if (refusal != null) Hears(refusal);
+        if (refusal != null) client.Hears(refusal);
     }
 
     [Theory]
@@ -219,7 +202,7 @@ public class Issue8SocialTests : IDisposable
         Keys("?满减活动 DownArrow Return ?金创药 Return DownArrow Return " + salves + " ?添加成功");
         if (stones > 0) Keys("Escape DownArrow Return DownArrow Return " + stones + " ?添加成功");
         Keys("Escape Escape DownArrow Return ?购物车有" + (stones > 0 ? 2 : 1) + "种商品 End");
-        Hears("购买（总价" + total + "仙石，折后价" + discounted + "仙石）");
+        client.Hears("购买（总价" + total + "仙石，折后价" + discounted + "仙石）");
         Keys("Return ?一键结算需要花费" + discounted + "仙石 Return");
         Assert.True(Sent(typeof(ItemClientCmd.stShoppingCartBuyNpcTradeUserCmd)));
     }
