@@ -21,6 +21,9 @@
 // RequestServerYieldReturn); others carry the server's clock. A protobuf message class (the client's
 // stProtobufClientCmd<T>, which packs only the header) given "set": { "protobuf": {…} } gets its body as
 // it unpacks it: a u16 length, then that message serialized with protobuf-net.
+// What the server keeps of a connection's game (a player's root bone, an item's count): "state": { name: value, … } at the
+// script's top gives each connection its own copy; a rule's "add": { name: delta, … } changes it before the rule
+// sends, and "$name" stands for its value wherever "$port" may stand.
 // Every message received is written to standard output as "recv cmd,param".
 using System;
 using System.Collections;
@@ -37,6 +40,7 @@ public static class GameServer
 {
     static JsonElement script;
     static int port;
+    [ThreadStatic] static Dictionary<string, long> state; // this connection's game state (the script's "state")
     static readonly Assembly client = typeof(stNullClientCmd).Assembly;
 
     /// <summary>Every (cmd, param) received, in order: what reached the server.</summary>
@@ -86,6 +90,7 @@ public static class GameServer
     static void Serve(TcpClient socket)
     {
         var stream = socket.GetStream();
+        state = script.TryGetProperty("state", out var initial) ? initial.EnumerateObject().ToDictionary(v => v.Name, v => v.Value.GetInt64()) : new Dictionary<string, long>();
         try
         {
             if (script.TryGetProperty("onConnect", out var first)) Send(stream, first, null);
@@ -102,7 +107,10 @@ public static class GameServer
                     var when = rule.GetProperty("when");
                     if (when[0].GetInt32() == cmd && when[1].GetInt32() == param
                         && when.EnumerateArray().Skip(2).All(at => at[0].GetInt32() < msg.Length && msg[at[0].GetInt32()] == at[1].GetInt32()))
+                    {
+                        if (rule.TryGetProperty("add", out var add)) foreach (var v in add.EnumerateObject()) state[v.Name] += v.Value.GetInt64();
                         Send(stream, rule.GetProperty("send"), msg);
+                    }
                 }
             }
         }
@@ -184,7 +192,7 @@ public static class GameServer
         }
     }
 
-    static long Number(JsonElement v) => v.ValueKind == JsonValueKind.String && v.GetString() == "$port" ? port : v.GetInt64();
+    static long Number(JsonElement v) => v.ValueKind != JsonValueKind.String ? v.GetInt64() : v.GetString() == "$port" ? port : state[v.GetString().Substring(1)];
 
     static Type FindType(string name)
     {
@@ -224,7 +232,7 @@ public static class GameServer
 
     static object Convert(Type type, JsonElement v)
     {
-        if (v.ValueKind == JsonValueKind.String && v.GetString() == "$port") return System.Convert.ChangeType(port, type);
+        if (v.ValueKind == JsonValueKind.String && v.GetString().StartsWith("$")) return System.Convert.ChangeType(Number(v), type);
         if (type == typeof(string)) return v.GetString();
         if (type.IsEnum) return Enum.ToObject(type, v.GetInt64());
         if (type.IsPrimitive) return v.ValueKind == JsonValueKind.True || v.ValueKind == JsonValueKind.False
