@@ -11,7 +11,7 @@ using UnityEngine.Audio;
 
 /// <summary>
 /// Starts the client the way Unity would start its scene:
-///   dotnet run --project stubs/Player [-- DATA_DIR]
+///   dotnet run --project stubs/Player [-- DATA_DIR | -- ACCOUNT ENCRYPTED_PASSWORD]
 /// DATA_DIR (default: the first data/ folder holding setting.ini found from the current directory upwards) becomes
 /// Application.dataPath and GlobalBehaviour.GameRootPath; PlayerPrefs are kept under the user's application data.
 /// Each line of standard input is one key press: a KeyCode name (DownArrow, Return, Escape, F1, B ...), optionally with
@@ -87,12 +87,13 @@ static class Program
         return frameActions.Count > 0;
     }
 
-    /// <summary>The argument, else data/ beside the current directory or one of its parents.</summary>
+    /// <summary>The argument if it is a folder, else data/ beside the current directory or one of its parents (started by the
+    /// launcher, the arguments are the account name and the encrypted password, which Aip reads as Unity's player passes them on).</summary>
     static string FindDataDir(string[] args)
     {
-        if (args.Length > 0)
+        if (args.Length > 0 && Directory.Exists(args[0]))
         {
-            return Directory.Exists(args[0]) ? Path.GetFullPath(args[0]).TrimEnd('/') : null;
+            return Path.GetFullPath(args[0]).TrimEnd('/');
         }
         for (var dir = new DirectoryInfo(Directory.GetCurrentDirectory()); dir != null; dir = dir.Parent)
         {
