@@ -28,11 +28,7 @@ public sealed class Client
         FrameLoop.Reset();
         DataDir = restartIn ?? Path.Combine(Path.GetTempPath(), "dreamland-test-" + Guid.NewGuid().ToString("N"));
         var ini = Path.Combine(DataDir, "setting.ini");
-        if (restartIn == null)
-        {
-            CopyDir(Path.Combine(RepoRoot(), "data"), DataDir);
-            File.WriteAllText(ini, File.ReadAllText(ini).Replace("ServerPort=10004", "ServerPort=" + serverPort).Replace("127.0.0.1:10080/", "127.0.0.1:" + webPort + "/"));
-        }
+        if (restartIn == null) CopyData(DataDir, serverPort, webPort);
         Application.dataPath = DataDir;
         Application.persistentDataPath = Path.Combine(DataDir, "prefs");
         GlobalBehaviour.GameRootPath = DataDir + "/";
@@ -66,6 +62,14 @@ public sealed class Client
 
     public static string RepoRoot() => typeof(Client).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false)
         .Cast<System.Reflection.AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
+
+    /// <summary>A copy of data/ in dataDir, its setting.ini pointing at the server stand-in's port and the web site's.</summary>
+    public static void CopyData(string dataDir, int serverPort, int webPort)
+    {
+        CopyDir(Path.Combine(RepoRoot(), "data"), dataDir);
+        var ini = Path.Combine(dataDir, "setting.ini");
+        File.WriteAllText(ini, File.ReadAllText(ini).Replace("ServerPort=10004", "ServerPort=" + serverPort).Replace("127.0.0.1:10080/", "127.0.0.1:" + webPort + "/"));
+    }
 
     static void CopyDir(string from, string to)
     {
