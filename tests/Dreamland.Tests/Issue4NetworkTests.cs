@@ -14,7 +14,7 @@ using Xunit;
 public class Issue4NetworkTests : IDisposable
 {
     readonly TcpListener server;
-    readonly Client client;
+    internal readonly Client client;
 
     public Issue4NetworkTests() : this(null) { }
 
@@ -35,7 +35,7 @@ public class Issue4NetworkTests : IDisposable
     }
 
     /// <summary>Account and password typed, Login: the zone list is spoken.</summary>
-    void LogIn()
+    internal void LogIn()
     {
         client.Press("Return", "tester", "DownArrow", "Return", "123456", "DownArrow", "DownArrow", "Return");
         client.WaitFor("1区，上次登录");

@@ -325,7 +325,7 @@ public class UIBase : MonoBehaviour
                 return;
             }
             //界面上的回车：松开时角色的回车点击(ExecuteCurListItemClick)跳过它，界面因此关闭时也不会再选列表项
-            if (order != (byte)UIOrder.MainUI)
+            if (order != 0 && order != (byte)UIOrder.MainUI)
             {
                 GlobalBehaviour.GetInstance.OnInputClose = true;
             }
@@ -624,16 +624,16 @@ public class UIBase : MonoBehaviour
         FocusMenu(level.menuList[level.curIndex]);
     }
 
-    /// <summary>角色和界面同时接收按键(order 为 0 的界面)且角色的回车在列表上</summary>
+    /// <summary>角色和界面同时接收按键(order 为 0 或 MainUI 的界面)且角色的回车在列表上</summary>
     private bool IsRoleInList()
     {
-        return order == (byte)UIOrder.MainUI && RoleController.GetInstance != null && RoleController.GetInstance.IsInList;
+        return (order == 0 || order == (byte)UIOrder.MainUI) && RoleController.GetInstance != null && RoleController.GetInstance.IsInList;
     }
 
     private void FocusMenu(Menu menu)
     {
         //朗读界面菜单：角色的回车回到界面菜单(同一帧角色也朗读了列表时(Home/End)在帧末再回到菜单)
-        if (order == (byte)UIOrder.MainUI && RoleController.GetInstance != null)
+        if ((order == 0 || order == (byte)UIOrder.MainUI) && RoleController.GetInstance != null)
         {
             RoleController.GetInstance.ResetListLargeType();
             focusFrame = Time.frameCount;

@@ -3,6 +3,6 @@
 /// </summary>
 public enum UIOrder : byte
 {
-    /// <summary>主界面(MainLayer)的层级，和普通界面一样角色可以行动</summary>
-    MainUI = 0,
+    /// <summary>角色也可以行动的界面(CardKillCheat)的层级，和 order 为 0 的界面(主界面)一样</summary>
+    MainUI = 2,
 }
