@@ -94,7 +94,7 @@ public class ObjectDetailLayer : UIBase
 		}
 		if (objectBase.dwID == 6158)
 		{
-			CreateMenu("重量：" + ((float)obj.dur * 0.1f) + "千克", "Weight: " + ((float)obj.dur * 0.1f) + " kg");
+			CreateMenu("重量：" + ((float)obj.dur * 0.1f).ToString("G7") + "千克", "Weight: " + ((float)obj.dur * 0.1f).ToString("G7") + " kg");
 		}
 		if (objectBase.bBagType != 0 && objectBase.bBagType != 5)
 		{
@@ -252,13 +252,13 @@ public class ObjectDetailLayer : UIBase
 			}
 			if (obj.flySpeed > 0)
 			{
-				text = text + "，飞行速度：" + ((float)obj.flySpeed * 0.001f);
-				text2 = text2 + ",fly speed: " + ((float)obj.flySpeed * 0.001f);
+				text = text + "，飞行速度：" + ((float)obj.flySpeed * 0.001f).ToString("G7");
+				text2 = text2 + ",fly speed: " + ((float)obj.flySpeed * 0.001f).ToString("G7");
 			}
 			if (obj.swimSpeed > 0)
 			{
-				text = text + "，游泳速度：" + ((float)obj.swimSpeed * 0.001f);
-				text2 = text2 + ",swim speed: " + ((float)obj.swimSpeed * 0.001f);
+				text = text + "，游泳速度：" + ((float)obj.swimSpeed * 0.001f).ToString("G7");
+				text2 = text2 + ",swim speed: " + ((float)obj.swimSpeed * 0.001f).ToString("G7");
 			}
 			if (obj.dpdefvalue > 0)
 			{
@@ -600,7 +600,7 @@ public class ObjectDetailLayer : UIBase
 		CreateMenu($"攻击{pet.atk}", $"Attack: {pet.atk}", menu2);
 		CreateMenu($"物理防御{pet.pdef}", $"Physical defence: {pet.pdef}", menu2);
 		CreateMenu($"法术防御{pet.mdef}", $"Magical defence: {pet.mdef}", menu2);
-		CreateMenu($"移动速度{(float)pet.move_speed * 0.1f}", $"Move speed: {(float)pet.move_speed * 0.1f}", menu2);
+		CreateMenu($"移动速度{(float)pet.move_speed * 0.1f:G7}", $"Move speed: {(float)pet.move_speed * 0.1f:G7}", menu2);
 		CreateMenu($"气魄{pet.qipo}+{pet.qipo_canpo}", $"Boldness: {pet.qipo} + {pet.qipo_canpo}", menu2);
 		float num = (float)npcBase.dwAtkInterval / 1000f;
 		CreateMenu($"攻击间隔{num}秒", $"Attack interval: {num} seconds", menu2);
@@ -916,8 +916,8 @@ public class ObjectDetailLayer : UIBase
 			}
 			if (skillBase.dwIntervalTime > 1)
 			{
-				text = text + "，使用间隔" + ((float)skillBase.dwIntervalTime * 0.001f) + "秒";
-				text2 = text2 + ", use interval : " + ((float)skillBase.dwIntervalTime * 0.001f) + " seconds";
+				text = text + "，使用间隔" + ((float)skillBase.dwIntervalTime * 0.001f).ToString("G7") + "秒";
+				text2 = text2 + ", use interval : " + ((float)skillBase.dwIntervalTime * 0.001f).ToString("G7") + " seconds";
 			}
 			CreateMenu($"{skillBase.pstrName}，{stSkillInfo.wdLevel}级，{skillBase.strDesc}{text}", $"{skillBase.pstrName}, level {stSkillInfo.wdLevel}, {skillBase.strDesc}{text2}");
 		}

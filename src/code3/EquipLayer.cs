@@ -408,14 +408,14 @@ public class EquipLayer : UIBase
             }
             if (obj.flySpeed > 0)
             {
-                this.CreateMenu("飞行速度：" + ((float)obj.flySpeed * 0.001f).ToString(), "fly speed: " + ((float)obj.flySpeed * 0.001f).ToString(), this.toolOptionList).onclick = delegate
+                this.CreateMenu("飞行速度：" + ((float)obj.flySpeed * 0.001f).ToString("G7"), "fly speed: " + ((float)obj.flySpeed * 0.001f).ToString("G7"), this.toolOptionList).onclick = delegate
                 {
                     GlobalBehaviour.GetInstance.PlayTts(string.Format("{0}-{1}", cmo.flySpeed[0], cmo.flySpeed[1]), string.Format("{0}-{1}", cmo.flySpeed[0], cmo.flySpeed[1]), null);
                 };
             }
             if (obj.swimSpeed > 0)
             {
-                this.CreateMenu("游泳速度：" + ((float)obj.swimSpeed * 0.001f).ToString(), "swim speed: " + ((float)obj.swimSpeed * 0.001f).ToString(), this.toolOptionList).onclick = delegate
+                this.CreateMenu("游泳速度：" + ((float)obj.swimSpeed * 0.001f).ToString("G7"), "swim speed: " + ((float)obj.swimSpeed * 0.001f).ToString("G7"), this.toolOptionList).onclick = delegate
                 {
                     GlobalBehaviour.GetInstance.PlayTts(string.Format("{0}-{1}", cmo.swimSpeed[0], cmo.swimSpeed[1]), string.Format("{0}-{1}", cmo.swimSpeed[0], cmo.swimSpeed[1]), null);
                 };

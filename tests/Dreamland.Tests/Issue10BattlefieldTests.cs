@@ -11,7 +11,7 @@ using Xunit;
 public class Issue10BattlefieldTests : IDisposable
 {
     readonly TcpListener server;
-    readonly Client client;
+    internal readonly Client client;
     readonly int port = Client.FreePort();
 
     public Issue10BattlefieldTests()
@@ -45,7 +45,7 @@ public class Issue10BattlefieldTests : IDisposable
     }
 
     /// <summary>Onto the battlefield: the map, then the battlefield's data (level 3, skill points, 1011 learned and 1012 not, talents, 1500 gold).</summary>
-    void Battlefield(byte spoint = 2)
+    internal void Battlefield(byte spoint = 2)
     {
         Enter(70, "落日谷");
         client.Deliver(new MapDataClientCmd.stMobaUserDataClientCmd(), body =>
@@ -83,7 +83,7 @@ public class Issue10BattlefieldTests : IDisposable
     }
 
     /// <summary>The main screen's battlefield item (case 70 of MainLayer) opens the battlefield screen.</summary>
-    void OpenBattlefieldScreen()
+    internal void OpenBattlefieldScreen()
     {
         client.Press("Home", "Return");
         Assert.NotNull(GlobalBehaviour.GetInstance.GetUILayer<MobaLayer>());

@@ -7,6 +7,20 @@ using Xunit;
 public class Issue19RoleActsAndSpokenFloatsTests
 {
     [Fact]
+    public void BattlefieldSkillPromptSaysTheIntervalAsUnityPrintsIt()
+    {
+        var battlefield = new Issue10BattlefieldTests();
+        try
+        {
+            battlefield.Battlefield();
+            battlefield.OpenBattlefieldScreen();
+            battlefield.client.Press("DownArrow", "DownArrow", "Return", "DownArrow", "Return"); // 五雷正法: level 2 every 6000 ms
+            Assert.Contains("，使用间隔6秒，", battlefield.client.Heard().Last());
+        }
+        finally { battlefield.Dispose(); }
+    }
+
+    [Fact]
     public void InTheHiddenCardRoomTheRoleWalksAndChatsAndEscapeReturnsToTheRoom()
     {
         var start = new Issue4NetworkTests();

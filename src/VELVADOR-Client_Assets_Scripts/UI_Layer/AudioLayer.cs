@@ -47,7 +47,7 @@ public class ChangeFactionLayer : UIBase
                     customSkillMenu.onfocus = () =>
                     {
                         var skillBase = CTableManagerSys.GetSkillBase((ushort)(sjSkillId + itemIndex), skilllv);
-                        GlobalBehaviour.GetInstance.PlayTts($"技能{itemIndex + 1}，{skillBase.pstrName}（{skillBase.byLevel}级）：{skillBase.strDesc}，使用距离{skillBase.dwDis}米，使用间隔{skillBase.dwIntervalTime * 0.001f}秒，点击切换技能等级", $"Skill {itemIndex + 1}, {skillBase.pstrName} (level {skillBase.byLevel}): {skillBase.strDesc}, use distance : {skillBase.dwDis} meters, use interval : {skillBase.dwIntervalTime * 0.001f} seconds, click to switch skill level", null);
+                        GlobalBehaviour.GetInstance.PlayTts($"技能{itemIndex + 1}，{skillBase.pstrName}（{skillBase.byLevel}级）：{skillBase.strDesc}，使用距离{skillBase.dwDis}米，使用间隔{skillBase.dwIntervalTime * 0.001f:G7}秒，点击切换技能等级", $"Skill {itemIndex + 1}, {skillBase.pstrName} (level {skillBase.byLevel}): {skillBase.strDesc}, use distance : {skillBase.dwDis} meters, use interval : {skillBase.dwIntervalTime * 0.001f:G7} seconds, click to switch skill level", null);
                     };
                     customSkillMenu.onclick = () =>
                     {

@@ -116,7 +116,7 @@ public class PetLayerBase : UIBase
         Menu menuSpeed = CreateMenu(null, null, menuAttr);
         menuSpeed.onfocus = () =>
         {
-            GlobalBehaviour.GetInstance.PlayTts(string.Format("移动速度{0}", curPet.move_speed * 0.1f), string.Format("Move speed: {0}", curPet.move_speed * 0.1f));
+            GlobalBehaviour.GetInstance.PlayTts(string.Format("移动速度{0:G7}", curPet.move_speed * 0.1f), string.Format("Move speed: {0:G7}", curPet.move_speed * 0.1f));
         };
         menuSpeed.onclick = () =>
         {
@@ -235,8 +235,8 @@ public class PetLayerBase : UIBase
             int dwIntervalTimeLeftSeconds = getSkillLeftSeconds(skill.wdID);
             string timeMsg = 0 < dwIntervalTimeLeftSeconds ? "," + dwIntervalTimeLeftSeconds + "秒后可以使用" : "";
             string timeMsgEn = 0 < dwIntervalTimeLeftSeconds ? ",cold down in " + dwIntervalTimeLeftSeconds + " seconds" : "";
-            GlobalBehaviour.GetInstance.PlayTts(string.Format("驭兽技能：{0}，{1}，使用间隔{2}秒" + timeMsg, skill.pstrName, skill.strDesc, (float)skill.dwIntervalTime * 0.001f),
-                                                string.Format("Beast control skill: {0}, {1}, use interval : {2} seconds" + timeMsgEn, skill.pstrName, skill.strDesc, (float)skill.dwIntervalTime * 0.001f));
+            GlobalBehaviour.GetInstance.PlayTts(string.Format("驭兽技能：{0}，{1}，使用间隔{2:G7}秒" + timeMsg, skill.pstrName, skill.strDesc, (float)skill.dwIntervalTime * 0.001f),
+                                                string.Format("Beast control skill: {0}, {1}, use interval : {2:G7} seconds" + timeMsgEn, skill.pstrName, skill.strDesc, (float)skill.dwIntervalTime * 0.001f));
         };
     }
 }

@@ -242,8 +242,8 @@ public class PetLayer : PetLayerBase
                 else
                 {
                     SkillBase skillBase = CTableManagerSys.GetSkillBase((uint)curPet.temp_skill_yushou[0], 1);
-                    str1 = str1 + "重置为" + skillBase.pstrName + "，" + skillBase.strDesc + "，使用间隔" + ((float)skillBase.dwIntervalTime * 0.001f).ToString() + "秒";
-                    str2 = str2 + " reset to " + skillBase.pstrName + ", " + skillBase.strDesc + ", use interval : " + ((float)skillBase.dwIntervalTime * 0.001f).ToString() + " seconds";
+                    str1 = str1 + "重置为" + skillBase.pstrName + "，" + skillBase.strDesc + "，使用间隔" + ((float)skillBase.dwIntervalTime * 0.001f).ToString("G7") + "秒";
+                    str2 = str2 + " reset to " + skillBase.pstrName + ", " + skillBase.strDesc + ", use interval : " + ((float)skillBase.dwIntervalTime * 0.001f).ToString("G7") + " seconds";
                 }
             }
             GlobalBehaviour.GetInstance.PlayTts(str1, str2);
@@ -415,8 +415,8 @@ public class PetLayer : PetLayerBase
                 else
                 {
                     SkillBase skillBase = CTableManagerSys.GetSkillBase((uint)curPet.temp_2_skill_yushou[0], 1);
-                    str1 = str1 + "重置为" + skillBase.pstrName + "，" + skillBase.strDesc + "，使用间隔" + ((float)skillBase.dwIntervalTime * 0.001f).ToString() + "秒";
-                    str2 = str2 + " reset to " + skillBase.pstrName + ", " + skillBase.strDesc + ", use interval : " + ((float)skillBase.dwIntervalTime * 0.001f).ToString() + " seconds";
+                    str1 = str1 + "重置为" + skillBase.pstrName + "，" + skillBase.strDesc + "，使用间隔" + ((float)skillBase.dwIntervalTime * 0.001f).ToString("G7") + "秒";
+                    str2 = str2 + " reset to " + skillBase.pstrName + ", " + skillBase.strDesc + ", use interval : " + ((float)skillBase.dwIntervalTime * 0.001f).ToString("G7") + " seconds";
                 }
             }
             GlobalBehaviour.GetInstance.PlayTts(str1, str2);
@@ -783,8 +783,8 @@ public class PetLayer : PetLayerBase
         for (uint i = 821; i <= 835; i ++)
         {
             SkillBase skill = CTableManagerSys.GetSkillBase(i, 1);
-            CreateMenu(skill.pstrName + "，" + skill.strDesc + "，使用间隔" + ((float)skill.dwIntervalTime * 0.001f).ToString() + "秒",
-                skill.pstrName + ", " + skill.strDesc + ", use interval : " + ((float)skill.dwIntervalTime * 0.001f).ToString() + " seconds", skillHandbookMenu);
+            CreateMenu(skill.pstrName + "，" + skill.strDesc + "，使用间隔" + ((float)skill.dwIntervalTime * 0.001f).ToString("G7") + "秒",
+                skill.pstrName + ", " + skill.strDesc + ", use interval : " + ((float)skill.dwIntervalTime * 0.001f).ToString("G7") + " seconds", skillHandbookMenu);
         }
     }
 

@@ -384,7 +384,7 @@ public class RankLayer : UIBase
                     }
                     else
                     {
-                        SetMenuName(option.menuList[0], string.Format("我的排行{0}，西瓜重量{1}千克", cmd.myRank, cmd.up * 0.1f), string.Format("My ranking {0}, weight of watermelon {1} kg", cmd.myRank, cmd.up * 0.1f));
+                        SetMenuName(option.menuList[0], string.Format("我的排行{0}，西瓜重量{1:G7}千克", cmd.myRank, cmd.up * 0.1f), string.Format("My ranking {0}, weight of watermelon {1:G7} kg", cmd.myRank, cmd.up * 0.1f));
                     }
 
                     ttsFormat1 = "{0} {1}，西瓜重量{2}千克";
@@ -460,11 +460,11 @@ public class RankLayer : UIBase
                 GlobalBehaviour.GetInstance.PlayTts(
                     string.Format(ttsFormat1, curindex,
                     curType == 12 ? string.Format("男·{0}，女·{1}", tmp.name, tmp.name2) : (curType == 6 || curType == 7) &&  tmp.user==1 ? tmp.name+"，精英" : tmp.name,
-                    curType == 1 ? "" : curType == 41 ? (tmp.up * 0.1f).ToString() :  tmp.up.ToString(),
+                    curType == 1 ? "" : curType == 41 ? (tmp.up * 0.1f).ToString("G7") :  tmp.up.ToString(),
                     (level1 == 1 ? "转生" : level1 == 2 ? "飞升" : "") + level2),
                     string.Format(ttsFormat2, curindex,
                     curType == 12 ? string.Format("Man {0}, Woman{1}", tmp.name, tmp.name2) : (curType == 6 || curType == 7) && tmp.user == 1 ? tmp.name + ", elite gang" : tmp.name,
-                    curType == 1 ? "" : curType == 41 ? (tmp.up * 0.1f).ToString() : tmp.up.ToString(),
+                    curType == 1 ? "" : curType == 41 ? (tmp.up * 0.1f).ToString("G7") : tmp.up.ToString(),
                     (level1 == 1 ? "Reincarnation " : level1 == 2 ? "Wing-soared" : "") + level2));
 
             };

@@ -438,7 +438,7 @@ public class BagLayer : UIBase
         //墨锭的特殊处理
         if (item.dwID == 6158)
         {
-            CreateMenu("重量：" + (obj.dur * 0.1f) + "千克", "Weight: " + (obj.dur * 0.1f) + " kg", toolOption);
+            CreateMenu("重量：" + (obj.dur * 0.1f).ToString("G7") + "千克", "Weight: " + (obj.dur * 0.1f).ToString("G7") + " kg", toolOption);
         }
         //使用需要等级
         if (item.dwMinLevel > 1)
@@ -2120,7 +2120,7 @@ public class BagLayer : UIBase
         }
         if (obj.flySpeed > 0)//特殊处理下
         {
-            var attr = CreateMenu("飞行速度：" + (obj.flySpeed * 0.001f), "fly speed: " + (obj.flySpeed * 0.001f), par);
+            var attr = CreateMenu("飞行速度：" + (obj.flySpeed * 0.001f).ToString("G7"), "fly speed: " + (obj.flySpeed * 0.001f).ToString("G7"), par);
             if (action <= 0)
             {
                 attr.onclick = () => GlobalBehaviour.GetInstance.PlayTts(GlobalBehaviour.GetInstance.UseEnglish ?
@@ -2129,7 +2129,7 @@ public class BagLayer : UIBase
         }
         if (obj.swimSpeed > 0)//特殊处理下
         {
-            var attr = CreateMenu("游泳速度：" + (obj.swimSpeed * 0.001f), "swim speed: " + (obj.swimSpeed * 0.001f), par);
+            var attr = CreateMenu("游泳速度：" + (obj.swimSpeed * 0.001f).ToString("G7"), "swim speed: " + (obj.swimSpeed * 0.001f).ToString("G7"), par);
             if (action <= 0)
             {
                 attr.onclick = () => GlobalBehaviour.GetInstance.PlayTts(GlobalBehaviour.GetInstance.UseEnglish ?
@@ -2324,7 +2324,7 @@ public class BagLayer : UIBase
         string retStr;
         if (par.name.Contains("%"))
         {
-            retStr = ((float)reValue * 0.1f) + "%";
+            retStr = ((float)reValue * 0.1f).ToString("G7") + "%";
         }
         else
         {

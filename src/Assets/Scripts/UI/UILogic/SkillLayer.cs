@@ -465,8 +465,8 @@ public class SkillLayer : UIBase
             }
             if (sb.dwIntervalTime > 1)
             {
-                des += "，使用间隔" + (sb.dwIntervalTime * 0.001f) + "秒";
-                desEn += ", use interval : " + (sb.dwIntervalTime * 0.001f) + " seconds";
+                des += "，使用间隔" + (sb.dwIntervalTime * 0.001f).ToString("G7") + "秒";
+                desEn += ", use interval : " + (sb.dwIntervalTime * 0.001f).ToString("G7") + " seconds";
             }
             string menuTitle = null;
             string menuTitleEn = null;
@@ -750,8 +750,8 @@ public class SkillLayer : UIBase
         }
         if (levelSkillRecord.dwIntervalTime > 1)
         {
-            des += "，使用间隔" + (levelSkillRecord.dwIntervalTime * 0.001f) + "秒";
-            desEn += ", use interval : " + (levelSkillRecord.dwIntervalTime * 0.001f) + " seconds";
+            des += "，使用间隔" + (levelSkillRecord.dwIntervalTime * 0.001f).ToString("G7") + "秒";
+            desEn += ", use interval : " + (levelSkillRecord.dwIntervalTime * 0.001f).ToString("G7") + " seconds";
         }
         sb[0].Append(sb[2] + string.Format("，升级后效果：{0}{1}，你确定要升级吗", levelSkillRecord.strDesc, des));
         sb[1].Append(sb[3] + string.Format(", Effect of next level: {0}{1}, Are you sure to upgrade skill level", levelSkillRecord.strDesc, desEn));

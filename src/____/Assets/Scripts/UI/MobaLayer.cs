@@ -640,8 +640,8 @@ public class MobaLayer : UIBase
             }
             if (nextLevel.dwIntervalTime > 1)
 			{
-                strDis += "，使用间隔" + ((float)nextLevel.dwIntervalTime * 0.001f).ToString() + "秒";
-                strDis_ += ", use interval : " + ((float)nextLevel.dwIntervalTime * 0.001f).ToString()+ " seconds";
+                strDis += "，使用间隔" + ((float)nextLevel.dwIntervalTime * 0.001f).ToString("G7") + "秒";
+                strDis_ += ", use interval : " + ((float)nextLevel.dwIntervalTime * 0.001f).ToString("G7")+ " seconds";
 
             }
             UIBase.CreateMakeSure(string.Format("升级后效果：{0}{1}，升级需要消耗一技能点，你确定要升级吗", nextLevel.strDesc, strDis), string.Format("Effect of next level: {0}{1}. Upgrading will cost 1 skill point. Are you sure to upgrade skill level", nextLevel.strDesc, strDis_), delegate ()
