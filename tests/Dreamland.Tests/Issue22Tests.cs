@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using Xunit;
+
+// Issue 22: the card game's lobby from the program's start, answered by the server stand-in
+// (stubs/GameServer/example.json): creating a room and the hero list.
+public class Issue22Tests : IDisposable
+{
+    readonly TcpListener server;
+    readonly Client client;
+
+    public Issue22Tests()
+    {
+        int port = Client.FreePort();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/example.json")), port);
+        client = new Client(port);
+    }
+
+    public void Dispose()
+    {
+        NetClient.Close();
+        server.Stop();
+    }
+
+    /// <summary>From the login screen into the world, then the calendar's 休闲活动 → 迷梦传说: the lobby.</summary>
+    void Lobby()
+    {
+        client.Press("Return", "tester", "DownArrow", "Return", "123456", "DownArrow", "DownArrow", "Return");
+        client.WaitFor("区，上次登录");
+        client.Press("Return");
+        client.WaitFor("角色列表");
+        client.Press("Return", "Return");
+        client.WaitFor("导航按钮");
+        client.Press("Alt+R", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Return", "Return");
+        client.Hears("快速加入");
+    }
+
+    [Fact]
+    public void CreatingARoomOpensItWaitingForOtherPlayers()
+    {
+        Lobby();
+        client.Press("DownArrow", "Return", "Return", "DownArrow", "DownArrow", "Return"); // 创建游戏, the mode: 4人场
+        client.Hears("当前为4人场");
+        client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 确认创建 (time-out 20, no password)
+        for (int i = 0; i < 300 && GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>() == null; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        client.Press("Space");
+        client.Hears("等待其他玩家");
+        Assert.Equal(2, GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>().mode); // the mode asked for, echoed by the server
+    }
+
+    [Fact]
+    public void TheHeroListSpeaksHowManyHeroesAndWhichAreRecruited()
+    {
+        Lobby();
+        client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 查看英雄
+        client.Hears("共9个英雄，已招募11个");
+        client.Press("DownArrow");
+        client.Hears("刘备，男，生命4，已招募");
+    }
+}
