@@ -119,6 +119,17 @@ public sealed class Client
         throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news) + "\n---- all:\n" + string.Join("\n", Spoken().Skip(16)));
     }
 
+    /// <summary>From the login screen into the world with the first role of the server's list, as a player goes: account, password, 登录, the zone, 进入游戏.</summary>
+    public void LogInToWorld()
+    {
+        Press("Return", "tester", "DownArrow", "Return", "pw", "DownArrow", "DownArrow", "Return");
+        WaitFor("区，上次登录");
+        Press("Return");
+        WaitFor("角色列表");
+        Press("Return", "Return");
+        WaitFor("导航按钮");
+    }
+
     /// <summary>A port that is free on this machine, for a server stand-in.</summary>
     public static int FreePort()
     {

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Xunit;
+
+// Issue 21: the social and home screens' requests, answered by the server scripts (stubs/GameServer/issue8.json,
+// issue9.json) from the login screen on, and what the client's own handlers then say.
+public class Issue21SocialHomeTests : IDisposable
+{
+    TcpListener server;
+    Client client;
+
+    public void Dispose()
+    {
+        NetClient.Close();
+        server?.Stop();
+    }
+
+    /// <summary>The server stand-in on the script, and the client from the login screen into the world with the script's first role.</summary>
+    void EnterWorld(string script, Func<bool> entered)
+    {
+        int port = Client.FreePort();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer", script)), port);
+        client = new Client(port);
+        client.LogInToWorld();
+        for (int i = 0; i < 300 && !entered(); i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        Assert.True(entered());
+        client.Heard();
+    }
+
+    /// <summary>DownArrow until the focused menu says the text.</summary>
+    void DownTo(string text)
+    {
+        for (int i = 0; i < 20; i++)
+        {
+            client.Press("DownArrow");
+            if (client.Heard().Any(l => l.Contains(text))) return;
+        }
+        throw new Xunit.Sdk.XunitException("no menu \"" + text + "\"");
+    }
+
+    [Fact]
+    public void TheGrowthFundSpeaksWhatTheServerSentOnEnteringTheWorld()
+    {
+        EnterWorld("issue8.json", () => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
+        client.Press("Alt+A");
+        DownTo("成长基金");
+        client.Press("Return");
+        client.Hears("购买成长基金");
+        client.Press("Return");
+        client.Hears("本次购买需要花费1000仙石");
+    }
+
+    [Fact]
+    public void TheCalendarListsTheLeisureTasksAndTheServerGivesTheOneTaken()
+    {
+        EnterWorld("issue8.json", () => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
+        client.Press("Alt+R");
+        DownTo("休闲活动");
+        client.Press("Return");
+        DownTo("休闲任务");
+        client.Press("Return");
+        client.Hears("驿站的失物，作者：赵灵儿");
+        client.Press("DownArrow");
+        client.Hears("守卫的问候，作者：林月如");
+        client.Press("Return");
+        for (int i = 0; i < 300 && GlobalData.GetInstance.FindTask(9402) == null; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        Assert.NotNull(GlobalData.GetInstance.FindTask(9402));
+        Assert.Null(GlobalData.GetInstance.FindTask(9401));
+    }
+
+    [Fact]
+    public void TakingAnItemOutOfTheHomeCabinetPutsItInTheBag()
+    {
+        EnterWorld("issue9.json", () => NpcController.npcDict.ContainsKey(6001) && GlobalData.GetInstance.HomePackDict.ContainsKey(401));
+        for (int i = 0; i < 7; i++) client.Press("V");
+        client.Press("Return");
+        for (int i = 0; i < 600 && GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() == null; i++) client.Frames(1);
+        client.Frames(5);
+        client.Press("DownArrow", "DownArrow", "Return", "Return");
+        client.Hears("你放入了1个精炼石");
+        Assert.True(GlobalData.GetInstance.HomePackDict.ContainsKey(302));
+
+        client.Press("Home", "Return", "DownArrow", "Return", "Return");
+        client.Hears("你取出了1个精炼石");
+        Assert.False(GlobalData.GetInstance.HomePackDict.ContainsKey(302));
+        Assert.True(GlobalData.GetInstance.propertyInfoDic.ContainsKey(302));
+        Assert.DoesNotContain(client.Heard(), l => l.Contains("你放入了"));
+    }
+}
