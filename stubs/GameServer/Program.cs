@@ -23,7 +23,7 @@
 // it unpacks it: a u16 length, then that message serialized with protobuf-net.
 // What the server keeps of a connection's game (a player's root bone, an item's count): "state": { name: value, … } at the
 // script's top gives each connection its own copy; a rule's "add": { name: delta, … } changes it before the rule
-// sends, and "$name" stands for its value wherever "$port" may stand.
+// sends, in order (a delta may be "$other": that value, e.g. a cost that grows), and "$name" stands for its value wherever "$port" may stand.
 // Every message received is written to standard output as "recv cmd,param".
 using System;
 using System.Collections;
@@ -108,7 +108,7 @@ public static class GameServer
                     if (when[0].GetInt32() == cmd && when[1].GetInt32() == param
                         && when.EnumerateArray().Skip(2).All(at => at[0].GetInt32() < msg.Length && msg[at[0].GetInt32()] == at[1].GetInt32()))
                     {
-                        if (rule.TryGetProperty("add", out var add)) foreach (var v in add.EnumerateObject()) state[v.Name] += v.Value.GetInt64();
+                        if (rule.TryGetProperty("add", out var add)) foreach (var v in add.EnumerateObject()) state[v.Name] += Number(v.Value);
                         Send(stream, rule.GetProperty("send"), msg);
                     }
                 }
