@@ -1,0 +1,57 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using Xunit;
+
+// Issue 21 (issue7.json): from the login screen through the server stand-in, the character's screens speak what the
+// server's answers changed, and the costs the code reckons from what the server sent.
+public class Issue21CharacterTests : IDisposable
+{
+    readonly TcpListener server;
+    readonly Client client;
+
+    public Issue21CharacterTests()
+    {
+        int port = Client.FreePort();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue7.json")), port);
+        client = new Client(port);
+        Keys("Return tester DownArrow Return pw DownArrow DownArrow Return ?区，上次登录 Return ?角色列表 Return Return ?导航按钮");
+        // the map loaded (LOADMAPOK): the main menu shows the screens of the player's level, the role moves
+        for (int i = 0; i < 600 && RoleController.GetInstance?.enabled != true; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+    }
+
+    public void Dispose()
+    {
+        NetClient.Close();
+        server.Stop();
+    }
+
+    /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client says the text (a server answer).</summary>
+    void Keys(string keys)
+    {
+        foreach (var key in keys.Split(' '))
+        {
+            if (key.StartsWith("?")) client.Hears(key.Substring(1));
+            else client.Press(key);
+        }
+    }
+
+    [Theory]
+    [InlineData("Alt+Period DownArrow Return Return ?穴位升级成功 Return Return ?穴位升级成功 UpArrow", "根骨 : 250")] // 500 - 100 - 150
+    [InlineData("Alt+J Return DownArrow Return Return ?技能升级成功 DownArrow", "雷霆击，2级")]
+    [InlineData("Alt+V Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return Return ?战灵升星成功 UpArrow UpArrow UpArrow UpArrow UpArrow UpArrow", "战灵星级4")]
+    [InlineData("Alt+Z Return DownArrow Return DownArrow DownArrow Return Return ?进化成功 Escape", "仙鹤，休息中，移动速度18")]
+    [InlineData("DownArrow DownArrow DownArrow DownArrow Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow DownArrow Return Return ?升级成功 UpArrow DownArrow", "子鼠，4级")]
+    public void AnUpgradeIsSpokenWithTheChangedValue(string keys, string changed)
+    {
+        Keys(keys + " ?" + changed);
+    }
+
+    [Theory]
+    [InlineData("Alt+D DownArrow RightArrow End DownArrow Return ?需要50仙石 DownArrow Return", "仙石不足")]
+    [InlineData("Alt+B DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "扩充5格背包需要1个包袱")]
+    public void AnUnlockCostsWhatTheCodeCountsFromTheServersData(string keys, string answer)
+    {
+        Keys(keys + " ?" + answer);
+    }
+}
