@@ -44,7 +44,8 @@ public class Issue21CharacterTests : IDisposable
     [InlineData("DownArrow DownArrow DownArrow DownArrow Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow DownArrow Return Return ?升级成功 UpArrow DownArrow", "子鼠，4级")]
     public void AnUpgradeIsSpokenWithTheChangedValue(string keys, string changed)
     {
-        Keys(keys + " ?" + changed);
+        Keys(keys);
+        client.Hears(changed);
     }
 
     [Theory]
@@ -52,6 +53,7 @@ public class Issue21CharacterTests : IDisposable
     [InlineData("Alt+B DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "扩充5格背包需要1个包袱")]
     public void AnUnlockCostsWhatTheCodeCountsFromTheServersData(string keys, string answer)
     {
-        Keys(keys + " ?" + answer);
+        Keys(keys);
+        client.Hears(answer);
     }
 }
