@@ -119,6 +119,17 @@ public sealed class Client
         throw new Xunit.Sdk.XunitException("never heard \"" + text + "\"; heard since:\n" + string.Join("\n", news) + "\n---- all:\n" + string.Join("\n", Spoken().Skip(16)));
     }
 
+    /// <summary>From the login screen into the world as a new user goes on a server stand-in's script: account and password, the zone, the first role.</summary>
+    public void EnterFromLogin(string password = "123456")
+    {
+        Press("Return", "tester", "DownArrow", "Return", password, "DownArrow", "DownArrow", "Return");
+        WaitFor("区，上次登录");
+        Press("Return");
+        WaitFor("角色列表");
+        Press("Return", "Return");
+        WaitFor("导航按钮");
+    }
+
     /// <summary>A port that is free on this machine, for a server stand-in.</summary>
     public static int FreePort()
     {

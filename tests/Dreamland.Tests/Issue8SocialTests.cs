@@ -30,12 +30,7 @@ public class Issue8SocialTests : IDisposable
     void EnterWorld()
     {
         client = new Client(port);
-        client.Press("Return", "tester", "DownArrow", "Return", "pw", "DownArrow", "DownArrow", "Return");
-        client.WaitFor("区，上次登录");
-        client.Press("Return");
-        client.WaitFor("角色列表");
-        client.Press("Return", "Return");
-        client.WaitFor("导航按钮");
+        client.EnterFromLogin("pw");
         Until(() => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
         client.Heard();
     }

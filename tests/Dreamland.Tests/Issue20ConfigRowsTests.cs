@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.Net.Sockets;
+using Xunit;
+
+// Issue 20: the config table rows that the screens' own lookups and formulas read, heard from the program's start
+// on the server stand-in's scripts (issue7.json: the character's screens, example.json: the card lobby, world.json:
+// the fight).
+public class Issue20ConfigRowsTests : IDisposable
+{
+    TcpListener server;
+    Client client;
+
+    public void Dispose()
+    {
+        NetClient.Close();
+        server?.Stop();
+    }
+
+    /// <summary>From the login screen into the world with the script's first role.</summary>
+    void EnterWorld(string script)
+    {
+        while (GameServer.received.TryDequeue(out _)) { }
+        int port = Client.FreePort();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer", script)), port);
+        client = new Client(port);
+        client.EnterFromLogin();
+        for (int i = 0; i < 300 && !RoleController.GetInstance.enabled; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        Assert.True(RoleController.GetInstance.enabled); // LOADMAPOK: the main screen's menus are open to the player's level
+        client.Heard();
+    }
+
+    /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client has said the text.</summary>
+    void Keys(string keys)
+    {
+        foreach (var key in keys.Split(' '))
+        {
+            if (key.StartsWith("?")) client.Hears(key.Substring(1));
+            else client.Press(key);
+        }
+    }
+
+    [Theory]
+    [InlineData("Alt+Comma DownArrow Return", "龙图腾1，0星，未激活，5星激活初级蔑视")]
+    [InlineData("Alt+B Return Return DownArrow DownArrow Return", "分解1个新手披风将获得10装备碎片，你确定要分解吗")]
+    [InlineData("Alt+J Return DownArrow Return", "升级雷霆击至2级需要消耗100个根骨和5个精炼石，你当前拥有500个根骨和5个精炼石")]
+    [InlineData("Alt+V Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "精魄总数不足35个")]
+    public void CharacterScreensSpeakTheirTableRows(string keys, string spoken)
+    {
+        EnterWorld("issue7.json");
+        Keys(keys);
+        client.Hears(spoken);
+    }
+
+    [Theory]
+    [InlineData("DownArrow DownArrow DownArrow DownArrow Return", "如招募到已经招募过的英雄，则获得35个转运卡。每次招募需要35个英雄帖或350仙石，你拥有0个英雄帖")]
+    [InlineData("End Return", "购买1个英雄令需要花费100仙石，迷梦传说中使用可获得10个英雄帖，是否继续")]
+    [InlineData("End UpArrow Return 3", "购买3个转运卡需要花费30仙石，迷梦传说中重新抽取初始手牌或候选英雄，是否继续")]
+    public void CardLobbyItemsNameTheirPrompts(string keys, string spoken)
+    {
+        EnterWorld("example.json");
+        Keys("Alt+R DownArrow DownArrow DownArrow DownArrow Return Return ?快速加入");
+        Keys(keys);
+        client.Hears(spoken);
+    }
+
+    [Fact]
+    public void ASkillPressedDuringTheRepeatingNormalAttackLands()
+    {
+        EnterWorld("world.json");
+        Keys("J ?120 ?120 K");  // the second blow is the attack's repetition
+        client.Hears("500");
+    }
+}
