@@ -44,7 +44,7 @@ public class Issue20ConfigRowsTests : IDisposable
     [InlineData("Alt+Comma DownArrow Return", "龙图腾1，0星，未激活，5星激活初级蔑视")]
     [InlineData("Alt+B Return Return DownArrow DownArrow Return", "分解1个新手披风将获得10装备碎片，你确定要分解吗")]
     [InlineData("Alt+J Return DownArrow Return", "升级雷霆击至2级需要消耗100个根骨和5个精炼石，你当前拥有500个根骨和5个精炼石")]
-    [InlineData("Alt+V Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "精魄总数不足35个")]
+    [InlineData("Alt+V Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "战灵升星需要35个精魄，你目前拥有100个")]
     public void CharacterScreensSpeakTheirTableRows(string keys, string spoken)
     {
         EnterWorld("issue7.json");
@@ -68,7 +68,7 @@ public class Issue20ConfigRowsTests : IDisposable
     public void ASkillPressedDuringTheRepeatingNormalAttackLands()
     {
         EnterWorld("world.json");
-        Keys("J ?120 ?120 K");  // the second blow is the attack's repetition
+        Keys("J ?100 ?100 K");  // the second blow is the attack's repetition
         client.Hears("500");
     }
 }
