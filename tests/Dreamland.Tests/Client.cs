@@ -96,6 +96,18 @@ public sealed class Client
         }
     }
 
+    /// <summary>Keys separated by spaces ("Down*3" three times); "?text" waits until the client says the text, "~" lets a server answer arrive.</summary>
+    public void Keys(string keys)
+    {
+        foreach (var key in keys.Split(' '))
+        {
+            if (key.StartsWith("?")) Hears(key.Substring(1), 500);
+            else if (key == "~") for (int i = 0; i < 100; i++) { System.Threading.Thread.Sleep(5); Frames(1); }
+            else if (key.Contains('*')) for (int i = int.Parse(key.Split('*')[1]); i > 0; i--) Press(key.Split('*')[0] + "Arrow");
+            else Press(key is "Up" or "Down" ? key + "Arrow" : key);
+        }
+    }
+
     /// <summary>Runs frames until the client says something containing the text, or fails after a few seconds of frames.</summary>
     public string WaitFor(string text, int maxFrames = 600)
     {

@@ -66,18 +66,6 @@ public class Issue12SettingsTests : IDisposable
         CUtility.uintToBytesList(0, body);
     });
 
-    /// <summary>Keys separated by spaces ("Down*3" three times); "?text" waits until the client says the text, "~" lets a server answer arrive.</summary>
-    void Keys(string keys)
-    {
-        foreach (var key in keys.Split(' '))
-        {
-            if (key.StartsWith("?")) client.Hears(key.Substring(1), 500);
-            else if (key == "~") for (int i = 0; i < 100; i++) { Thread.Sleep(5); client.Frames(1); }
-            else if (key.Contains('*')) for (int i = int.Parse(key.Split('*')[1]); i > 0; i--) client.Press(key.Split('*')[0] + "Arrow");
-            else client.Press(key is "Up" or "Down" ? key + "Arrow" : key);
-        }
-    }
-
     /// <summary>The messages of this class the client sent, whole, waiting a little for them to arrive.</summary>
     byte[][] Sent(stNullClientCmd cmd, int count = 1)
     {
@@ -106,17 +94,17 @@ public class Issue12SettingsTests : IDisposable
     public void ScreenOpensFromTheSettingsSpeaksAndDoesItsWork(string keys, string heard)
     {
         Platform(4 | 8);
-        Keys(keys);
+        client.Keys(keys);
         client.Hears(heard, 500);
     }
 
     [Fact]
     public void ASettingChangedIsStillThereAfterARestart()
     {
-        Keys("Alt+M Down Return ?当前角度90 Return ?45度转向 Return");
+        client.Keys("Alt+M Down Return ?当前角度90 Return ?45度转向 Return");
         Assert.Equal("45", INIOperationClass.INIGetStringValue(GamePrefs.iniPath, "Function", "IsTurnAngle45", null));
         Start(client.DataDir);
-        Keys("Alt+M Down Return");
+        client.Keys("Alt+M Down Return");
         client.Hears("转向控制，当前角度45", 500);
     }
 
@@ -130,8 +118,8 @@ public class Issue12SettingsTests : IDisposable
     {
         Platform(4 | 8);
         lock (Application.openedUrls) Application.openedUrls.Clear();
-        Keys(open + " ?充值仙石数量输入框，10 Down Return ?你确定要继续吗 Return ?请选择支付方式 Down*" + payMode + " Return");
-        if (opened == null) Keys("?请输入云帆银行密码 888888 ?余额不足，订单未支付");
+        client.Keys(open + " ?充值仙石数量输入框，10 Down Return ?你确定要继续吗 Return ?请选择支付方式 Down*" + payMode + " Return");
+        if (opened == null) client.Keys("?请输入云帆银行密码 888888 ?余额不足，订单未支付");
         else for (int i = 0; i < 300 && !Application.openedUrls.Any(u => u.StartsWith(opened)); i++) { client.Frames(1); Thread.Sleep(2); }
         var order = Site().GetProperty("Orders").EnumerateArray().Single();
         Assert.Equal(10, order.GetProperty("Diamonds").GetInt32());
@@ -157,8 +145,8 @@ public class Issue12SettingsTests : IDisposable
             body.Add(0); CUtility.uintToBytesList(0, body); CUtility.ushortToBytesList(0, body); body.Add(0); body.AddRange(new byte[32]);
             CUtility.floatToBytesList(122, body); CUtility.floatToBytesList(10, body); CUtility.floatToBytesList(91, body); CUtility.ushortToBytesList(0, body);
         });
-        Keys("?林月如，等级58 End Return ?举报对象名称：林月如 Down Return Down*3 Return Down*3 Return");
-        Keys("?举报成功，感谢您的反馈");
+        client.Keys("?林月如，等级58 End Return ?举报对象名称：林月如 Down Return Down*3 Return Down*3 Return");
+        client.Keys("?举报成功，感谢您的反馈");
         var report = Site().GetProperty("Reports").EnumerateArray().Single();
         Assert.Equal("林月如", report.GetProperty("targetname").GetString());
         Assert.Equal(3, report.GetProperty("reason").GetInt32());
@@ -167,9 +155,9 @@ public class Issue12SettingsTests : IDisposable
     [Fact]
     public void AccountBindingVerifiesByTheBoundMailAndBindsAPhone()
     {
-        Keys("Alt+M Down*12 Return Down*4 Return ?绑定手机号：无，点击绑定 Return ?请选择验证方式 Down Return Return ?验证码发送成功");
-        Keys("Down Return " + Account("OldCode") + " Down Return ?新的手机号输入框 Return 13800000000 Down Return ?验证码发送成功");
-        Keys("Down Return " + Account("NewCode") + " Down Return ?操作成功");
+        client.Keys("Alt+M Down*12 Return Down*4 Return ?绑定手机号：无，点击绑定 Return ?请选择验证方式 Down Return Return ?验证码发送成功");
+        client.Keys("Down Return " + Account("OldCode") + " Down Return ?新的手机号输入框 Return 13800000000 Down Return ?验证码发送成功");
+        client.Keys("Down Return " + Account("NewCode") + " Down Return ?操作成功");
         Assert.Equal("13800000000", Account("Phone"));
     }
 
@@ -191,7 +179,7 @@ public class Issue12SettingsTests : IDisposable
         var common = PlatformAdaptManage.E_TTS_TYPE.ETT_COMMON;
         var manager = PlatformAdaptManage.GetInstance;
         if (item <= 2) manager.SetPlayVolume(start, common); else if (item <= 4) manager.SetPlaySpeed(start, common); else manager.SetPlayPitch(start, common);
-        Keys("Alt+M Down*5 Return Return Down*" + item + " Return");
+        client.Keys("Alt+M Down*5 Return Return Down*" + item + " Return");
         Assert.Equal(after, item <= 2 ? manager.GetPlayVolume(common) : item <= 4 ? manager.GetPlaySpeed(common) : manager.GetPlayPitch(common));
     }
 
@@ -205,7 +193,7 @@ public class Issue12SettingsTests : IDisposable
     public void RealnameChecksTheIdNumberBeforeTheSiteAndTheAgeAfter(string name, string idno, string heard, byte type)
     {
         Platform(4 | 8);
-        Keys("Alt+M Down*12 Return Down*5 Return ?您尚未实名认证 Return Down Return " + name + " Down Return " + idno + " Down Return");
+        client.Keys("Alt+M Down*12 Return Down*5 Return ?您尚未实名认证 Return Down Return " + name + " Down Return " + idno + " Down Return");
         client.Hears(heard, 500);
         Assert.Equal(type, GlobalBehaviour.GetInstance.realnameType);
         Assert.Equal(type == 0 ? null : idno, Account("Idno"));
@@ -228,7 +216,7 @@ public class Issue12SettingsTests : IDisposable
     [InlineData("1234", "1234", null)]
     public void SettingTheSafePasswordChecksLengthAndRepeat(string newPass, string repeat, string refused)
     {
-        Keys("Alt+M Down*12 Return Down*2 ?设置安全密码 Return ?新密码输入框 Return " + newPass + " Down Return " + repeat + " Down Return");
+        client.Keys("Alt+M Down*12 Return Down*2 ?设置安全密码 Return ?新密码输入框 Return " + newPass + " Down Return " + repeat + " Down Return");
         var sent = Sent(new MailAuctionClientCmd.stSetSafePassClientCmd());
         if (refused != null)
         {
@@ -242,15 +230,15 @@ public class Issue12SettingsTests : IDisposable
     public void TheSafePasswordRemovesTheProtectionAndIsResetAfterWaitingOrCancelled()
     {
         Platform(4);
-        Keys("Alt+M Down*12 Return ?解除风险操作保护 Down*2 ?修改安全密码 Up*2 Return ?你确定要继续吗 Return ?请输入安全密码 1234");
+        client.Keys("Alt+M Down*12 Return ?解除风险操作保护 Down*2 ?修改安全密码 Up*2 Return ?你确定要继续吗 Return ?请输入安全密码 1234");
         Assert.Equal("1234", System.Text.Encoding.UTF8.GetString(Sent(new MailAuctionClientCmd.stOpenSafePassClientCmd()).Single(), 10, 4));
 
         Platform(4 | 8);
-        Keys("Down Up ?启用风险操作保护 Down*3 Return ?请选择重置方式 Down Return ?等待期结束后 Return");
+        client.Keys("Down Up ?启用风险操作保护 Down*3 Return ?请选择重置方式 Down Return ?等待期结束后 Return");
         Assert.Equal(1, Sent(new MailAuctionClientCmd.stResetSafePassClientCmd()).Single()[10]);
 
         client.Deliver(new MapDataClientCmd.stSetTiliDataClientCmd { dwTili = CGameTime.Instance.GetTimestamp() + 48 * 3600, type = (byte)MapDataClientCmd.eSetUserData.eSetUserData_safeTime });
-        Keys("Up Down ?取消安全密码重置 Return ?你确定要取消重置吗 Return");
+        client.Keys("Up Down ?取消安全密码重置 Return ?你确定要取消重置吗 Return");
         Assert.Equal(2, Sent(new MailAuctionClientCmd.stResetSafePassClientCmd(), 2)[1][10]);
     }
 }

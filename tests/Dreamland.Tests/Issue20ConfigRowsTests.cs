@@ -30,16 +30,6 @@ public class Issue20ConfigRowsTests : IDisposable
         client.Heard();
     }
 
-    /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client has said the text.</summary>
-    void Keys(string keys)
-    {
-        foreach (var key in keys.Split(' '))
-        {
-            if (key.StartsWith("?")) client.Hears(key.Substring(1));
-            else client.Press(key);
-        }
-    }
-
     [Theory]
     [InlineData("Alt+Comma DownArrow Return", "龙图腾1，0星，未激活，5星激活初级蔑视")]
     [InlineData("Alt+B Return Return DownArrow DownArrow Return", "分解1个新手披风将获得10装备碎片，你确定要分解吗")]
@@ -48,7 +38,7 @@ public class Issue20ConfigRowsTests : IDisposable
     public void CharacterScreensSpeakTheirTableRows(string keys, string spoken)
     {
         EnterWorld("issue7.json");
-        Keys(keys);
+        client.Keys(keys);
         client.Hears(spoken);
     }
 
@@ -59,8 +49,8 @@ public class Issue20ConfigRowsTests : IDisposable
     public void CardLobbyItemsNameTheirPrompts(string keys, string spoken)
     {
         EnterWorld("example.json");
-        Keys("Alt+R DownArrow DownArrow DownArrow DownArrow Return Return ?快速加入");
-        Keys(keys);
+        client.Keys("Alt+R DownArrow DownArrow DownArrow DownArrow Return Return ?快速加入");
+        client.Keys(keys);
         client.Hears(spoken);
     }
 
@@ -68,7 +58,7 @@ public class Issue20ConfigRowsTests : IDisposable
     public void ASkillPressedDuringTheRepeatingNormalAttackLands()
     {
         EnterWorld("world.json");
-        Keys("J ?100 ?100 K");  // the second blow is the attack's repetition
+        client.Keys("J ?100 ?100 K");  // the second blow is the attack's repetition
         client.Hears("500");
     }
 }

@@ -15,7 +15,7 @@ public class Issue21CharacterTests : IDisposable
         int port = Client.FreePort();
         server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue7.json")), port);
         client = new Client(port);
-        Keys("Return tester DownArrow Return pw DownArrow DownArrow Return ?区，上次登录 Return ?角色列表 Return Return ?导航按钮");
+        client.LogInToWorld();
         // the map loaded (LOADMAPOK): the main menu shows the screens of the player's level, the role moves
         for (int i = 0; i < 600 && RoleController.GetInstance?.enabled != true; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
     }
@@ -26,16 +26,6 @@ public class Issue21CharacterTests : IDisposable
         server.Stop();
     }
 
-    /// <summary>Key presses (or typed text) separated by spaces; "?text" waits until the client says the text (a server answer).</summary>
-    void Keys(string keys)
-    {
-        foreach (var key in keys.Split(' '))
-        {
-            if (key.StartsWith("?")) client.Hears(key.Substring(1));
-            else client.Press(key);
-        }
-    }
-
     [Theory]
     [InlineData("Alt+Period DownArrow Return Return ?穴位升级成功 Return Return ?穴位升级成功 UpArrow", "根骨 : 250")] // 500 - 100 - 150
     [InlineData("Alt+J Return DownArrow Return Return ?技能升级成功 DownArrow", "雷霆击，2级")]
@@ -44,7 +34,7 @@ public class Issue21CharacterTests : IDisposable
     [InlineData("DownArrow DownArrow DownArrow DownArrow Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow DownArrow Return Return ?升级成功 UpArrow DownArrow", "子鼠，4级")]
     public void AnUpgradeIsSpokenWithTheChangedValue(string keys, string changed)
     {
-        Keys(keys);
+        client.Keys(keys);
         client.Hears(changed);
     }
 
@@ -53,7 +43,7 @@ public class Issue21CharacterTests : IDisposable
     [InlineData("Alt+B DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "扩充5格背包需要1个包袱")]
     public void AnUnlockCostsWhatTheCodeCountsFromTheServersData(string keys, string answer)
     {
-        Keys(keys);
+        client.Keys(keys);
         client.Hears(answer);
     }
 }

@@ -26,12 +26,7 @@ public class Issue22Tests : IDisposable
     /// <summary>From the login screen into the world, then the calendar's 休闲活动 → 迷梦传说: the lobby.</summary>
     void Lobby()
     {
-        client.Press("Return", "tester", "DownArrow", "Return", "123456", "DownArrow", "DownArrow", "Return");
-        client.WaitFor("区，上次登录");
-        client.Press("Return");
-        client.WaitFor("角色列表");
-        client.Press("Return", "Return");
-        client.WaitFor("导航按钮");
+        client.LogInToWorld();
         client.Press("Alt+R", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Return", "Return");
         client.Hears("快速加入");
     }
