@@ -88,4 +88,18 @@ public class Issue21SocialHomeTests : IDisposable
         Assert.True(GlobalData.GetInstance.propertyInfoDic.ContainsKey(302));
         Assert.DoesNotContain(client.Heard(), l => l.Contains("你放入了"));
     }
+
+    [Fact]
+    public void TheCourierStationEnvoySendsThePlayerToTheDestinationChosen()
+    {
+        EnterWorld("issue9.json", () => NpcController.npcDict.ContainsKey(5001));
+        client.Press("V", "Return");
+        for (int i = 0; i < 600 && GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() == null; i++) client.Frames(1);
+        client.Frames(5);
+        DownTo("东海码头");
+        client.Press("Return");
+        for (int i = 0; i < 300 && RoleController.GetInstance.transform.position.x != 300; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        client.Press("B");
+        client.Hears("300， 40， 5，");
+    }
 }
