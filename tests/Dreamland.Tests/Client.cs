@@ -146,6 +146,17 @@ public sealed class Client
         WaitFor("导航按钮");
     }
 
+    /// <summary>Runs frames until the condition holds (a server answer has arrived), and fails if it never does.</summary>
+    public void Until(Func<bool> condition, int maxFrames = 300)
+    {
+        for (int i = 0; i < maxFrames && !condition(); i++)
+        {
+            Frames(1);
+            System.Threading.Thread.Sleep(2);
+        }
+        Xunit.Assert.True(condition());
+    }
+
     /// <summary>A port that is free on this machine, for a server stand-in.</summary>
     public static int FreePort()
     {

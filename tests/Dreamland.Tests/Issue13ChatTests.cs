@@ -29,12 +29,6 @@ public class Issue13ChatTests : IDisposable
         client.Heard();
     }
 
-    void Until(Func<bool> done)
-    {
-        for (int i = 0; i < 500 && !done(); i++) { Thread.Sleep(2); client.Frames(1); }
-        Assert.True(done());
-    }
-
     public void Dispose() => server.Stop();
 
     static ChatClientCmd.stChannelChatClientCmd Chat(byte type, string from, string text, byte link = 0) =>
@@ -53,7 +47,7 @@ public class Issue13ChatTests : IDisposable
         Assert.Equal(new[] { echo }, client.Heard());          // the Return that sent it does nothing else
 
         client.Press("F4", "hello world");
-        Until(() => GlobalData.GetInstance.allChatDic.ContainsKey(11));
+        client.Until(() => GlobalData.GetInstance.allChatDic.ContainsKey(11), 500);
         client.Press("End", "End", "End");                    // the chat lists after the map's: team, gang, world
         Assert.Contains("世界聊天记录列表", client.Heard());
         client.Press("PageUp");                                // world messages are not read out by default: browse them

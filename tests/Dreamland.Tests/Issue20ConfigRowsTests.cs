@@ -25,8 +25,7 @@ public class Issue20ConfigRowsTests : IDisposable
         server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer", script)), port);
         client = new Client(port);
         client.LogInToWorld();
-        for (int i = 0; i < 300 && !RoleController.GetInstance.enabled; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
-        Assert.True(RoleController.GetInstance.enabled); // LOADMAPOK: the main screen's menus are open to the player's level
+        client.Until(() => RoleController.GetInstance.enabled); // LOADMAPOK: the main screen's menus are open to the player's level
         client.Heard();
     }
 

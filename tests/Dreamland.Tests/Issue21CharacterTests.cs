@@ -17,7 +17,7 @@ public class Issue21CharacterTests : IDisposable
         client = new Client(port);
         client.LogInToWorld();
         // the map loaded (LOADMAPOK): the main menu shows the screens of the player's level, the role moves
-        for (int i = 0; i < 600 && RoleController.GetInstance?.enabled != true; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        client.Until(() => RoleController.GetInstance?.enabled == true, 600);
     }
 
     public void Dispose()

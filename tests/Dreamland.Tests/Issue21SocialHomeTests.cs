@@ -24,8 +24,7 @@ public class Issue21SocialHomeTests : IDisposable
         server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer", script)), port);
         client = new Client(port);
         client.LogInToWorld();
-        for (int i = 0; i < 300 && !entered(); i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
-        Assert.True(entered());
+        client.Until(entered);
         client.Heard();
     }
 
@@ -65,8 +64,7 @@ public class Issue21SocialHomeTests : IDisposable
         client.Press("DownArrow");
         client.Hears("守卫的问候，作者：林月如");
         client.Press("Return");
-        for (int i = 0; i < 300 && GlobalData.GetInstance.FindTask(9402) == null; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
-        Assert.NotNull(GlobalData.GetInstance.FindTask(9402));
+        client.Until(() => GlobalData.GetInstance.FindTask(9402) != null);
         Assert.Null(GlobalData.GetInstance.FindTask(9401));
     }
 
@@ -98,7 +96,7 @@ public class Issue21SocialHomeTests : IDisposable
         client.Frames(5);
         DownTo("东海码头");
         client.Press("Return");
-        for (int i = 0; i < 300 && RoleController.GetInstance.transform.position.x != 300; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        client.Until(() => RoleController.GetInstance.transform.position.x == 300);
         client.Press("B");
         client.Hears("300， 40， 5，");
     }

@@ -38,7 +38,7 @@ public class Issue22Tests : IDisposable
         client.Press("DownArrow", "Return", "Return", "DownArrow", "DownArrow", "Return"); // 创建游戏, the mode: 4人场
         client.Hears("当前为4人场");
         client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 确认创建 (time-out 20, no password)
-        for (int i = 0; i < 300 && GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>() == null; i++) { client.Frames(1); System.Threading.Thread.Sleep(2); }
+        client.Until(() => GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>() != null);
         client.Press("Space");
         client.Hears("等待其他玩家");
         Assert.Equal(2, GlobalBehaviour.GetInstance.GetUILayer<CardKillRoom>().mode); // the mode asked for, echoed by the server

@@ -31,19 +31,10 @@ public class Issue8SocialTests : IDisposable
     {
         client = new Client(port);
         client.LogInToWorld();
-        Until(() => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
+        client.Until(() => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
         client.Heard();
     }
 
-    void Until(Func<bool> condition)
-    {
-        for (int i = 0; i < 300 && !condition(); i++)
-        {
-            client.Frames(1);
-            System.Threading.Thread.Sleep(2);
-        }
-        Assert.True(condition());
-    }
 
     /// <summary>Whether the client sent a command of this class to the server (waiting a little for it to arrive).</summary>
     bool Sent(Type command)
@@ -76,7 +67,7 @@ public class Issue8SocialTests : IDisposable
     {
         for (int i = 0; i < 10 && !client.Heard().Any(l => l.Contains(npc)); i++) client.Press("V");
         client.Press("Return");
-        Until(() => GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() != null);
+        client.Until(() => GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() != null);
         Keys("DownArrow ?" + option + " Return");
     }
 
@@ -231,11 +222,11 @@ public class Issue8SocialTests : IDisposable
     {
         EnterWorld();
         Keys("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return ?创建队伍 Return");
-        Until(() => GlobalData.GetInstance.teamMemberList.Count == 1);   // the server's two messages: the player leads, 林月如 joins
+        client.Until(() => GlobalData.GetInstance.teamMemberList.Count == 1);   // the server's two messages: the player leads, 林月如 joins
         Keys("Return DownArrow ?林月如，等级58 Return");
         Keys("?成就点数300 DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow ?升为队长 Return ?你确定将队员林月如升为队长吗 Return");
         Assert.True(Sent(typeof(ChatClientCmd.stRequestChangeTeamLeaderClientCmd)));
-        Until(() => GlobalData.GetInstance.teamId == 2001);
+        client.Until(() => GlobalData.GetInstance.teamId == 2001);
 
         // no longer the leader: the team screen offers to ask for the lead back, and asking reaches the server
         while (GameServer.received.TryDequeue(out _)) { }
@@ -282,7 +273,7 @@ public class Issue8SocialTests : IDisposable
         Keys("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return ?进入帮派基地 DownArrow DownArrow ?帮派成员共2项 Return");
         if (!client.Spoken().Last().StartsWith("阿奴")) Keys("DownArrow ?阿奴");
         Keys("Return");
-        Until(() => GlobalBehaviour.GetInstance.GetUILayer<UserDetail>()?.baseMenu.menuList.Count > 0);
+        client.Until(() => GlobalBehaviour.GetInstance.GetUILayer<UserDetail>()?.baseMenu.menuList.Count > 0);
         var menus = GlobalBehaviour.GetInstance.GetUILayer<UserDetail>().baseMenu.menuList.Select(m => m.name).ToList();
         Assert.Contains("职位" + GlobalData.GetInstance.GetGangPosName(his), menus);
         Assert.Equal(mayPromote, menus.Contains("设置成员职位"));
