@@ -157,6 +157,16 @@ public sealed class Client
         Xunit.Assert.True(condition());
     }
 
+    /// <summary>V through the NPC list until the NPC is spoken, then Return: the player walks up and the dialogue opens; what was said since.</summary>
+    public List<string> TalkTo(string npc, int maxFrames = 600)
+    {
+        for (int i = 0; i < 10 && !Heard().Any(l => l.Contains(npc)); i++) Press("V");
+        Press("Return");
+        Until(() => GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() != null, maxFrames);
+        Frames(5);
+        return Heard();
+    }
+
     /// <summary>A port that is free on this machine, for a server stand-in.</summary>
     public static int FreePort()
     {

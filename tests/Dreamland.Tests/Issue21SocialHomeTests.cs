@@ -91,9 +91,7 @@ public class Issue21SocialHomeTests : IDisposable
     public void TheCourierStationEnvoySendsThePlayerToTheDestinationChosen()
     {
         EnterWorld("issue9.json", () => NpcController.npcDict.ContainsKey(5001));
-        client.Press("V", "Return");
-        for (int i = 0; i < 600 && GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() == null; i++) client.Frames(1);
-        client.Frames(5);
+        client.TalkTo("驿站传送使");
         DownTo("东海码头");
         client.Press("Return");
         client.Until(() => RoleController.GetInstance.transform.position.x == 300);

@@ -65,9 +65,7 @@ public class Issue8SocialTests : IDisposable
     /// </summary>
     void TalkTo(string npc, string option)
     {
-        for (int i = 0; i < 10 && !client.Heard().Any(l => l.Contains(npc)); i++) client.Press("V");
-        client.Press("Return");
-        client.Until(() => GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() != null);
+        client.TalkTo(npc, 300);
         Keys("DownArrow ?" + option + " Return");
     }
 
