@@ -25,6 +25,9 @@
 // What the server keeps of a connection's game (a player's root bone, an item's count): "state": { name: value, … } at the
 // script's top gives each connection its own copy; a rule's "add": { name: delta, … } changes it before the rule
 // sends, in order (a delta may be "$other": that value, e.g. a cost that grows), and "$name" stands for its value wherever "$port" may stand.
+// A rule's "need": { name: least, … } lets it act only while each value is at least that much; else it sends its "refuse": [ message… ]
+// (if any) and changes nothing, as a server refuses what the player can't pay. "$now" is the server's clock in Unix seconds when it
+// sends, "$now+86400" a day on (a time the client counts down from its own clock).
 // Every message received is written to standard output as "recv cmd,param".
 using System;
 using System.Collections;
@@ -110,6 +113,11 @@ public static class GameServer
                     if (when[0].GetInt32() == cmd && when[1].GetInt32() == param && when.EnumerateArray().Skip(2).All(holds)
                         && !(rule.TryGetProperty("unless", out var unless) && unless.EnumerateArray().Any(pairs => pairs.EnumerateArray().All(holds))))
                     {
+                        if (rule.TryGetProperty("need", out var need) && need.EnumerateObject().Any(v => state[v.Name] < Number(v.Value)))
+                        {
+                            if (rule.TryGetProperty("refuse", out var refuse)) Send(stream, refuse, msg);
+                            continue;
+                        }
                         if (rule.TryGetProperty("add", out var add)) foreach (var v in add.EnumerateObject()) state[v.Name] += Number(v.Value);
                         Send(stream, rule.GetProperty("send"), msg);
                     }
@@ -194,7 +202,13 @@ public static class GameServer
         }
     }
 
-    static long Number(JsonElement v) => v.ValueKind != JsonValueKind.String ? v.GetInt64() : v.GetString() == "$port" ? port : state[v.GetString().Substring(1)];
+    static long Number(JsonElement v)
+    {
+        if (v.ValueKind != JsonValueKind.String) return v.GetInt64();
+        var name = v.GetString().Substring(1);
+        if (name.StartsWith("now")) return DateTimeOffset.UtcNow.ToUnixTimeSeconds() + (name.Length > 3 ? long.Parse(name.Substring(3)) : 0);
+        return name == "port" ? port : state[name];
+    }
 
     static Type FindType(string name)
     {
