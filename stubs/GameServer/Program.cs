@@ -8,7 +8,8 @@
 //   "rules": [ { "when": [cmd, param], "send": [ message… ] }, … ] }
 // "when" may go on with [offset, byte] pairs that the request must hold too (e.g. [7, 2, [18, 0]]: a
 // stOp whose type byte is 0), for messages that share (cmd, param). "unless": [ [[offset, byte], …], … ] keeps a rule
-// from a request that holds all the pairs of any one entry (e.g. a password other than the account's).
+// from a request that holds all the pairs of any one entry (e.g. a password other than the account's). A pair may take a mask
+// as its third number, [offset, byte, mask]: the request's byte and the mask must give that byte (e.g. [10, 1, 1]: bit 0 set).
 // message: { "class": "LoginClientCmd.stLoginZoneListClientCmd", "set": { field: value, … },
 //            "append": [ ["u8", 1], ["u16", 2], ["u32", 3], ["f32", 1.5], ["str", 33, "text"] ], "reply": false }
 // Fields and properties are set by name; nested objects and arrays follow the field's type. Where a
@@ -109,7 +110,7 @@ public static class GameServer
                 foreach (var rule in script.GetProperty("rules").EnumerateArray())
                 {
                     var when = rule.GetProperty("when");
-                    Func<JsonElement, bool> holds = at => at[0].GetInt32() < msg.Length && msg[at[0].GetInt32()] == at[1].GetInt32();
+                    Func<JsonElement, bool> holds = at => at[0].GetInt32() < msg.Length && (msg[at[0].GetInt32()] & (at.GetArrayLength() > 2 ? at[2].GetInt32() : 255)) == at[1].GetInt32();
                     if (when[0].GetInt32() == cmd && when[1].GetInt32() == param && when.EnumerateArray().Skip(2).All(holds)
                         && !(rule.TryGetProperty("unless", out var unless) && unless.EnumerateArray().Any(pairs => pairs.EnumerateArray().All(holds))))
                     {
