@@ -49,7 +49,7 @@ public class Issue22Tests : IDisposable
     {
         Lobby();
         client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 查看英雄
-        client.Hears("共9个英雄，已招募11个");
+        client.Hears("共11个英雄，已招募11个");
         client.Press("DownArrow");
         client.Hears("刘备，男，生命4，已招募");
     }

@@ -1,0 +1,49 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using Xunit;
+
+// Issue 29, from the program's start on stubs/GameServer/example.json: the hero list counts the heroes it lists, and the
+// times the client counts down from its own clock (the home's weather, the safe password's reset) run from now.
+public class Issue29Tests : IDisposable
+{
+    readonly TcpListener server;
+    readonly Client client;
+
+    public Issue29Tests()
+    {
+        int port = Client.FreePort();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/example.json")), port);
+        client = new Client(port);
+        client.LogInToWorld();
+    }
+
+    public void Dispose()
+    {
+        NetClient.Close();
+        server.Stop();
+    }
+
+    [Fact]
+    public void TheHeroListSaysHowManyHeroesItLists()
+    {
+        client.Press("Alt+R", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Return", "Return");
+        client.Hears("快速加入");
+        client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 查看英雄
+        client.Hears("共11个英雄，已招募11个");
+        client.Press(Enumerable.Repeat("DownArrow", 12).ToArray()); // through the list and once past its end
+        Assert.Equal(11, client.Heard().Distinct().Count());
+    }
+
+    [Fact]
+    public void TheHomeWeatherAndTheSafePasswordResetRunFromNow()
+    {
+        client.TalkTo("住宅介绍人");
+        client.Press("DownArrow", "DownArrow", "DownArrow");
+        Assert.Matches("^定制天气，当前天气小雨，剩余时间(1天|23小时59分钟)", client.Heard().Last()); // a day on
+
+        client.Keys("Escape Escape Alt+M Down*12 Return ?启用风险操作保护 Down*3 Return ?请选择重置方式 Down Return ?等待期结束后 Return ?安全密码重置已申请 Return");
+        Assert.Matches("将在(2天(\\d+秒)?|47小时59分钟\\d+秒)后完成重置", client.WaitFor("你正在申请安全密码重置")); // 48 hours on
+    }
+}
