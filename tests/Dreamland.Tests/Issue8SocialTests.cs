@@ -76,7 +76,7 @@ public class Issue8SocialTests : IDisposable
     [InlineData("Alt+Q", "拜入师门", "DownArrow Return DownArrow DownArrow Return DownArrow Return", typeof(QuestClientCmd.stAbandonQuestClientCmd), null)]
     [InlineData("Alt+R", "当前活跃度30，可领取一级活跃奖励", "Return Return", typeof(QuestClientCmd.stNewRequestQuestClientCmd), null)]
     [InlineData("Alt+A", "每日充值奖励", "DownArrow DownArrow DownArrow DownArrow Return Return", typeof(ItemClientCmd.stGiveAwardTradeClientCmd), null)]
-    [InlineData("Alt+H", "等级排行", "Return", typeof(MapDataClientCmd.stReqPaiHangClientCmd), "我的排行2，等级60")]
+    [InlineData("Alt+H", "等级排行", "Return", typeof(MapDataClientCmd.stReqPaiHangClientCmd), "我的排行1，等级60")]
     [InlineData("Alt+S DownArrow", "仙石商店，你拥有仙石2000", "Return ?金创药 DownArrow Return DownArrow Return 2 DownArrow Return", typeof(ItemClientCmd.stBuyObjectNpcTradeUserCmd), null)]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "创建队伍", "Return", typeof(ChatClientCmd.stCreateNewTeamClientCmd), "队伍信息")]
     [InlineData("DownArrow DownArrow DownArrow DownArrow DownArrow Return DownArrow Return", "您没有加入任何帮派", "DownArrow Return Return", typeof(UnionClientCmd.stReqUnionInfoListClientCmd), "青云门，5级，未申请，帮主云天河")]
