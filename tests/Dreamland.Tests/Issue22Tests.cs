@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
@@ -50,7 +51,9 @@ public class Issue22Tests : IDisposable
         Lobby();
         client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 查看英雄
         client.Hears("共11个英雄，已招募11个");
-        client.Press("DownArrow");
-        client.Hears("刘备，男，生命4，已招募");
+        client.Press(Enumerable.Repeat("DownArrow", 12).ToArray()); // through the list and once past its end
+        var heroes = client.Heard().Distinct().ToList();
+        Assert.Equal(11, heroes.Count); // as many as it says
+        Assert.StartsWith("刘备，男，生命4，已招募", heroes[0]);
     }
 }

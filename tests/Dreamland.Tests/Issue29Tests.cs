@@ -4,8 +4,8 @@ using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 29, from the program's start on stubs/GameServer/example.json: the hero list counts the heroes it lists, and the
-// times the client counts down from its own clock (the home's weather, the safe password's reset) run from now.
+// Issue 29, from the program's start on stubs/GameServer/example.json: the times the client counts down from its own
+// clock (the home's weather, the safe password's reset) run from now. (The hero count: Issue22Tests.)
 public class Issue29Tests : IDisposable
 {
     readonly TcpListener server;
@@ -23,17 +23,6 @@ public class Issue29Tests : IDisposable
     {
         NetClient.Close();
         server.Stop();
-    }
-
-    [Fact]
-    public void TheHeroListSaysHowManyHeroesItLists()
-    {
-        client.Press("Alt+R", "DownArrow", "DownArrow", "DownArrow", "DownArrow", "Return", "Return");
-        client.Hears("快速加入");
-        client.Press("DownArrow", "DownArrow", "DownArrow", "Return"); // 查看英雄
-        client.Hears("共11个英雄，已招募11个");
-        client.Press(Enumerable.Repeat("DownArrow", 12).ToArray()); // through the list and once past its end
-        Assert.Equal(11, client.Heard().Distinct().Count());
     }
 
     [Fact]
