@@ -167,6 +167,14 @@ public sealed class Client
         return Heard();
     }
 
+    /// <summary>The game-server stand-in on a free port, answering from stubs/GameServer/script, and a new client pointed at it.</summary>
+    public static Client OnScript(string script, out System.Net.Sockets.TcpListener server)
+    {
+        int port = FreePort();
+        server = GameServer.Start(File.ReadAllText(Path.Combine(RepoRoot(), "stubs/GameServer", script)), port);
+        return new Client(port);
+    }
+
     /// <summary>A port that is free on this machine, for a server stand-in.</summary>
     public static int FreePort()
     {

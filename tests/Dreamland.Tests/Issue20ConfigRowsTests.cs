@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Sockets;
 using Xunit;
 
@@ -21,9 +20,7 @@ public class Issue20ConfigRowsTests : IDisposable
     void EnterWorld(string script)
     {
         while (GameServer.received.TryDequeue(out _)) { }
-        int port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer", script)), port);
-        client = new Client(port);
+        client = Client.OnScript(script, out server);
         client.LogInToWorld();
         client.Until(() => RoleController.GetInstance.enabled); // LOADMAPOK: the main screen's menus are open to the player's level
         client.Heard();

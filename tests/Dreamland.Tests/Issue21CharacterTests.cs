@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Sockets;
 using Xunit;
 
@@ -12,9 +11,7 @@ public class Issue21CharacterTests : IDisposable
 
     public Issue21CharacterTests()
     {
-        int port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue7.json")), port);
-        client = new Client(port);
+        client = Client.OnScript("issue7.json", out server);
         client.LogInToWorld();
         // the map loaded (LOADMAPOK): the main menu shows the screens of the player's level, the role moves
         client.Until(() => RoleController.GetInstance?.enabled == true, 600);

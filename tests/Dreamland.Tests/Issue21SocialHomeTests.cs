@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using Xunit;
@@ -20,9 +19,7 @@ public class Issue21SocialHomeTests : IDisposable
     /// <summary>The server stand-in on the script, and the client from the login screen into the world with the script's first role.</summary>
     void EnterWorld(string script, Func<bool> entered)
     {
-        int port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer", script)), port);
-        client = new Client(port);
+        client = Client.OnScript(script, out server);
         client.LogInToWorld();
         client.Until(entered);
         client.Heard();

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Net.Sockets;
 using Xunit;
@@ -13,9 +12,7 @@ public class Issue22Tests : IDisposable
 
     public Issue22Tests()
     {
-        int port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/example.json")), port);
-        client = new Client(port);
+        client = Client.OnScript("example.json", out server);
     }
 
     public void Dispose()

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Sockets;
 using Xunit;
 
@@ -12,9 +11,7 @@ public class Issue27Tests : IDisposable
 
     public Issue27Tests()
     {
-        int port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue7.json")), port);
-        client = new Client(port);
+        client = Client.OnScript("issue7.json", out server);
         client.LogInToWorld();
         client.Until(() => RoleController.GetInstance?.enabled == true, 600); // LOADMAPOK: the menus of the player's level
     }

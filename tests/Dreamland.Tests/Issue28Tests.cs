@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Net.Sockets;
 using Xunit;
 
@@ -12,9 +11,7 @@ public class Issue28Tests : IDisposable
 
     public Issue28Tests()
     {
-        int port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue8.json")), port);
-        client = new Client(port);
+        client = Client.OnScript("issue8.json", out server);
         client.LogInToWorld();
         client.Until(() => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
         client.Heard();
