@@ -30,6 +30,6 @@ public class Issue29Tests : IDisposable
         Assert.Matches("^定制天气，当前天气小雨，剩余时间(1天|23小时59分钟)", client.Heard().Last()); // a day on
 
         client.Keys("Escape Escape Alt+M Down*12 Return ?启用风险操作保护 Down*3 Return ?请选择重置方式 Down Return ?等待期结束后 Return ?安全密码重置已申请 Return");
-        Assert.Matches("将在(2天(\\d+秒)?|47小时59分钟\\d+秒)后完成重置", client.WaitFor("你正在申请安全密码重置")); // 48 hours on
+        Assert.Matches("将在(2天(\\d+秒)?|1天23小时59分钟\\d+秒)后完成重置", client.WaitFor("你正在申请安全密码重置")); // 48 hours on
     }
 }
