@@ -28,7 +28,8 @@
 // sends, in order (a delta may be "$other": that value, e.g. a cost that grows), and "$name" stands for its value wherever "$port" may stand.
 // A rule's "need": { name: least, … } lets it act only while each value is at least that much; else it sends its "refuse": [ message… ]
 // (if any) and changes nothing, as a server refuses what the player can't pay. "$now" is the server's clock in Unix seconds when it
-// sends, "$now+86400" a day on (a time the client counts down from its own clock).
+// sends, "$now+86400" a day on (a time the client counts down from its own clock). A rule's "per": offset takes its "need" and "add"
+// that many times over as the request's byte there says (the count asked, e.g. of the items bought).
 // Every message received is written to standard output as "recv cmd,param".
 using System;
 using System.Collections;
@@ -114,12 +115,13 @@ public static class GameServer
                     if (when[0].GetInt32() == cmd && when[1].GetInt32() == param && when.EnumerateArray().Skip(2).All(holds)
                         && !(rule.TryGetProperty("unless", out var unless) && unless.EnumerateArray().Any(pairs => pairs.EnumerateArray().All(holds))))
                     {
-                        if (rule.TryGetProperty("need", out var need) && need.EnumerateObject().Any(v => state[v.Name] < Number(v.Value)))
+                        long times = rule.TryGetProperty("per", out var per) ? msg[per.GetInt32()] : 1;
+                        if (rule.TryGetProperty("need", out var need) && need.EnumerateObject().Any(v => state[v.Name] < Number(v.Value) * times))
                         {
                             if (rule.TryGetProperty("refuse", out var refuse)) Send(stream, refuse, msg);
                             continue;
                         }
-                        if (rule.TryGetProperty("add", out var add)) foreach (var v in add.EnumerateObject()) state[v.Name] += Number(v.Value);
+                        if (rule.TryGetProperty("add", out var add)) foreach (var v in add.EnumerateObject()) state[v.Name] += Number(v.Value) * times;
                         Send(stream, rule.GetProperty("send"), msg);
                     }
                 }
