@@ -114,7 +114,7 @@ public class RankLayer : UIBase
                         if (up >= cmd.up)
                         {
                             prompt = string.Format("，比第{0}名低{1}分", cmd.num, up - cmd.up);
-                            ttsPrompt = string.Format(", {1} points lower than the {0}th player.", up - cmd.up, cmd.num);
+                            ttsPrompt = string.Format(", {1} points lower than the {0}th player.", cmd.num, up - cmd.up);
                         }
                     }
                     else
