@@ -821,7 +821,7 @@ public class KillHeroBase : table_csharp_interface
         hp = br.ReadByte();
         len = br.ReadUInt16();
         Byte[] skillIdata = br.ReadBytes(len);
-        string[] skillId = CUtility.TdrBytesToStringDefault(skillIdata).Split('-');
+        string[] skillId = CUtility.TdrBytesToStringDefault(skillIdata).Split(new char[] { '-' }, StringSplitOptions.RemoveEmptyEntries);
         skills = new UInt16[skillId.Length];
         for (byte i = 0; i < skillId.Length; i++)
         {
