@@ -163,6 +163,8 @@ public class ActiveElement : xml_csharp_interface {
                 days.Add(d);
         }
 
+        if (days.Count == 7)
+            return WeekDaysText(days, 0, weekDays);
         int runStart = 0;
         while (runStart < days.Count)
         {
