@@ -227,7 +227,7 @@ public class DragonSpiritLayer : UIBase
         byte nextLv = curInfo.totemLevel; //下一个等级
         nextLv += 1;
 
-        DragonTotem totem = CTableManagerSys.GetDragonTotem(curInfo.skillID, nextLv);
+        DragonTotem totem = CTableManagerSys.GetDragonTotem(curIndex + 1u, nextLv);
         uint totemBook = GlobalData.GetInstance.GetItemNum(777);
 
         string s1, s2, s3, s4;
