@@ -2144,6 +2144,10 @@ public class BagLayer : UIBase
 
         uint diffValue = oldValue - baseData;
         uint diffSum = maxData - baseData;
+        if (diffSum == 0)
+        {
+            diffValue = diffSum = 1;
+        }
         if (obj.maxhp == 0 && cmo.maxhp[2] != 10000 && cmo.maxhp[0] > 0)
         {
             uint value = cmo.maxhp[0] + (cmo.maxhp[1] - cmo.maxhp[0]) * diffValue * 100 / diffSum / 100;
@@ -2280,6 +2284,11 @@ public class BagLayer : UIBase
         for (int i = 0; i < toolOption3.menuList.Count; ++i)
         {
             toolOption3.menuList[i].onback = () => JumpMenu(par, true);
+        }
+        if (toolOption3.menuList.Count == 0)
+        {
+            GlobalBehaviour.GetInstance.PlayTts("没有可替换的属性", "No attribute can be replaced");
+            return;
         }
         JumpMenu(toolOption3.menuList[0], true);
     }
