@@ -702,8 +702,12 @@ public partial class RoleController : FightRole
     {
         if (playVoiceList.Exists(x => x.Item1 == filePath))
         {
-            if (playVoiceList[0].Item1 == filePath)
-                GME.ITMGPTT.GetInstance().StopPlayFile();
+            if (playVoiceList[0].Item1 != filePath)
+            {
+                playVoiceList.RemoveAll(x => x.Item1 == filePath);
+                return;
+            }
+            GME.ITMGPTT.GetInstance().StopPlayFile();
             playVoiceList.Remove(playVoiceList[0]);
             if (playVoiceList.Count == 0)
             {
