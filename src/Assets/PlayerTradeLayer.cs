@@ -115,7 +115,7 @@ public class PlayerTradeLayer : UIBase
             {
                 MyMoneyInput.text = GlobalData.GetInstance.TongBao.ToString();
             });
-        }).onback = OnInputNumBack;
+        }).onback = () => { JumpMenu(MyMoneyMenu); };
 
         MyMoneyBtn = CreateMenuButton("确定", "Sure", MyMoneyMenu, () =>
         {
@@ -474,7 +474,7 @@ public class PlayerTradeLayer : UIBase
             tempMenu = InsertMenu($"{cmd.stObject.dwNum}个{obj.strName}已上架", $"{cmd.stObject.dwNum}个{obj.strName}已上架", OtherTradeMenu);
             otherDic[cmd.stObject.qwThisID] = tempMenu;
             FindObejctId[cmd.stObject.qwThisID] = cmd.stObject.dwObjectID;
-            BagLayer.enumBagType bagType = (BagLayer.enumBagType)obj.dwType;
+            BagLayer.enumBagType bagType = (BagLayer.enumBagType)obj.bBagType;
             if (bagType == BagLayer.enumBagType.eTypeEquip || bagType == BagLayer.enumBagType.eTypeZhanling)
             {
                 tempMenu.onclick = () =>
