@@ -405,6 +405,10 @@ public class AudioManager : MonoBehaviour {
                 case 1:
                     GlobalBehaviour.GetInstance.PlayTts("音效音量设置", "Sound volume setting");
                     break;
+
+                case 2:
+                    GlobalBehaviour.GetInstance.PlayTts("天气音效音量设置", "Weather sound volume setting");
+                    break;
             }
             curSetOption = value;
         }
@@ -665,7 +669,7 @@ public class AudioManager : MonoBehaviour {
     {
         if (null == GlobalBehaviour.GetInstance)
             return;
-        if (limit > 0)
+        if (limit > 0 && clip != null)
         {
             if (!audioCountDict.ContainsKey(clip.name))
             {
@@ -686,7 +690,7 @@ public class AudioManager : MonoBehaviour {
         }
         if (clip == null)
         {
-            Debug.LogWarningFormat("找不到音频文件: {0}", clip.name);
+            Debug.LogWarning("找不到音频文件");
             if (overAction != null)
                 overAction(false);
         }
@@ -820,7 +824,7 @@ public class AudioManager : MonoBehaviour {
         }
         if (clip == null)
         {
-            Debug.LogWarningFormat("找不到音频文件: {0}", clip.name);
+            Debug.LogWarning("找不到音频文件");
             if (overAction != null)
                 overAction(false);
         }
