@@ -1992,7 +1992,7 @@ public class MapDataClientCmd
             }
             if (dragonCount > 0)
             {
-                if (globalData.DragonInfos == null)
+                if (globalData.DragonInfos == null || globalData.DragonInfos.Length < dragonCount)
                 {
                     globalData.DragonInfos = new MapDataClientCmd.stDragonInfo[(int)dragonCount];
                     for (byte k = 0; k < dragonCount; k++)
