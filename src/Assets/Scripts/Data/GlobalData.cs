@@ -339,6 +339,7 @@ public partial class GlobalData
                         {
                             cmd.start = 0;
                             NetClient.ClientSendCommand(cmd);
+                            overAction();
                         }
 
                     }
@@ -398,6 +399,7 @@ public partial class GlobalData
                         {
                             cmd.start = 0;
                             NetClient.ClientSendCommand(cmd);
+                            overAction();
                         }
                     }
                 });
