@@ -901,7 +901,7 @@ public class ItemClientCmd
             this.dwNum = CUtility.BytesTouint(msg, num);
             num += 4;
             this.upgrade = msg[num];
-            this.upgrade += 1;
+            num++;
             this.kind = msg[num];
             num++;
             this.needlevel = CUtility.BytesToUshort(msg, num);
@@ -941,6 +941,7 @@ public class ItemClientCmd
             this.color = CUtility.BytesTouint(msg, num);
             num += 4;
             this.bind = msg[num];
+            num++;
             return num;
         }
     }
@@ -1032,7 +1033,7 @@ public class ItemClientCmd
             pos += 4;
             if (this.info != null)
             {
-                this.info.UnPack(msg, pos);
+                pos = this.info.UnPack(msg, pos);
             }
             return pos;
         }
