@@ -68,7 +68,7 @@ public partial class RoleController : FightRole
             AudioManager.GetInstance.PlayAudio("Sound/System/edge");
             return;
         }
-        if (index < i0 && index >= 0)
+        if (index <= i0 && index >= 0)
         {
             //搜索对象已在列表中
             if (NpcController.showMonsterList.Count > 0)
@@ -100,7 +100,7 @@ public partial class RoleController : FightRole
                 curPlayer = PlayerController.showPlayerAndPetList[0];
                 PlayerController.showPlayerAndPetList[0].SpeakInfo(0);
             }
-            index = 0;
+            index = 1;
         }
         else
         {
@@ -117,7 +117,7 @@ public partial class RoleController : FightRole
             AudioManager.GetInstance.PlayAudio("Sound/System/edge");
             return;
         }
-        if (index < i0 && index >= 0)
+        if (index <= i0 && index >= 0)
         {
             //搜索对象已在列表中
             if (PlayerController.showPlayerAndPetList.Count > 0)
@@ -149,7 +149,7 @@ public partial class RoleController : FightRole
                 curMonster = NpcController.showMonsterList[NpcController.showMonsterList.Count - 1];
                 NpcController.showMonsterList[NpcController.showMonsterList.Count - 1].SpeakInfo(NpcController.showMonsterList.Count - 1);
             }
-            index = i0 - 1;
+            index = i0;
         }
         else
         {
