@@ -340,6 +340,12 @@ public class WindowPlatformAdaptManage : PlatformAdaptManage
 
         [DllImport("user32.dll")]
         public static extern IntPtr SetWindowLong(IntPtr hWnd, int nIndex, CallBack wndProc);
+        [DllImport("user32.dll", EntryPoint = "SetWindowLong")]
+        private static extern IntPtr SetWindowLong32(IntPtr hWnd, int nIndex, IntPtr wndProc);
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongPtr")]
+        private static extern IntPtr SetWindowLongPtr64(IntPtr hWnd, int nIndex, CallBack wndProc);
+        [DllImport("user32.dll", EntryPoint = "SetWindowLongPtr")]
+        private static extern IntPtr SetWindowLongPtr64(IntPtr hWnd, int nIndex, IntPtr wndProc);
         [DllImport("user32.dll")]
         public static extern IntPtr CallWindowProc(IntPtr wndProc, IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
         [DllImport("user32.dll")]
@@ -427,12 +433,13 @@ public class WindowPlatformAdaptManage : PlatformAdaptManage
             //WM_CHAR 是全屏输入需要截断的键盘事件
             UnityEngine.Debug.Log("StartWndProc");
             _WndProc = new CallBack(CustomWndProc);
-            OldWndProc = SetWindowLong(GetProcessWnd(), GWL_WNDPROC, _WndProc);
+            OldWndProc = IntPtr.Size == 8 ? SetWindowLongPtr64(GetProcessWnd(), GWL_WNDPROC, _WndProc) : SetWindowLong(GetProcessWnd(), GWL_WNDPROC, _WndProc);
         }
         internal static void StopWndProc()
         {
             UnityEngine.Debug.Log("StopWndProc");
-            OldWndProc = SetWindowLong(GetProcessWnd(), GWL_WNDPROC, null);
+            if (IntPtr.Size == 8) SetWindowLongPtr64(GetProcessWnd(), GWL_WNDPROC, OldWndProc);
+            else SetWindowLong32(GetProcessWnd(), GWL_WNDPROC, OldWndProc);
         }
 
         internal static System.Collections.Generic.List<ProcessEntry32> GetProcList()
