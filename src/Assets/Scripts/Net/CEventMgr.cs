@@ -261,7 +261,7 @@ public class CEventMgr : MonoBehaviour
                         case SwornOperate.eJieBai_kick:
                             {
                                 string txtStr = "队长希望剔除队伍之外的结拜人员，是否同意？";
-                                string enStr = "Do you want to become sworn brothers or sisters in the name of " + cmdInfo.jieBaiName + " ?";
+                                string enStr = "The team leader wants to remove the sworn members who are not in the team, do you agree?";
                                 var layer = UIBase.CreateMakeSelect(txtStr, enStr, 1, false, false);
                                 layer.AddOption("同意剔除", "Yes,I do", () =>
                                 {
