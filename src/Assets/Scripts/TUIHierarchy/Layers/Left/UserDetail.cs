@@ -928,7 +928,7 @@ public class UserDetail : UIBase
                     req.askID = RoleController.GetInstance.id;
                     req.askName = RoleController.GetInstance.name;
                     req.answerID = this.userTempId;
-                    req.answerName = name;
+                    req.answerName = userName;
                     NetClient.ClientSendCommand(req);
                 }
             });
