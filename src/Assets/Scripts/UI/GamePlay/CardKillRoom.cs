@@ -657,7 +657,7 @@ public class CardKillRoom : UIBase
             {
                 if (move.reason.m_reason == S_REASON_PUT && move.reason.m_skillName == "luck_card")
                 {
-                    return;
+                    continue;
                 }
                 else
                 {
@@ -2167,7 +2167,10 @@ public class CardKillRoom : UIBase
             Debug.Log("skill_name=" + skill_name);
 
             var skillRef = tableInfo.myInfo.skillList.Find(x => x.skillBase.objectName == skill_name);
-            strPrompt = strPrompt + ": " + skillRef.GetNotice(notice_index);
+            if (null != skillRef)
+            {
+                strPrompt = strPrompt + ": " + skillRef.GetNotice(notice_index);
+            }
 
             ViewAsSkill viewAsSkill = skillRef as ViewAsSkill;
             if (viewAsSkill != null)
