@@ -603,6 +603,7 @@ public partial class RoleController : FightRole
         if (!curNpc.gameObject.activeInHierarchy)
         {
             NpcController.showNpcList.RemoveAt(curNpcListIndex);
+            curNpcListIndex--;
             RightInNpcList(isMost, isKeyBoard);
             return;
         }
