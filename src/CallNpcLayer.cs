@@ -2323,6 +2323,8 @@ public class CallNpcLayer : UIBase
                                         spui.AddOption(name, name, delegate ()
                                         {
                                             cmd.mate = (byte)val;
+                                            cmd.npc = tempid;
+                                            cmd.type = func;
                                             NetClient.ClientSendCommand(cmd);
                                         });
                                     }
