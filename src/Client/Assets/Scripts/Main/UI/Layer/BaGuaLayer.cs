@@ -41,7 +41,6 @@ public class BaGuaLayer : UIBase
                     if (GlobalData.GetInstance.bagua[i] < MAX_LEVEL)
                     {
                         attainedMax = true;
-                        break;
                     }
                     totalLevel += GlobalData.GetInstance.bagua[i];
                 }
