@@ -43,7 +43,7 @@ public class BetLayer : UIBase
                                 NetClient.ClientSendCommand(cmd);
                             }
                             else
-                                UpdateCurroud(curDay, tempList);
+                                UpdateCurroud((byte)(curDay + 1), tempList);
                         }
                         else
                             JumpMenu(opt.menuList[0]);
@@ -127,7 +127,7 @@ public class BetLayer : UIBase
         }
         if (curRound != length)
         {
-            GlobalData.GetInstance.SetWuShenList(length, stGambles);//存储数据
+            GlobalData.GetInstance.SetWuShenList((byte)(curRound - 1), stGambles);//存储数据
             if (curRoundMenu.IsEmpty)
                 GlobalBehaviour.GetInstance.PlayTts("本轮无比赛", "No competition this round");
             else
