@@ -181,7 +181,7 @@ public class UserMagicClientCmd
 			unpackpos += 4;
 			skill = CUtility.BytesToUshort(msg, unpackpos);
 			unpackpos += 4;
-			bossAttUser = CUtility.BytesToUshort(msg, unpackpos);
+			bossAttUser = CUtility.BytesTouint(msg, unpackpos);
 			unpackpos += 4;
 			bossAttType = msg[unpackpos];
 			unpackpos += 1;
@@ -279,7 +279,8 @@ public class UserMagicClientCmd
 			dwTempIDList = new uint[num];
 			for (byte i=0;i<num;++i)
 			{
-				dwTempIDList[i] = 0;
+				dwTempIDList[i] = CUtility.BytesTouint(msg, unpackpos);
+				unpackpos += 4;
 			}
 		}
 		
