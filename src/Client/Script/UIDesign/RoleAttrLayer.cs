@@ -1294,7 +1294,7 @@ public class RoleAttrLayer : UIBase
             };
         }
         uint master = GlobalData.GetInstance.myMaster;
-        if (master > 0)
+        if (master > 0 && GlobalData.GetInstance.mFriendRelation.ContainsKey(master))
         {
             string masterName = GlobalData.GetInstance.mFriendRelation[master].name;
             TitleTable tb = CTableManagerSys.GetTitle(1005, 1);
@@ -1312,6 +1312,7 @@ public class RoleAttrLayer : UIBase
         for (int i = 0; i < students.Count; i++)
         {
             uint student = students[i];
+            if (!GlobalData.GetInstance.mFriendRelation.ContainsKey(student)) continue;
             string studentName = GlobalData.GetInstance.mFriendRelation[student].name;
             TitleTable tb = CTableManagerSys.GetTitle(1006, 1);
             Menu titleMenu = CreateMenu(parent: titleListMenu);
