@@ -50,7 +50,8 @@ public partial class CUtility
             return;
         }
         
-        Encoding.UTF8.GetBytes(str, 0, Math.Min(str.Length,bytes.Length), bytes, 0);
+        byte[] strBytes = Encoding.UTF8.GetBytes(str);
+        Array.Copy(strBytes, bytes, Math.Min(strBytes.Length, bytes.Length));
     }
 
     public static string TdrBytesToStringDefault(byte[] bytes)
