@@ -202,7 +202,7 @@ public class MailLayer : UIBase {
         }
         if (tPreMenu == null)
         {
-            JumpMenu(myMail[0], true);
+            JumpMenu(myMail.Count > 0 ? myMail[0] : baseMenu.menuList[0], myMail.Count > 0);
             return;
         }
         tPreMenu.onclick();
