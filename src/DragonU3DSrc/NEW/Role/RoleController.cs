@@ -94,7 +94,7 @@ public partial class RoleController : FightRole
         role.SetHp(pData.hp);
         if (pData.byDir != ushort.MaxValue)
         {
-            role.transform.rotation.Set(role.transform.rotation.x, (float)pData.byDir, role.transform.rotation.z, role.transform.rotation.w);
+            role.transform.eulerAngles = new Vector3(role.transform.eulerAngles.x, (float)pData.byDir, role.transform.eulerAngles.z);
         }
 
         bool isTeleport = role.teleportCmd != null;
@@ -992,6 +992,7 @@ public partial class RoleController : FightRole
             this.transform.position = Vector3.MoveTowards(this.transform.position, target, Time.deltaTime * 20);
             yield return null;
         }
+        AgentEnable = agentEnable;
         isLineMoving = false;
         forceMoveTask = null;
     }
