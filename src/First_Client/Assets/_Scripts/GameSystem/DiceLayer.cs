@@ -301,7 +301,7 @@ public class DiceLayer : UIBase
             else if (randNum < 80)
                 n = all - 3;
             else if (randNum < 90)
-                n = all + 1;
+                n = all < 6 ? all + 1 : all;
             else
                 n = all;
 
