@@ -363,7 +363,7 @@ public class CardKillCard
 
     public CardKillCard Clone()
     {
-        var card= CreateCard(cardTypeBase.objectName);
+        var card= CreateCard(objectName);
         card.id = id;
         card.suit = suit;
         card.number = number;
