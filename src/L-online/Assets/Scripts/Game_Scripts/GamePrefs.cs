@@ -684,7 +684,11 @@ public class GamePrefs
         public bool IsOn
         {
             get { return tempVal; }
-            set { tempVal = value; }
+            set
+            {
+                tempVal = value;
+                SaveToggleValue(setName, value);
+            }
         }
     }
     #endregion
