@@ -187,6 +187,8 @@ public partial class GlobalData
     {
         if (mDicUnionNames.ContainsKey(unionID))
         {
+            if (mDicUnionNames[unionID] == null && mDicRequestUnionName.ContainsKey(unionID) && !mDicRequestUnionName[unionID].Contains(userTempID))
+                mDicRequestUnionName[unionID].Add(userTempID);
             return mDicUnionNames[unionID];
         }
         else
