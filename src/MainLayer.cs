@@ -902,7 +902,7 @@ public class MainLayer : UIBase
 			string.Format("{0}, {1}, {2}", tempinfo.pos, name, tempinfo.isNote == 1 ? "Marked" : "Un-marked"));
 		temp.onback = () =>
 		{
-			CommomActi.curIndex = tempinfo.pos - 1;
+			CommomActi.curIndex = CommomActi.menuList.IndexOf(temp);
 			JumpMenu(CommomActi);
 		};
 		temp.isHide = false;
