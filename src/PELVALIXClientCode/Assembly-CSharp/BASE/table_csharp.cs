@@ -977,7 +977,7 @@ public class MakeEquip : table_csharp_interface
     {
         dwID = br.ReadUInt32();
         string mat = CUtility.TdrBytesToStringDefault(br.ReadBytes((int)br.ReadUInt16()));
-        string[] pairs = mat.Split(new char[] { ';', ';' });
+        string[] pairs = mat.Split(new char[] { ';', '；' });
         foreach (string pair in pairs)
         {
             string[] two_nums = pair.Split('-');
