@@ -302,6 +302,8 @@ public partial class RoleController : FightRole
         if (index < 1 || index > 5 || !GlobalData.GetInstance.IsInMoba())
             return;
         RectMobaSkillIndex(ref index);
+        if (index >= GlobalData.GetInstance.mobaRole.aSkillInfo.Count)
+            return;
 
         ItemClientCmd.stSkillInfo info = GlobalData.GetInstance.mobaRole.aSkillInfo[index];
         if (info != null)
