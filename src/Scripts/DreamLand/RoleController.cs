@@ -606,6 +606,7 @@ private bool CanHangUp(GlobalData global)
                     }
                 }
             }
+            yield return null;
         }
     }
 
