@@ -121,7 +121,7 @@ public class FilterHelper
 				ii++;
 				if (length + ii >= sourceText.Length)
 				{
-					return pass;
+					return false;
 				}
 				wordlength++;
 			}
@@ -158,7 +158,7 @@ public class FilterHelper
 				for (int m = 0; m < v.Count(); m++)
 				{
 					string sg = v.GetWord(m);
-					if (sg.Length != 0 && !CheckStr(sg, sourceText, i))
+					if (sg.Length != 0 && !CheckStr(sg, s2, i))
 						continue;
 					for (int sgIndex = 0; sgIndex < wordlength + 1; sgIndex++)
 					{
@@ -166,6 +166,7 @@ public class FilterHelper
 					}
 					i += wordlength;
 					n += wordlength;
+					break;
 				}
 			}
 			i++;
