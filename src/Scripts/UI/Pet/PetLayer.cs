@@ -446,6 +446,7 @@ public class PetLayer : PetLayerBase
             btn.onback = OnOptionBack;
             btn.onclick = () =>
             {
+                DelAllMenu(btn);
                 foreach (var item in GlobalData.GetInstance.propertyInfoDic)
                 {
                     uint idItem = item.Value.dwObjectID;
