@@ -83,7 +83,7 @@ public class KeyInput
 			{
 				return ShieldKeyHookProc(nCode, wParam, lParam);
 			}
-			int num = lParam.ToInt32();
+			int num = (int)lParam.ToInt64();
 			bool flag = (num & 0x40000000u) >> 30 != 0;
 			bool flag2 = ((long)num & 0x80000000L) >> 31 != 0L;
 			if (!flag && !flag2)
@@ -141,7 +141,8 @@ public class KeyInput
 	{
 		if (hKeyboardHook != 0)
 		{
-			Debug.Assert(UnhookWindowsHookEx(hKeyboardHook), "钩子未卸载成功");
+			bool unhooked = UnhookWindowsHookEx(hKeyboardHook);
+			Debug.Assert(unhooked, "钩子未卸载成功");
 			hKeyboardHook = SetWindowsHookEx(2, shieldHookDelegate, System.IntPtr.Zero, GetCurrentThreadId());
 			Debug.LogFormat("已卸载键盘钩子{0}", hKeyboardHook);
 			hKeyboardHook = 0;
