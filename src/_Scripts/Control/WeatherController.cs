@@ -28,6 +28,7 @@ public class WeatherController : MonoBehaviour
 
             if (weatherDic.ContainsKey(tq.id) && weatherDic[tq.id] != null)
             {
+                weatherDic[tq.id].StopAllCoroutines();
                 weatherDic[tq.id].SetTime(lastTime);
             }
             else
@@ -94,6 +95,14 @@ public class WeatherController : MonoBehaviour
     }
     public static void Clear()
     {
+        foreach (WeatherController w in weatherDic.Values)
+        {
+            if (w != null)
+            {
+                w.StopAllCoroutines();
+                Object.Destroy(w.gameObject);
+            }
+        }
         weatherDic.Clear();
         AudioManager.GetInstance.SetWeather(0xFFFF, 0);
     }
