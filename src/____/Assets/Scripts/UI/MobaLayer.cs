@@ -108,7 +108,7 @@ public class MobaLayer : UIBase
 				menu2.onfocus = delegate ()
 				{
 					SkillMentalMoba skillMentalMoba = null;
-					MobaMentalSkillClient mobaMentalSkillClient = MobaLayer.mentalSkills.skill.Find((MobaMentalSkillClient s) => s.skill.id == smmIt.id);
+					MobaMentalSkillClient mobaMentalSkillClient = MobaLayer.mentalSkills?.skill.Find((MobaMentalSkillClient s) => s.skill.id == smmIt.id);
 					bool flag2 = mobaMentalSkillClient == null;
 					if (flag2)
 					{
@@ -175,7 +175,7 @@ public class MobaLayer : UIBase
 				};
 				this.CreateMenu("升级", "Upgrade", menu2, 0).onclick = delegate ()
 				{
-					MobaMentalSkillClient mobaMentalSkillClient = MobaLayer.mentalSkills.skill.Find((MobaMentalSkillClient s) => s.skill.id == smmIt.id);
+					MobaMentalSkillClient mobaMentalSkillClient = MobaLayer.mentalSkills?.skill.Find((MobaMentalSkillClient s) => s.skill.id == smmIt.id);
 					bool flag2 = mobaMentalSkillClient == null;
 					if (!flag2)
 					{
@@ -210,7 +210,7 @@ public class MobaLayer : UIBase
 				};
 				this.CreateMenu("降级（返还75%金币）", "Downgrade (Return 75% Dark gold)", menu2, 0).onclick = delegate ()
 				{
-					MobaMentalSkillClient mobaMentalSkillClient = MobaLayer.mentalSkills.skill.Find((MobaMentalSkillClient s) => s.skill.id == smmIt.id);
+					MobaMentalSkillClient mobaMentalSkillClient = MobaLayer.mentalSkills?.skill.Find((MobaMentalSkillClient s) => s.skill.id == smmIt.id);
 					bool flag2 = mobaMentalSkillClient == null;
 					if (!flag2)
 					{
