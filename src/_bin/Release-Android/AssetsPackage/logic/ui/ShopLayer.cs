@@ -553,6 +553,9 @@ public class ShopLayer : UIBase
             }
             DelAllMenu(menuShop);
             getCurStateShop().CreateAllShopItems(this, baseGoods, menuShop);
+            if (menuShop.menuList.Count == 0)
+                return;
+            if (pos1 >= menuShop.menuList.Count) pos1 = menuShop.menuList.Count - 1;
             tmpB = menuShop.menuList[pos1];
             if (pos2 >= 0 && tmpB.menuList.Count > 0 && IsFocusInMenu(toolMenu))
             {
