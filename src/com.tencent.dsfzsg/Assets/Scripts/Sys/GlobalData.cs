@@ -381,6 +381,9 @@ public partial class GlobalData
                 GlobalBehaviour.GetInstance.PlayTts("对方不在线", "The other person is offline");
                 return;
             }
+            byte friendType = (byte)(RelationClientCmd.eRELATION_TYPE.RELATION_TYPE_FRIEND);
+            byte questionOp = (byte)RelationClientCmd.RELATION.RELATION_QUESTION;
+            SendRelationOp(username, userid, friendType, questionOp);
         }
         else if (mQusetRelation.ContainsKey(userid))
         {
