@@ -77,6 +77,7 @@ public partial class GlobalData
 				{
 					list.AddRange(myStudent);
 				}
+				list.RemoveAll(x => !mFriendRelation.ContainsKey(x));
 				if (list.Count > 1)
 				{
 					MakeSelect makeSelect = UIBase.CreateMakeSelect("请选择解除对象", "Please choose a tutor or an apprentice to break your relations off!");
