@@ -18,7 +18,7 @@ public class Mix : table_csharp_interface
         UInt16 len = br.ReadUInt16();
         Byte[] data = br.ReadBytes(len);
         string strCurrency = CUtility.TdrBytesToStringDefault(data);
-        strMats = strCurrency.Split(';', ';');
+        strMats = strCurrency.Split(';', '；');
         dwMoneyType = br.ReadUInt32();
         dwMoneyCost = br.ReadUInt32();
         wType = br.ReadUInt16();
