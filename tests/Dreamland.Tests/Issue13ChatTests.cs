@@ -59,6 +59,14 @@ public class Issue13ChatTests : IDisposable
     }
 
     [Fact]
+    public void AChineseMessageLongerThanItsFieldGoesOutCut()
+    {
+        client.Press("F1", new string('龙', 130));           // 390 bytes of UTF-8 for a field of 384
+        client.WaitFor("说，" + new string('龙', 128));
+        Assert.Equal(1, Sent(14, 1));
+    }
+
+    [Fact]
     public void TeamChatWithoutATeamIsRefusedAndAQuickMessageGoesOutOnItsKey()
     {
         client.Press("F2");

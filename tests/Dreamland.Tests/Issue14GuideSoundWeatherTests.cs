@@ -168,4 +168,27 @@ public class Issue14GuideSoundWeatherTests
         client.Frames(4 * 60);
         Assert.Equal(0, AudioManager.GetInstance.WeatherType);
     }
+
+    [Fact]
+    public void AWeatherZoneSentAgainWithMoreTimeLastsTheNewTime()
+    {
+        Vector3 at = RoleController.GetInstance.transform.position;
+        foreach (uint seconds in new uint[] { 3, 10 })
+        {
+            client.Deliver(new MapDataClientCmd.stTianQiClientCmd(), body =>
+            {
+                CUtility.ushortToBytesList(1, body);
+                CUtility.ushortToBytesList(7, body);
+                CUtility.ushortToBytesList(3, body);
+                CUtility.uintToBytesList(CGameTime.Instance.GetTimestamp(), body);
+                CUtility.uintToBytesList(seconds, body);
+                CUtility.BytesToBytesList(BitConverter.GetBytes((int)at.x), body);
+                CUtility.BytesToBytesList(BitConverter.GetBytes((int)at.z), body);
+                CUtility.uintToBytesList(20, body);
+                CUtility.uintToBytesList(20, body);
+            });
+        }
+        client.Frames(4 * 60);
+        Assert.Equal(3, AudioManager.GetInstance.WeatherType);
+    }
 }
