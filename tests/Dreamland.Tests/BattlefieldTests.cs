@@ -8,13 +8,13 @@ using Xunit;
 // The battlefield (落日谷, map 70), the arrow tower (魇境夙剑, map 83) and the arena result, from the program's start:
 // the server's messages carry the player onto the map and open the screens, keys drive them, and the server
 // stand-in (stubs/GameServer/battlefield.json) receives their actions and answers.
-public class Issue10BattlefieldTests : IDisposable
+public class BattlefieldTests : IDisposable
 {
     readonly TcpListener server;
     internal readonly Client client;
     readonly int port = Client.FreePort();
 
-    public Issue10BattlefieldTests()
+    public BattlefieldTests()
     {
         server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/battlefield.json")), port);
         GameServer.received.Clear();

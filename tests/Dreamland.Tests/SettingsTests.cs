@@ -7,10 +7,10 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: the settings (Alt+M in the world) and the screens backed by the game's web site, with the game-server and
+// The settings (Alt+M in the world) and the screens backed by the game's web site, with the game-server and
 // web-site stand-ins in process: each screen opens where the code opens it, speaks, and its action works; then the
 // rules they rest on (TTS bounds, the ID-card check and age rule of RealnameLayer, the safe password).
-public class Issue12SettingsTests : IDisposable
+public class SettingsTests : IDisposable
 {
     // The server answers the task memory's request with one finished branch task (2001: Story 20011).
     const string Script = @"{ ""rules"": [ { ""when"": [23, 11], ""send"": [ { ""class"": ""QuestClientCmd.stReqFinQuestSetClientCmd"",
@@ -20,7 +20,7 @@ public class Issue12SettingsTests : IDisposable
     readonly TcpListener server, web;
     Client client;
 
-    public Issue12SettingsTests()
+    public SettingsTests()
     {
         // What the site already holds: the account (user 0, as the world is entered here) registered with a mail, and a
         // wealth change the server recorded for role 1001.

@@ -7,7 +7,7 @@ using Xunit;
 // Chat from the world: typed messages on the channels, the chat lists, quick messages, links, and voice messages
 // through the GME stand-in. The in-process server echoes every chat message back, as the game server relays it to
 // the channel, so what the client hears back is what it sent.
-public class Issue13ChatTests : IDisposable
+public class ChatTests : IDisposable
 {
     const int Port = 10613;
     const string Script = @"{ ""rules"": [
@@ -18,7 +18,7 @@ public class Issue13ChatTests : IDisposable
     readonly TcpListener server;
     readonly Client client;
 
-    public Issue13ChatTests()
+    public ChatTests()
     {
         server = GameServer.Start(Script, Port);
         client = new Client(Port);

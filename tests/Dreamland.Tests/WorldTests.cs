@@ -4,15 +4,15 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The world (issue 6): moving, targeting and fighting, from the program's start — the server's map-screen
+// The world: moving, targeting and fighting, from the program's start — the server's map-screen
 // messages in through CEventMgr, keys through the Player's Input, what the client sends caught by the server stand-in.
-public class Issue6WorldTests : IDisposable
+public class WorldTests : IDisposable
 {
     const uint Me = 1001;
     readonly System.Net.Sockets.TcpListener server;
     readonly Client client;
 
-    public Issue6WorldTests()
+    public WorldTests()
     {
         while (GameServer.received.TryDequeue(out _)) { }
         while (GameServer.receivedMessages.TryDequeue(out _)) { }

@@ -3,14 +3,14 @@ using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 29, from the program's start on stubs/GameServer/example.json: the times the client counts down from its own
-// clock (the home's weather, the safe password's reset) run from now. (The hero count: Issue22Tests.)
-public class Issue29Tests : IDisposable
+// From the program's start on stubs/GameServer/example.json: the times the client counts down from its own
+// clock (the home's weather, the safe password's reset) run from now. (The hero count: CardLobbyTests.)
+public class CountdownsFromNowTests : IDisposable
 {
     readonly TcpListener server;
     readonly Client client;
 
-    public Issue29Tests()
+    public CountdownsFromNowTests()
     {
         client = Client.OnScript("example.json", out server);
         client.LogInToWorld();

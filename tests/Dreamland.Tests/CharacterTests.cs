@@ -2,16 +2,16 @@ using System;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 21 (issue7.json): from the login screen through the server stand-in, the character's screens speak what the
+// On character.json: from the login screen through the server stand-in, the character's screens speak what the
 // server's answers changed, and the costs the code reckons from what the server sent.
-public class Issue21CharacterTests : IDisposable
+public class CharacterTests : IDisposable
 {
     readonly TcpListener server;
     readonly Client client;
 
-    public Issue21CharacterTests()
+    public CharacterTests()
     {
-        client = Client.OnScript("issue7.json", out server);
+        client = Client.OnScript("character.json", out server);
         client.LogInToWorld();
         // the map loaded (LOADMAPOK): the main menu shows the screens of the player's level, the role moves
         client.Until(() => RoleController.GetInstance?.enabled == true, 600);

@@ -2,19 +2,19 @@ using System;
 using System.Net.Sockets;
 using Xunit;
 
-// Issues 28, 32 and 33: on stubs/GameServer/issue8.json from the login screen, a non-friend's details open with all their buttons
+// On stubs/GameServer/social.json from the login screen, a non-friend's details open with all their buttons
 // (the artifacts the details check come with the role), the growth fund is bought and lists its levels; each claim is answered
 // as its own and gives its award (经验找回 for 仙石, the growth fund's 50级, a level pack, the calendar's activity award, a mail's
 // attachments); the server answers the blacklist (on and off again), the team invite (景天 joins), the team settings (echoed)
 // and the 仙石商店's purchase (the items into the bag, the 仙石 spent).
-public class Issue28Tests : IDisposable
+public class SocialScriptTests : IDisposable
 {
     readonly TcpListener server;
     readonly Client client;
 
-    public Issue28Tests()
+    public SocialScriptTests()
     {
-        client = Client.OnScript("issue8.json", out server);
+        client = Client.OnScript("social.json", out server);
         client.LogInToWorld();
         client.Until(() => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
         client.Heard();

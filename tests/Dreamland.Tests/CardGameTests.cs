@@ -6,7 +6,7 @@ using CT = CardKillClientCmd.CommandType;
 
 // The card game "Dreamland Legend": the lobby opened from the calendar, the room list, joining, and a game
 // driven by the server's messages through CEventMgr → CardKillEvent, played with the keys; then its rules.
-public class Issue11CardGameTests : IDisposable
+public class CardGameTests : IDisposable
 {
     static readonly int Port;
     const int Me = 1001;
@@ -71,7 +71,7 @@ public class Issue11CardGameTests : IDisposable
         throw new Xunit.Sdk.XunitException("nothing sent as " + cmd + "," + param);
     }
 
-    static Issue11CardGameTests()
+    static CardGameTests()
     {
         Port = Client.FreePort();
         GameServer.Start("{\"rules\": []}", Port);

@@ -2,10 +2,10 @@ using System;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 20: the config table rows that the screens' own lookups and formulas read, heard from the program's start
-// on the server stand-in's scripts (issue7.json: the character's screens, example.json: the card lobby, world.json:
+// The config table rows that the screens' own lookups and formulas read, heard from the program's start
+// on the server stand-in's scripts (character.json: the character's screens, example.json: the card lobby, world.json:
 // the fight).
-public class Issue20ConfigRowsTests : IDisposable
+public class ConfigRowsTests : IDisposable
 {
     TcpListener server;
     Client client;
@@ -33,7 +33,7 @@ public class Issue20ConfigRowsTests : IDisposable
     [InlineData("Alt+V Return DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow DownArrow Return", "战灵升星需要35个精魄，你目前拥有100个")]
     public void CharacterScreensSpeakTheirTableRows(string keys, string spoken)
     {
-        EnterWorld("issue7.json");
+        EnterWorld("character.json");
         client.Keys(keys);
         client.Hears(spoken);
     }

@@ -3,9 +3,9 @@ using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 21: the social and home screens' requests, answered by the server scripts (stubs/GameServer/issue8.json,
-// issue9.json) from the login screen on, and what the client's own handlers then say.
-public class Issue21SocialHomeTests : IDisposable
+// The social and home screens' requests, answered by the server scripts (stubs/GameServer/social.json,
+// npcs.json) from the login screen on, and what the client's own handlers then say.
+public class SocialHomeTests : IDisposable
 {
     TcpListener server;
     Client client;
@@ -39,7 +39,7 @@ public class Issue21SocialHomeTests : IDisposable
     [Fact]
     public void TheGrowthFundSpeaksWhatTheServerSentOnEnteringTheWorld()
     {
-        EnterWorld("issue8.json", () => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
+        EnterWorld("social.json", () => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
         client.Press("Alt+A");
         DownTo("成长基金");
         client.Press("Return");
@@ -51,7 +51,7 @@ public class Issue21SocialHomeTests : IDisposable
     [Fact]
     public void TheCalendarListsTheLeisureTasksAndTheServerGivesTheOneTaken()
     {
-        EnterWorld("issue8.json", () => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
+        EnterWorld("social.json", () => GlobalData.GetInstance.GetPersonValue("activeQuest") == 30);
         client.Press("Alt+R");
         DownTo("休闲活动");
         client.Press("Return");
@@ -68,7 +68,7 @@ public class Issue21SocialHomeTests : IDisposable
     [Fact]
     public void TakingAnItemOutOfTheHomeCabinetPutsItInTheBag()
     {
-        EnterWorld("issue9.json", () => NpcController.npcDict.ContainsKey(6001) && GlobalData.GetInstance.HomePackDict.ContainsKey(401));
+        EnterWorld("npcs.json", () => NpcController.npcDict.ContainsKey(6001) && GlobalData.GetInstance.HomePackDict.ContainsKey(401));
         for (int i = 0; i < 7; i++) client.Press("V");
         client.Press("Return");
         for (int i = 0; i < 600 && GlobalBehaviour.GetInstance.GetUILayer<CallNpcLayer>() == null; i++) client.Frames(1);
@@ -87,7 +87,7 @@ public class Issue21SocialHomeTests : IDisposable
     [Fact]
     public void TheCourierStationEnvoySendsThePlayerToTheDestinationChosen()
     {
-        EnterWorld("issue9.json", () => NpcController.npcDict.ContainsKey(5001));
+        EnterWorld("npcs.json", () => NpcController.npcDict.ContainsKey(5001));
         client.TalkTo("驿站传送使");
         DownTo("东海码头");
         client.Press("Return");

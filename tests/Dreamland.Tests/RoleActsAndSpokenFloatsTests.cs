@@ -4,12 +4,12 @@ using Xunit;
 
 // The role acts while the card room is hidden (CardKillCheat, order UIOrder.MainUI), and a spoken float says
 // what Unity's runtime prints (7 significant digits).
-public class Issue19RoleActsAndSpokenFloatsTests
+public class RoleActsAndSpokenFloatsTests
 {
     [Fact]
     public void BattlefieldSkillPromptSaysTheIntervalAsUnityPrintsIt()
     {
-        var battlefield = new Issue10BattlefieldTests();
+        var battlefield = new BattlefieldTests();
         try
         {
             battlefield.Battlefield();
@@ -23,7 +23,7 @@ public class Issue19RoleActsAndSpokenFloatsTests
     [Fact]
     public void InTheHiddenCardRoomTheRoleWalksAndChatsAndEscapeReturnsToTheRoom()
     {
-        var start = new Issue4NetworkTests();
+        var start = new NetworkTests();
         try
         {
             var client = start.client;

@@ -11,14 +11,14 @@ using Xunit;
 // The network from the program's start: the login screen logs in over loopback to the server stand-in
 // (stubs/GameServer/example.json), hears the role list and enters the world; a failed login; a request
 // answered through GlobalBehaviour.RequestServerYieldReturn.
-public class Issue4NetworkTests : IDisposable
+public class NetworkTests : IDisposable
 {
     readonly TcpListener server;
     internal readonly Client client;
 
-    public Issue4NetworkTests() : this(null) { }
+    public NetworkTests() : this(null) { }
 
-    Issue4NetworkTests(Action<JsonNode> edit)
+    NetworkTests(Action<JsonNode> edit)
     {
         var script = JsonNode.Parse(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/example.json")));
         edit?.Invoke(script);
@@ -79,7 +79,7 @@ public class Issue4NetworkTests : IDisposable
 
     public class WrongPassword : IDisposable
     {
-        readonly Issue4NetworkTests t = new Issue4NetworkTests(script => Rule(script, 1, 13, new JsonObject
+        readonly NetworkTests t = new NetworkTests(script => Rule(script, 1, 13, new JsonObject
         {
             ["class"] = "LoginClientCmd.stServerReturnLoginFailedClientCmd",
             ["append"] = new JsonArray(new JsonArray("u8", 3), new JsonArray("u8", 0)),
@@ -106,7 +106,7 @@ public class Issue4NetworkTests : IDisposable
     public class Request : IDisposable
     {
         static readonly byte Param = new MapDataClientCmd.stSetTiliDataClientCmd().gsParam;
-        readonly Issue4NetworkTests t = new Issue4NetworkTests(script => Rule(script, 3, Param, new JsonObject
+        readonly NetworkTests t = new NetworkTests(script => Rule(script, 3, Param, new JsonObject
         {
             ["class"] = "MapDataClientCmd.stSetTiliDataClientCmd",
             ["set"] = new JsonObject { ["dwTili"] = 42, ["type"] = 115 },

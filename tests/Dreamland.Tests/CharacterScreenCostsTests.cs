@@ -2,16 +2,16 @@ using System;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 27 (issue7.json): from the login screen through the server stand-in, a character screen's success takes what
+// On character.json: from the login screen through the server stand-in, a character screen's success takes what
 // its prompt named, the hole and the divination line asked are answered, and 任脉's doors answer each its own kind.
-public class Issue27Tests : IDisposable
+public class CharacterScreenCostsTests : IDisposable
 {
     readonly TcpListener server;
     readonly Client client;
 
-    public Issue27Tests()
+    public CharacterScreenCostsTests()
     {
-        client = Client.OnScript("issue7.json", out server);
+        client = Client.OnScript("character.json", out server);
         client.LogInToWorld();
         client.Until(() => RoleController.GetInstance?.enabled == true, 600); // LOADMAPOK: the menus of the player's level
     }

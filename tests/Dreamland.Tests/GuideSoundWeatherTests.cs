@@ -6,11 +6,11 @@ using Xunit;
 
 // The tutorials that the platform flags and the quests start, the volumes of the sound settings and the weather
 // message, each from the world that the server's messages carry the player into.
-public class Issue14GuideSoundWeatherTests
+public class GuideSoundWeatherTests
 {
     readonly Client client;
 
-    public Issue14GuideSoundWeatherTests()
+    public GuideSoundWeatherTests()
     {
         client = new Client(10614);
         client.EnterWorld();

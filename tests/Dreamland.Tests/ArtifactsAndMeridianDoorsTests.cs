@@ -2,9 +2,9 @@ using System;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 34, from the login screen: on a world script the artifacts come with the role (我的家园 reads them), and on
-// issue7.json 任脉's level 4 has its three live doors, and a door without 通脉丹 is refused.
-public class Issue34Tests : IDisposable
+// From the login screen: on a world script the artifacts come with the role (我的家园 reads them), and on
+// character.json 任脉's level 4 has its three live doors, and a door without 通脉丹 is refused.
+public class ArtifactsAndMeridianDoorsTests : IDisposable
 {
     TcpListener server;
     Client client;
@@ -32,7 +32,7 @@ public class Issue34Tests : IDisposable
     [Fact]
     public void Level4sThreeLiveDoorsBreakThroughAndADoorWithoutAPillIsRefused()
     {
-        Enter("issue7.json");
+        Enter("character.json");
         client.Keys("Alt+Slash ?任脉3级 Return Down ?你拥有5个 Return ?生门 Down*2 Return ?生门 Up*2 ?你拥有3个 Return ?生门 Down Return ?生门 Down Return ?生门");
         client.Keys("Down ?你拥有0个 Return ?系统通脉丹不足 Escape ?任脉5级");
     }

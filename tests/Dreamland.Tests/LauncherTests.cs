@@ -7,10 +7,10 @@ using System.Net;
 using System.Threading;
 using Xunit;
 
-// Issue 18: started by the launcher, with the account name and the encrypted password as the program's two arguments.
+// Started by the launcher, with the account name and the encrypted password as the program's two arguments.
 // Aip reads them from Environment.GetCommandLineArgs(), which only a process of its own carries: the Player runs as one,
 // on a copy of data/ found upwards from its working directory, against the server stand-in on example.json.
-public class Issue18LauncherTests
+public class LauncherTests
 {
     /// <summary>What the README's line makes of the password 123456.</summary>
     const string Encrypted = "aU4uwlzhaBl03F1OblJ/rIBGC1mG1J7GbH2uBQZLxigwhCfovpz8CJ0qq/4sYFj5flhU3nNfHQgoN3TZLt6sPPcXBBKJshOZ";

@@ -4,20 +4,20 @@ using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 8: the social, trade and economy screens, from the login screen through the server stand-in
-// (stubs/GameServer/issue8.json): each opens the way the code opens it, speaks the server's data, and its
+// The social, trade and economy screens, from the login screen through the server stand-in
+// (stubs/GameServer/social.json): each opens the way the code opens it, speaks the server's data, and its
 // action reaches the server; then the rules those actions rest on.
-public class Issue8SocialTests : IDisposable
+public class SocialTests : IDisposable
 {
     readonly int port;
     readonly TcpListener server;
     Client client;
 
-    public Issue8SocialTests()
+    public SocialTests()
     {
         while (GameServer.received.TryDequeue(out _)) { }
         port = Client.FreePort();
-        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/issue8.json")), port);
+        server = GameServer.Start(File.ReadAllText(Path.Combine(Client.RepoRoot(), "stubs/GameServer/social.json")), port);
     }
 
     public void Dispose()

@@ -4,9 +4,9 @@ using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 23: the server scripts answer what the login, world and settings jobs send — from the program's start,
+// The server scripts answer what the login, world and settings jobs send — from the program's start,
 // against GameServer on stubs/GameServer/example.json and activation.json.
-public class Issue23Tests : IDisposable
+public class RoleDeletionPkModeAndActivationTests : IDisposable
 {
     TcpListener server;
     Client client;

@@ -3,14 +3,14 @@ using System.Linq;
 using System.Net.Sockets;
 using Xunit;
 
-// Issue 22: the card game's lobby from the program's start, answered by the server stand-in
+// The card game's lobby from the program's start, answered by the server stand-in
 // (stubs/GameServer/example.json): creating a room and the hero list.
-public class Issue22Tests : IDisposable
+public class CardLobbyTests : IDisposable
 {
     readonly TcpListener server;
     readonly Client client;
 
-    public Issue22Tests()
+    public CardLobbyTests()
     {
         client = Client.OnScript("example.json", out server);
     }
