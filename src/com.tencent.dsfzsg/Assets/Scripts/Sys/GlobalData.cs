@@ -381,21 +381,15 @@ public partial class GlobalData
                 GlobalBehaviour.GetInstance.PlayTts("对方不在线", "The other person is offline");
                 return;
             }
-            byte friendType = (byte)(RelationClientCmd.eRELATION_TYPE.RELATION_TYPE_FRIEND);
-            byte questionOp = (byte)RelationClientCmd.RELATION.RELATION_QUESTION;
-            SendRelationOp(username, userid, friendType, questionOp);
         }
         else if (mQusetRelation.ContainsKey(userid))
         {
             GlobalBehaviour.GetInstance.PlayTts("对方已在你的申请列表中", "The other party is already on your application list.");
             return;
         }
-        else
-        {
-            byte bt = (byte)(RelationClientCmd.eRELATION_TYPE.RELATION_TYPE_FRIEND);
-            byte op = (byte)RelationClientCmd.RELATION.RELATION_QUESTION;
-            SendRelationOp(username, userid, bt, op);
-        }
+        byte bt = (byte)(RelationClientCmd.eRELATION_TYPE.RELATION_TYPE_FRIEND);
+        byte op = (byte)RelationClientCmd.RELATION.RELATION_QUESTION;
+        SendRelationOp(username, userid, bt, op);
     }
 
     public bool IsRelation(uint userId, RelationClientCmd.eRELATION_TYPE mtype)
