@@ -136,25 +136,30 @@ public class GuideSoundWeatherTests
         Assert.Equal(0f, mixer.parameters["WeatherSoundVolume"], 3);
     }
 
-    [Theory]
-    [InlineData(0, 3)]                                          // the zone around the player: its weather sounds
-    [InlineData(500, 0)]                                        // a zone elsewhere: none
-    public void TheWeatherMessageSetsTheWeatherWhereThePlayerStandsUntilItsTimeRunsOut(int offset, int weather)
+    /// <summary>The server's weather message: zone 7, a thunderstorm of 20 by 20 lasting the seconds given, offset east of the player.</summary>
+    void Weather(int offset, uint seconds)
     {
         Vector3 at = RoleController.GetInstance.transform.position;
-        var tianQi = new MapDataClientCmd.stTianQiClientCmd();
-        client.Deliver(tianQi, body =>
+        client.Deliver(new MapDataClientCmd.stTianQiClientCmd(), body =>
         {
             CUtility.ushortToBytesList(1, body);
             CUtility.ushortToBytesList(7, body);                // id
             CUtility.ushortToBytesList(3, body);                // type: thunderstorm
             CUtility.uintToBytesList(CGameTime.Instance.GetTimestamp(), body);
-            CUtility.uintToBytesList(3, body);                  // lasts 3 s
+            CUtility.uintToBytesList(seconds, body);            // lasts
             CUtility.BytesToBytesList(BitConverter.GetBytes((int)at.x + offset), body);
             CUtility.BytesToBytesList(BitConverter.GetBytes((int)at.z), body);
             CUtility.uintToBytesList(20, body);
             CUtility.uintToBytesList(20, body);
         });
+    }
+
+    [Theory]
+    [InlineData(0, 3)]                                          // the zone around the player: its weather sounds
+    [InlineData(500, 0)]                                        // a zone elsewhere: none
+    public void TheWeatherMessageSetsTheWeatherWhereThePlayerStandsUntilItsTimeRunsOut(int offset, int weather)
+    {
+        Weather(offset, 3);
         client.Frames(5);
         Assert.Equal(weather, AudioManager.GetInstance.WeatherType);
         Assert.Equal(weather == 0 ? 0 : 7, AudioManager.GetInstance.WeatherID);
@@ -172,22 +177,8 @@ public class GuideSoundWeatherTests
     [Fact]
     public void AWeatherZoneSentAgainWithMoreTimeLastsTheNewTime()
     {
-        Vector3 at = RoleController.GetInstance.transform.position;
-        foreach (uint seconds in new uint[] { 3, 10 })
-        {
-            client.Deliver(new MapDataClientCmd.stTianQiClientCmd(), body =>
-            {
-                CUtility.ushortToBytesList(1, body);
-                CUtility.ushortToBytesList(7, body);
-                CUtility.ushortToBytesList(3, body);
-                CUtility.uintToBytesList(CGameTime.Instance.GetTimestamp(), body);
-                CUtility.uintToBytesList(seconds, body);
-                CUtility.BytesToBytesList(BitConverter.GetBytes((int)at.x), body);
-                CUtility.BytesToBytesList(BitConverter.GetBytes((int)at.z), body);
-                CUtility.uintToBytesList(20, body);
-                CUtility.uintToBytesList(20, body);
-            });
-        }
+        Weather(0, 3);
+        Weather(0, 10);
         client.Frames(4 * 60);
         Assert.Equal(3, AudioManager.GetInstance.WeatherType);
     }
