@@ -274,34 +274,21 @@ public class PetController : CharacterBase {
     }
 
     void OnDestroy() {
-        if (masterType == 0 && masterId == GlobalData.GetInstance.RoleInfo.dwUserTempID) {
-            if (isPlayingFootSound) {
-                PlayerController.PlayerFootSoundCount--;
-            }
-            return;
-        }
-        else {
-            //处理流程:第一判断是playerOrSomeOne就加，然后计算每个角色的脚步声 。第二个判断是否超限制，有就全关了。
-            if (isPlayingFootSound) {
-                PlayerController.PlayerFootSoundCount--;
-            }
+        //处理流程:第一判断是playerOrSomeOne就加，然后计算每个角色的脚步声 。第二个判断是否超限制，有就全关了。
+        if (isPlayingFootSound) {
+            PlayerController.PlayerFootSoundCount--;
         }
     }
 
     void PlayFootSteps() {
+        //处理流程:第一判断是playerOrSomeOne就加，然后计算每个角色的脚步声 。第二个判断是否超限制，有就全关了。
+        if (isPlayingFootSound&&!audiosource.isPlaying) {
+            isPlayingFootSound = false;
+            PlayerController.PlayerFootSoundCount--;
+        }
         if (masterType == 0 && masterId == GlobalData.GetInstance.RoleInfo.dwUserTempID) { //不处理，继续
-            if (isPlayingFootSound && !audiosource.isPlaying) {
-                isPlayingFootSound = false;
-                PlayerController.PlayerFootSoundCount--;
-            }
         }
         else {
-            //处理流程:第一判断是playerOrSomeOne就加，然后计算每个角色的脚步声 。第二个判断是否超限制，有就全关了。
-            if (isPlayingFootSound&&!audiosource.isPlaying) {
-                isPlayingFootSound = false;
-                PlayerController.PlayerFootSoundCount--;
-            }
-
             if (PlayerController.PlayerFootSoundCount > 30) {
                 if(audiosource.isPlaying) {
                     audiosource.Stop();
