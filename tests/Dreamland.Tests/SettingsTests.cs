@@ -241,4 +241,21 @@ public class SettingsTests : IDisposable
         client.Keys("Up Down ?取消安全密码重置 Return ?你确定要取消重置吗 Return");
         Assert.Equal(2, Sent(new MailAuctionClientCmd.stResetSafePassClientCmd(), 2)[1][10]);
     }
+
+    [Fact]
+    public void ARememberedSafePasswordIsNotKeptAsTypedAndIsFilledInNextTime()
+    {
+        Platform(4);
+        client.Keys("Alt+M Down*12 Return ?解除风险操作保护 Down ?记住安全密码 Return ?将会记住安全密码 Up Return ?你确定要继续吗 Return ?请输入安全密码 1234");
+        Sent(new MailAuctionClientCmd.stOpenSafePassClientCmd());
+        string kept = PlayerPrefs.GetString("Spwd" + GlobalBehaviour.GetInstance.userID + GlobalBehaviour.GetInstance.globalSettings.Channel);
+        Assert.NotEqual("", kept);
+        Assert.NotEqual("1234", kept);
+
+        client.Keys("Return ?你确定要继续吗 Return ?请输入安全密码");
+        Input.QueueKeyDown(KeyCode.Return);   // the box offers the remembered one: Return alone sends it
+        client.Frames(1);
+        Input.QueueKeyUp(KeyCode.Return);
+        Assert.Equal("1234", System.Text.Encoding.UTF8.GetString(Sent(new MailAuctionClientCmd.stOpenSafePassClientCmd(), 2)[1], 10, 4));
+    }
 }

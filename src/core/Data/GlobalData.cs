@@ -237,7 +237,7 @@ public partial class GlobalData
 
             if (CGameTime.Instance.GetTimestamp() < (uint)(PlayerPrefs.GetInt("SpwdTime" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), 0) + 30 * 24 * 60 * 60))//保存时间在30天之内
             {
-                RootPwd = PlayerPrefs.GetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), string.Empty);
+                RootPwd = GamePrefs.StringEncryption.DecryptDES(PlayerPrefs.GetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), string.Empty), GamePrefs.PrefsKey);
             }
 
             System.Action<string> callback = delegate (string text)
@@ -258,7 +258,7 @@ public partial class GlobalData
                 {
                     PlayerPrefs.SetInt("SpwdTime" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), (int)CGameTime.Instance.GetTimestamp());
 
-                    PlayerPrefs.SetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), text);
+                    PlayerPrefs.SetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), GamePrefs.StringEncryption.EncryptDES(text, GamePrefs.PrefsKey));
                 }
             };
             string[] desc = new string[] { "请输入安全密码", "取消解除", "Please input security password", "Cancel operation" };

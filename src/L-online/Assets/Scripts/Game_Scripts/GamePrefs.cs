@@ -20,6 +20,12 @@ public class GamePrefs
         get { return int.Parse(INIOperationClass.INIGetStringValue(iniPath, "Normal", "ServerPort", "10004")); }
         set { INIOperationClass.INIWriteValue(iniPath, "Normal", "ServerPort", value.ToString()); }
     }
+
+    /// <summary>本地保存密码的加密密钥(8位)</summary>
+    public static string PrefsKey
+    {
+        get { return INIOperationClass.INIGetStringValue(iniPath, "Normal", "PrefsKey", "CHANGEME"); }
+    }
     #endregion
 
     #region ---------------维护账号列表信息
@@ -43,7 +49,7 @@ public class GamePrefs
         {
             if (!string.IsNullOrEmpty(_accountName))
             {
-                accountDic.Add(_accountName, StringEncryption.DecryptDES(PlayerPrefs.GetString("user:" + _accountName, ""), "CHANGEME"));
+                accountDic.Add(_accountName, StringEncryption.DecryptDES(PlayerPrefs.GetString("user:" + _accountName, ""), PrefsKey));
             }
         }
     }
@@ -86,7 +92,7 @@ public class GamePrefs
         if (string.IsNullOrEmpty(username)) return;
         if (!string.IsNullOrEmpty(password))
         {
-            encryPwd = StringEncryption.EncryptDES(password, "CHANGEME");
+            encryPwd = StringEncryption.EncryptDES(password, PrefsKey);
         }
         PlayerPrefs.SetString("user:" + username, encryPwd);
     }
@@ -738,7 +744,7 @@ public class GamePrefs
         {
             try
             {
-                byte[] rgbKey = Encoding.UTF8.GetBytes(decryptKey);
+                byte[] rgbKey = Encoding.UTF8.GetBytes(decryptKey.Substring(0, 8));
                 byte[] rgbIV = Keys;
                 byte[] inputByteArray = Convert.FromBase64String(decryptString);
                 DESCryptoServiceProvider DCSP = new DESCryptoServiceProvider();

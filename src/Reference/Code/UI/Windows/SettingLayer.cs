@@ -1232,7 +1232,7 @@ public class SettingLayer : UIBase
                     string lastSpwd = string.Empty;
                     if (CGameTime.Instance.GetTimestamp() < PlayerPrefs.GetInt("SpwdTime" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), 0) + 2592000)
                     {
-                        lastSpwd = PlayerPrefs.GetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), string.Empty);
+                        lastSpwd = GamePrefs.StringEncryption.DecryptDES(PlayerPrefs.GetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), string.Empty), GamePrefs.PrefsKey);
                     }
                     System.Action<string> callback = delegate (string text)
                     {
@@ -1245,7 +1245,7 @@ public class SettingLayer : UIBase
                         if (PlayerPrefs.GetInt("SpwdSave" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), 0) == 1)
                         {
                             PlayerPrefs.SetInt("SpwdTime" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), (int)CGameTime.Instance.GetTimestamp());
-                            PlayerPrefs.SetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), text);
+                            PlayerPrefs.SetString("Spwd" + GlobalBehaviour.GetInstance.userID.ToString() + GlobalBehaviour.GetInstance.globalSettings.Channel.ToString(), GamePrefs.StringEncryption.EncryptDES(text, GamePrefs.PrefsKey));
                         }
                     };
                     string[] tip = new string[] { "请输入安全密码", "取消解除", "Please input security password", "Cancel operation" };
