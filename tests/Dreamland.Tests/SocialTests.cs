@@ -159,6 +159,17 @@ public class SocialTests : IDisposable
         if (extracted) client.WaitFor("删除邮件");   // the mail again, without its attachments
     }
 
+    [Fact]
+    public void DeletingAllReadMailsLeavesTheUnopenedOnes()
+    {
+        EnterWorld();
+        Keys("Alt+N ?1，问候 UpArrow ?一键删除已读 Return ?申请删除邮件0个");
+        Assert.False(Sent(typeof(MailAuctionClientCmd.stDelMailClientCmd)));
+        client.Frames(60);   // past the one second between two of them
+        Keys("DownArrow Return ?逍遥哥哥 Escape ?1，问候 UpArrow Return ?申请删除邮件1个");
+        Assert.True(Sent(typeof(MailAuctionClientCmd.stDelMailClientCmd)));
+    }
+
     [Theory]
     [InlineData("精炼石", "5", true, null)]
     [InlineData("精炼石", "6", false, "购买数量大于今日可购买数量")]

@@ -264,7 +264,7 @@ public class MailLayer : UIBase {
             {
                 continue;
             }
-            if (tmpMail[i].accessory && isDel)
+            if (isDel && (tmpMail[i].accessory || !GlobalData.GetInstance.mDicMailDetail.ContainsKey(tmpMail[i].id)))
             {
                 continue;
             }
