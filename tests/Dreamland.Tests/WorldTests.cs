@@ -206,6 +206,17 @@ public class WorldTests : IDisposable
     }
 
     [Fact]
+    public void AMonstersLineSkillThatTheClientPlaysOutIsSentAsDamageOnce()
+    {
+        Add(5002, 101, 102, 101);
+        client.Deliver(new UserMagicClientCmd.stMagicStartClientCmd { dwTempID = 5002, skill = 3001, attUser = Me });  // 妖风, at the player
+        Sent();
+        var attacks = sentMessages.Where(m => m[0] == 18 && m[5] == 5).ToList();
+        Assert.Equal(new byte[] { 0, 1 }, attacks.Select(m => m[34]).ToArray());  // isDam: the cast, then the blow once
+        Assert.Contains(sentMessages, m => m[0] == 18 && m[5] == 30);             // and the end
+    }
+
+    [Fact]
     public void DeathOffersRespawnAndTheServersPlacingRevivesTheRole()
     {
         Hp(Me, 1, 5002, -1000, 0);

@@ -461,7 +461,7 @@ public partial class RoleController : FightRole
             }
             else
             {
-                yield return SendLineDamageSkill(cmd, ncmd, npcTrans, targetTrans, FLY_SPEED, bNpc, skillBase);
+                StartCoroutine(SendLineDamageSkill(cmd, ncmd, npcTrans, targetTrans, FLY_SPEED, bNpc, skillBase));
             }
             if (skillBase.fCostTime > 0)
             {
