@@ -149,8 +149,6 @@ public class CTableManagerSys
             Debug.LogError("缺少敏感词表:" + path);
             return;
         }
-        // 敏感词表的繁简转换要用BIG5/GB2312编码
-        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         List<string> words = new List<string>();
         foreach (string line in File.ReadAllLines(path, Encoding.UTF8))
         {

@@ -65,9 +65,7 @@ public class FilterHelper
 			{
 				if (IsCHS(c[i]))
 				{
-					byte[] TKbyte = Encoding.GetEncoding("BIG5").GetBytes(t2);
-					byte[] CTkbyte = Encoding.Convert(Encoding.GetEncoding("BIG5"), Encoding.GetEncoding("GB2312"), TKbyte);
-					t2 = Encoding.GetEncoding("GB2312").GetString(CTkbyte);
+					t2 = CUtility.ToSimplified(t2);
 					tempList.Add(ToDBC(t2));
 				}
 			}

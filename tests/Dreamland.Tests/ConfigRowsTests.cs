@@ -57,4 +57,15 @@ public class ConfigRowsTests : IDisposable
         client.Keys("J ?100 ?100 K");  // the second blow is the attack's repetition
         client.Hears("500");
     }
+
+    [Fact]
+    public void ASensitiveWordIsAlsoFoundInItsSimplifiedFormAndNothingElseIsMasked()
+    {
+        client = new Client(Client.FreePort());   // the start reads FilterWords.txt (卖外挂 …)
+        Assert.Equal("有人***吗", CTableManagerSys.FilterInfo("有人卖外挂吗"));
+        Assert.Equal("还在吗？外挂不能用", CTableManagerSys.FilterInfo("还在吗？外挂不能用"));
+        var traditional = new FilterHelper();
+        traditional.LoadDictionary(new[] { "賣外掛" });
+        Assert.Equal("有人***吗", traditional.Filter("有人卖外挂吗"));
+    }
 }
