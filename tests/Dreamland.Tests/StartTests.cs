@@ -15,6 +15,17 @@ public class StartTests
         client.Press("UpArrow");
         Assert.Contains("账号输入框", client.Heard());
     }
+
+    [Fact]
+    public void ALoggedInAccountsPasswordIsKeptUnderTheKeyOfTheSettings()
+    {
+        var client = new Client();
+        INIOperationClass.INIWriteValue(GamePrefs.iniPath, "Normal", "PrefsKey", "own8keys");
+        client.Press("Return", "tester", "DownArrow", "Return", "pw", "DownArrow", "DownArrow", "Return");
+        string kept = UnityEngine.PlayerPrefs.GetString("user:tester");
+        Assert.NotEqual(GamePrefs.StringEncryption.EncryptDES("pw", "CHANGEME"), kept);
+        Assert.Equal("pw", GamePrefs.StringEncryption.DecryptDES(kept, "own8keys"));
+    }
 }
 
 public class WorldEntryTests
